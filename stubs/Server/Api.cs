@@ -1,0 +1,92 @@
+// Part of the stand-in for the app's web API: the reply envelope and the route helper.
+using System;
+using System.IO;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
+
+namespace Server
+{
+    // The envelope every call answers: {"ReturnCode":1,"Message":"OK","Data":...}.
+    public sealed class Reply
+    {
+        public int ReturnCode { get; set; }
+        public string Message { get; set; }
+        public object Data { get; set; }
+
+        public static Reply Ok(object data)
+        {
+            return new Reply { ReturnCode = 1, Message = "OK", Data = data };
+        }
+
+        // A failure the contract names ("001".."004").
+        public static Reply Fail(string message)
+        {
+            return new Reply { ReturnCode = 0, Message = message, Data = null };
+        }
+    }
+
+    public static class Api
+    {
+        // Names as written (PascalCase), Chinese text left readable.
+        public static readonly JsonSerializerOptions Json = new JsonSerializerOptions
+        {
+            PropertyNamingPolicy = null,
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
+        };
+
+        // Maps POST /api/{name} to a handler that takes the request body and gives the reply.
+        // An empty body reaches the handler as a JSON null.
+        public static void Map(IEndpointRouteBuilder app, string name, Func<JsonElement, Reply> handler)
+        {
+            app.MapPost("/api/" + name, async (HttpContext context) =>
+            {
+                string text;
+                using (StreamReader reader = new StreamReader(context.Request.Body))
+                {
+                    text = await reader.ReadToEndAsync();
+                }
+                JsonElement body;
+                try
+                {
+                    using (JsonDocument doc = JsonDocument.Parse(string.IsNullOrWhiteSpace(text) ? "null" : text))
+                    {
+                        body = doc.RootElement.Clone();
+                    }
+                }
+                catch (JsonException)
+                {
+                    context.Response.StatusCode = 400;
+                    return;
+                }
+                await context.Response.WriteAsJsonAsync(handler(body), Json);
+            });
+        }
+
+        // A field of the request as a string (numbers too); null when absent.
+        public static string Str(JsonElement body, string name)
+        {
+            if (body.ValueKind != JsonValueKind.Object || !body.TryGetProperty(name, out JsonElement value))
+            {
+                return null;
+            }
+            switch (value.ValueKind)
+            {
+                case JsonValueKind.String: return value.GetString();
+                case JsonValueKind.Number: return value.GetRawText();
+                case JsonValueKind.True: return "true";
+                case JsonValueKind.False: return "false";
+                default: return null;
+            }
+        }
+
+        // A field of the request as an int (numeric strings too); fallback when absent or not a number.
+        public static int Int(JsonElement body, string name, int fallback = 0)
+        {
+            int result;
+            return int.TryParse(Str(body, name), out result) ? result : fallback;
+        }
+    }
+}
