@@ -57,7 +57,7 @@ public class CourseWork : MonoBehaviour
     {
         thumb = resizeImage(thumb);
 
-        StartCoroutine(AssetLoader.DownloadAsset(thumb, RectTexture, null, true, "tmp_images", "index_banner_",72));
+        StartCoroutine(AssetLoader.DownloadAsset<Texture2D>(thumb, RectTexture, null, true, "tmp_images", "index_banner_",72));
     }
 
     public void RectTexture(Texture2D tex)

@@ -266,7 +266,7 @@ public class UIARCreat : UIBaseWindow
             
             UIManager.GetInstance().HideWindow(WindowID.WindowID_ARCreat);           
             UIVideoPlayPage videoPage = (UIVideoPlayPage)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIVideoPlayPage);
-            videoPage.SetRetrunWindow(WindowID.WindowID_ARCreat);
+            videoPage.SetRetrunWindow(WindowID.WindowID_ARCreat, false);
             videoPage.LoadVideo(1, courseId + string.Empty);
             
         }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using PriveRia;
+using Assets.Scripts.UIModule;
 using UnityEngine.UI;
 
 public class UIARShowListScrollView : ScrollRect

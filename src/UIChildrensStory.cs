@@ -1,5 +1,6 @@
 using UnityEngine;
 using PriveRia;
+using Assets.Scripts.UIModule;
 using System.Linq;
 using UnityEngine.UI;
 

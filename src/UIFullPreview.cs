@@ -1,4 +1,5 @@
 using UnityEngine;
+using PriveRia;
 using UnityEngine.UI;
 using RenderHeads.Media.AVProVideo;
 

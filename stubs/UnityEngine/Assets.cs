@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: assets that hold bytes rather than pixels or sound — Texture, Texture2D
-// (its size read from the PNG/JPEG header, PNG encoding), TextureFormat, Sprite, AudioClip, AssetBundle.
+// (its size read from the PNG/JPEG header, PNG encoding), TextureFormat, Sprite, AudioClip (its length read from
+// the WAV/MP3 header, see Audio.cs), AssetBundle.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -248,14 +249,66 @@ namespace UnityEngine
         }
     }
 
+    // A clip made from a file knows its format and length from the file's header (the sound is not decoded);
+    // a clip made by AudioClip.Create (or the microphone) holds its samples.
     public sealed class AudioClip : Object
     {
         internal readonly byte[] data;
+        float[] sampleData;
 
         internal AudioClip(string name, byte[] data)
         {
             this.name = name;
             this.data = data;
+            int s, f, c;
+            AudioFormat.Read(data, out s, out f, out c);
+            samples = s;
+            frequency = f;
+            channels = c;
+        }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            AudioClip clip = new AudioClip(name, new byte[0]);
+            clip.samples = lengthSamples;
+            clip.channels = channels;
+            clip.frequency = frequency;
+            clip.sampleData = new float[lengthSamples * channels];
+            return clip;
+        }
+
+        public int samples { get; private set; }
+
+        public int frequency { get; private set; }
+
+        public int channels { get; private set; }
+
+        public float length
+        {
+            get { return frequency > 0 ? (float)samples / frequency : 0f; }
+        }
+
+        // Samples from offsetSamples on; a clip made from a file reads as silence.
+        public bool GetData(float[] data, int offsetSamples)
+        {
+            Array.Clear(data, 0, data.Length);
+            if (sampleData != null && sampleData.Length > 0)
+            {
+                int start = offsetSamples * channels;
+                Array.Copy(sampleData, Math.Min(start, sampleData.Length), data, 0, Math.Max(0, Math.Min(data.Length, sampleData.Length - start)));
+            }
+            return true;
+        }
+
+        public bool SetData(float[] data, int offsetSamples)
+        {
+            if (sampleData == null)
+            {
+                return false;
+            }
+            int start = offsetSamples * channels;
+            Array.Copy(data, 0, sampleData, Math.Min(start, sampleData.Length), Math.Max(0, Math.Min(data.Length, sampleData.Length - start)));
+            return true;
         }
     }
 

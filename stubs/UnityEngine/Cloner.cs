@@ -76,7 +76,7 @@ namespace UnityEngine
             {
                 if (!(c is Transform) && !c.destroyed)
                 {
-                    Component made = (Component)Activator.CreateInstance(c.GetType(), true);
+                    Component made = GameObject.Create(c.GetType());
                     made.gameObject = copy;
                     copy.components.Add(made);
                     map[c] = made;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: GameObject, its components and its place in the scene.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -117,9 +118,21 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            Component c = (Component)Activator.CreateInstance(type, true);
+            Component c = Create(type);
             Attach(c);
             return c;
+        }
+
+        // A script's constructor may take only optional parameters (Unity calls it with their defaults).
+        internal static Component Create(Type type)
+        {
+            ConstructorInfo ctor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .OrderBy(c => c.GetParameters().Length).FirstOrDefault(c => c.GetParameters().All(p => p.IsOptional));
+            if (ctor == null)
+            {
+                return (Component)Activator.CreateInstance(type, true);
+            }
+            return (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.DefaultValue).ToArray());
         }
 
         internal void Attach(Component c)

@@ -62,9 +62,14 @@ namespace UnityEngine
             byte[] bytes = file == null ? new byte[0] : File.ReadAllBytes(file);
             string ext = file == null ? string.Empty : Path.GetExtension(file).ToLowerInvariant();
             bool audio = ext == ".mp3" || ext == ".wav" || ext == ".ogg";
-            if (type == typeof(GameObject) || (type == typeof(Object) && file == null))
+            if (type == typeof(GameObject) || (type == typeof(Object) && (file == null || ext == ".prefab")))
             {
-                return BlankPrefab(name);
+                GameObject prefab = BlankPrefab(name);
+                if (ext == ".prefab")
+                {
+                    ReadPrefab(prefab, File.ReadAllLines(file));
+                }
+                return prefab;
             }
             if (type == typeof(Sprite))
             {
@@ -98,6 +103,22 @@ namespace UnityEngine
             GameObject prefab = new GameObject(name, true);
             prefab.blank = true;
             return prefab;
+        }
+
+        // A prefab file, where a job needs one, gives the root's tag and active state (Unity's YAML keys).
+        static void ReadPrefab(GameObject prefab, string[] lines)
+        {
+            foreach (string line in lines.Select(l => l.Trim()))
+            {
+                if (line.StartsWith("m_TagString:"))
+                {
+                    prefab.tag = line.Substring("m_TagString:".Length).Trim();
+                }
+                else if (line.StartsWith("m_IsActive:"))
+                {
+                    prefab.activeFlag = line.EndsWith("1");
+                }
+            }
         }
 
         internal static IEnumerable<Object> LoadedAssets()

@@ -1,0 +1,42 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+
+namespace PriveRia
+{
+    // 全局开关（挂在 "UIManager" 上）
+    public class GlobalControl : MonoBehaviour
+    {
+        // 是否允许侧滑打开侧边栏
+        public bool SideBarEnabled { get; set; } = true;
+
+        // 创客课程模式
+        public bool isChuangKe { get; set; }
+
+        // 侧边栏是否打开
+        public bool isUISideLine { get; set; }
+
+        // 儿童模式
+        public bool iskid { get; set; }
+
+        // 截屏，存到数据目录的 ScreenShot 下
+        public void ScreenCapture()
+        {
+            StartCoroutine(Capture());
+        }
+
+        private IEnumerator Capture()
+        {
+            yield return new WaitForEndOfFrame();
+            Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+            tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+            tex.Apply();
+            string dir = Path.Combine(Application.persistentDataPath, "ScreenShot");
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png");
+            File.WriteAllBytes(file, tex.EncodeToPNG());
+            Debug.Log("截图保存到 " + file);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using SimpleJSON;
+
+namespace PriveRia
+{
+    // 接口应答回调
+    public delegate void MsgHandler(JSONNode N);
+}

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace PriveRia.Tests
+{
+    // The engine is static: every test runs in this one collection, one after another.
+    [CollectionDefinition("app", DisableParallelization = true)]
+    public sealed class AppCollection
+    {
+    }
+
+    // A test's phone: its own server stand-in and data folder, the app booted through the player loop.
+    public sealed class Phone : IDisposable
+    {
+        public readonly ServerHost Server;
+        public readonly string DataDir;
+
+        public Phone()
+        {
+            Server = ServerHost.Start();
+            DataDir = Path.Combine(Path.GetTempPath(), "priveria-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("PRIVERIA_SERVER", Server.BaseUrl);
+            Environment.SetEnvironmentVariable("PRIVERIA_DATA", DataDir);
+            Restart();
+        }
+
+        // Quits and starts the app again on the same phone.
+        public void Restart()
+        {
+            PlayerLoop.Boot();
+            PlayerLoop.RunUntilIdle();
+        }
+
+        public string Screen
+        {
+            get { return PlayerLoop.ScreenText(); }
+        }
+
+        public void Click(string name)
+        {
+            Assert.True(PlayerLoop.Click(name), "nothing to click named " + name + "\n" + Screen);
+            PlayerLoop.RunUntilIdle();
+        }
+
+        public void Type(string name, string text)
+        {
+            Assert.True(PlayerLoop.Type(name, text), "no input named " + name + "\n" + Screen);
+            PlayerLoop.RunUntilIdle();
+        }
+
+        public void Dispose()
+        {
+            Server.DisposeAsync().AsTask().Wait();
+            Directory.Delete(DataDir, true);
+        }
+    }
+}
