@@ -28,6 +28,14 @@ namespace Server
         }
     }
 
+    // One API call: the request body, the address the caller used, its user token.
+    public sealed class Call
+    {
+        public JsonElement Body { get; set; }
+        public string BaseUrl { get; set; }
+        public string UserToken { get; set; }
+    }
+
     public static class Api
     {
         // Names as written (PascalCase), Chinese text left readable.
@@ -37,9 +45,9 @@ namespace Server
             Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
         };
 
-        // Maps POST /api/{name} to a handler that takes the request body and gives the reply.
+        // Maps POST /api/{name} to a handler that takes the call and gives the reply.
         // An empty body reaches the handler as a JSON null.
-        public static void Map(IEndpointRouteBuilder app, string name, Func<JsonElement, Reply> handler)
+        public static void Map(IEndpointRouteBuilder app, string name, Func<Call, Reply> handler)
         {
             app.MapPost("/api/" + name, async (HttpContext context) =>
             {
@@ -61,8 +69,15 @@ namespace Server
                     context.Response.StatusCode = 400;
                     return;
                 }
-                await context.Response.WriteAsJsonAsync(handler(body), Json);
+                Call call = new Call { Body = body, BaseUrl = BaseUrl(context), UserToken = context.Request.Headers["UserToken"] };
+                await context.Response.WriteAsJsonAsync(handler(call), Json);
             });
+        }
+
+        // The server's address as the caller reached it, with a trailing slash.
+        public static string BaseUrl(HttpContext context)
+        {
+            return context.Request.Scheme + "://" + context.Request.Host + "/";
         }
 
         // A field of the request as a string (numbers too); null when absent.

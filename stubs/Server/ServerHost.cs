@@ -46,6 +46,10 @@ namespace Server
 
             // One line per area of the API.
             AccountRoutes.Map(app, store);
+            StorageRoutes.Map(app, store);
+            WebRoutes.Map(app, store);
+            HomeRoutes.Map(app, store);
+            ProfileRoutes.Map(app, store);
 
             return new ServerHost(app, store);
         }

@@ -39,6 +39,7 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyObject(original, map);
             copy.name = original.name + "(Clone)";
+            copy.instantiated = true;
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 if (pair.Key is Component from && !(from is Transform))

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal bool isAsset;
         // Under a blank placeholder prefab, missing children and components are made on demand.
         internal bool blank;
+        // Made by Instantiate: the screen shows it as a window or item of its own.
+        internal bool instantiated;
         string goName;
         Transform tr;
 
@@ -155,7 +157,7 @@ namespace UnityEngine
         }
 
         // A script on a blank prefab gets the references the prefab's inspector set: each empty serialised
-        // field of an engine or plugin type points at a child named after the field.
+        // field of an engine or plugin type points at the descendant named after the field, made when missing.
         void FillReferences(Component c)
         {
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
@@ -169,10 +171,24 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    GameObject child = tr.Find(f.Name).gameObject;
+                    GameObject child = (Deep(tr, f.Name) ?? tr.Find(f.Name)).gameObject;
                     f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.FindOrMake(ft));
                 }
             }
+        }
+
+        // A descendant by name, the prefab's own children first.
+        static Transform Deep(Transform parent, string name)
+        {
+            foreach (Transform child in parent.children)
+            {
+                Transform found = child.gameObject.name == name ? child : Deep(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         internal Component Find(Type type)

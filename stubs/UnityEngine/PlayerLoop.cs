@@ -894,7 +894,7 @@ namespace UnityEngine
         #endregion
 
         #region screen
-        // The screen as text: each active window (an instantiated prefab) and under it the active
+        // The screen as text: each active window or list item (an instantiated prefab) and under it the active
         // inputs, toggles, buttons, texts and images.
         public static string ScreenText()
         {
@@ -912,7 +912,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (go.name.EndsWith("(Clone)"))
+            if (go.instantiated)
             {
                 sb.Append(' ', depth * 2).Append('[').Append(go.name).Append("]\n");
                 depth++;

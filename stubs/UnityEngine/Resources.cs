@@ -105,18 +105,60 @@ namespace UnityEngine
             return prefab;
         }
 
-        // A prefab file, where a job needs one, gives the root's tag and active state (Unity's YAML keys).
+        // A prefab file, where a job needs one, holds the part of the view the scripts do not make themselves:
+        // one object a line, children two spaces deeper than their parent, the first line being the root;
+        // after the name: "tag=X", "inactive", "Button", "Toggle" or "Toggle=on", and last "Text=..." (rest of line).
         static void ReadPrefab(GameObject prefab, string[] lines)
         {
-            foreach (string line in lines.Select(l => l.Trim()))
+            List<GameObject> path = new List<GameObject>();
+            foreach (string raw in lines)
             {
-                if (line.StartsWith("m_TagString:"))
+                string line = raw.TrimEnd();
+                if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
                 {
-                    prefab.tag = line.Substring("m_TagString:".Length).Trim();
+                    continue;
                 }
-                else if (line.StartsWith("m_IsActive:"))
+                int depth = (line.Length - line.TrimStart().Length) / 2;
+                string rest = line.Trim();
+                string text = null;
+                int textAt = rest.IndexOf("Text=", StringComparison.Ordinal);
+                if (textAt >= 0)
                 {
-                    prefab.activeFlag = line.EndsWith("1");
+                    text = rest.Substring(textAt + 5);
+                    rest = rest.Substring(0, textAt).Trim();
+                }
+                string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                GameObject go = prefab;
+                if (depth > 0)
+                {
+                    go = new GameObject(words[0], true);
+                    go.blank = true;
+                    PlayerLoop.Reparent(go.transform, path[depth - 1].transform);
+                }
+                path.RemoveRange(depth, path.Count - depth);
+                path.Add(go);
+                foreach (string word in words.Skip(1))
+                {
+                    if (word.StartsWith("tag="))
+                    {
+                        go.tag = word.Substring(4);
+                    }
+                    else if (word == "inactive")
+                    {
+                        go.activeFlag = false;
+                    }
+                    else if (word == "Button")
+                    {
+                        go.AddComponent<UI.Button>();
+                    }
+                    else if (word.StartsWith("Toggle"))
+                    {
+                        go.AddComponent<UI.Toggle>().isOn = word == "Toggle=on";
+                    }
+                }
+                if (text != null)
+                {
+                    go.AddComponent<UI.Text>().text = text;
                 }
             }
         }

@@ -11,8 +11,8 @@ namespace Server
     {
         public static void Map(IEndpointRouteBuilder app, Store store)
         {
-            Api.Map(app, "Login", body => Login(store, body));
-            Api.Map(app, "GetAccount", body => GetAccount(store, body));
+            Api.Map(app, "Login", call => Login(store, call.Body));
+            Api.Map(app, "GetAccount", call => GetAccount(store, call.Body));
         }
 
         // {Phone, Password (SHA1 hex), RegionCode} -> LoginSucc, AccountId, UserToken.
