@@ -67,6 +67,7 @@ namespace UnityEngine
             Application.Reset();
             Screen.Reset();
             Resources.Reset();
+            WWW.Reset();
             PlayerPrefs.Reload();
             List<Assembly> app = AppAssemblies();
             ResetStatics(app);
@@ -895,7 +896,7 @@ namespace UnityEngine
 
         #region screen
         // The screen as text: each active window or list item (an instantiated prefab) and under it the active
-        // inputs, toggles, buttons, texts and images.
+        // inputs, toggles, buttons, other things that take a tap, texts and images.
         public static string ScreenText()
         {
             StringBuilder sb = new StringBuilder();
@@ -935,6 +936,10 @@ namespace UnityEngine
                 else if (c is Button button)
                 {
                     parts.Add(button.interactable ? "button" : "button (disabled)");
+                }
+                else if (c is IPointerClickHandler)
+                {
+                    parts.Add("clickable");
                 }
                 else if (c is Text text && !string.IsNullOrEmpty(text.text))
                 {

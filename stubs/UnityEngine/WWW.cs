@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -13,7 +14,20 @@ namespace UnityEngine
 {
     public sealed class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient client = new HttpClient();
+        static HttpClient client;
+
+        // A new phone network at each boot: the setting PRIVERIA_PROXY, when set, is the proxy for hosts
+        // outside this machine (the web sites the code names), so that they are answered here.
+        internal static void Reset()
+        {
+            string proxy = Environment.GetEnvironmentVariable("PRIVERIA_PROXY");
+            HttpClientHandler handler = new HttpClientHandler();
+            if (!string.IsNullOrEmpty(proxy))
+            {
+                handler.Proxy = new WebProxy(proxy, true);
+            }
+            client = new HttpClient(handler);
+        }
 
         // What came back: the body, or an error (null on success).
         sealed class Result

@@ -7,13 +7,6 @@ namespace PriveRia.Tests
     [Collection("app")]
     public class LoginTests
     {
-        static void LogIn(Phone phone, string number, string password)
-        {
-            phone.Type("UILogin_InputMF", number);
-            phone.Type("UILogin_InputSec", password);
-            phone.Click("UILogin_OKBtn");
-        }
-
         [Fact]
         public void Start_OpensLogin_ThenHomeOnceAnAccountIsSaved()
         {
@@ -21,7 +14,7 @@ namespace PriveRia.Tests
             {
                 Assert.Contains("[UILogin(Clone)]", phone.Screen);
                 Assert.DoesNotContain("[UIWelcome(Clone)]", phone.Screen);
-                LogIn(phone, "13800000001", "123456");
+                phone.LogIn("13800000001", "123456");
                 phone.Restart();
                 Assert.Contains("[UIIndex(Clone)]", phone.Screen);
                 Assert.Contains("[UIMainMenu(Clone)]", phone.Screen);
@@ -54,7 +47,7 @@ namespace PriveRia.Tests
         {
             using (Phone phone = new Phone())
             {
-                LogIn(phone, "13800000001", "123456");
+                phone.LogIn("13800000001", "123456");
                 ConfigManager.ConfigObj saved = ConfigManager.GetInstance().obj;
                 Assert.Equal("1", saved.AccountId);
                 Assert.Equal(phone.Server.Store.Accounts[0].UserToken, saved.UserToken);
@@ -76,6 +69,11 @@ namespace PriveRia.Tests
                 Assert.Equal("-1", ConfigManager.GetInstance().obj.InfantId);
                 Assert.Contains("[UIIndex(Clone)]", phone.Screen);
                 Assert.Contains("[UIMainMenu(Clone)]", phone.Screen);
+                // The profile button sends a guest to the login screen.
+                phone.Click("GuideMask");
+                phone.Click("UIHome_ARBtn");
+                Assert.Contains("[UILogin(Clone)]", phone.Screen);
+                Assert.DoesNotContain("[UIIndex(Clone)]", phone.Screen);
             }
         }
     }

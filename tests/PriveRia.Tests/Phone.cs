@@ -24,6 +24,7 @@ namespace PriveRia.Tests
             DataDir = Path.Combine(Path.GetTempPath(), "priveria-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("PRIVERIA_SERVER", Server.BaseUrl);
             Environment.SetEnvironmentVariable("PRIVERIA_DATA", DataDir);
+            Environment.SetEnvironmentVariable("PRIVERIA_PROXY", Server.BaseUrl);
             Restart();
         }
 
@@ -49,6 +50,19 @@ namespace PriveRia.Tests
         {
             Assert.True(PlayerLoop.Type(name, text), "no input named " + name + "\n" + Screen);
             PlayerLoop.RunUntilIdle();
+        }
+
+        public void Drag(string list, bool up)
+        {
+            Assert.True(PlayerLoop.Drag(list, up), "no list named " + list + "\n" + Screen);
+            PlayerLoop.RunUntilIdle();
+        }
+
+        public void LogIn(string number, string password)
+        {
+            Type("UILogin_InputMF", number);
+            Type("UILogin_InputSec", password);
+            Click("UILogin_OKBtn");
         }
 
         public void Dispose()

@@ -11,6 +11,7 @@ namespace Server
     {
         public static void Map(IEndpointRouteBuilder app, Store store)
         {
+            MapSites(app);
             app.MapGet("/web/Artwork/View/{id:int}", (HttpContext context, int id) =>
             {
                 lock (store.Sync)
@@ -28,6 +29,13 @@ namespace Server
                     return news == null ? Results.NotFound() : Page(news.Title, "<p>" + WebUtility.HtmlEncode(news.Contents) + "</p>");
                 }
             });
+        }
+
+        // The company's sites that the app names (www.app-vendor.example, www.app-site.example) reach this
+        // server through the PRIVERIA_PROXY setting; both serve the privacy agreement here.
+        static void MapSites(IEndpointRouteBuilder app)
+        {
+            app.MapGet("/Privacy", () => Page("用户注册及使用APP隐私协议", "<p>我们重视儿童的隐私，只为提供服务收集必要的信息。</p>"));
         }
 
         static IResult Page(string title, string body)

@@ -1,0 +1,152 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace PriveRia.Tests
+{
+    // The home screen: the works feed, its filters, the banners, a work's page and its report, the free
+    // course, the privacy page (J12, J13, J14, J18, J26, J4).
+    [Collection("app")]
+    public class HomeTests
+    {
+        // The works the feed shows, top to bottom.
+        static int[] Works(Phone phone)
+        {
+            return Regex.Matches(phone.Screen, @"\[UIIndexWorkItem_(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        }
+
+        static Phone LoggedIn(string number, string password)
+        {
+            Phone phone = new Phone();
+            phone.LogIn(number, password);
+            phone.Click("GuideMask");
+            return phone;
+        }
+
+        [Fact]
+        public void J12_BrowseTheFeedPageByPage()
+        {
+            using (Phone phone = LoggedIn("13800000001", "123456"))
+            {
+                Assert.Equal(10, Works(phone).Length);
+                phone.Drag("MainScrollView", true);
+                Assert.Equal(13, Works(phone).Length);
+                phone.Drag("MainScrollView", true);
+                Assert.Equal(13, Works(phone).Distinct().Count());
+                Assert.DoesNotContain("还没有小朋友的作品哦", phone.Screen);
+            }
+            using (Phone phone = LoggedIn("13800000002", "abcdef"))
+            {
+                Assert.Empty(Works(phone));
+                Assert.Contains("MainArtWork_Empty_Text: \"还没有小朋友的作品哦\"", phone.Screen);
+            }
+        }
+
+        [Fact]
+        public void J13_FilterTheFeedByThemeAndSort()
+        {
+            using (Phone phone = LoggedIn("13800000001", "123456"))
+            {
+                Work[] all = phone.Server.Store.Works.ToArray();
+                phone.Click("MainArtWorkList_Filter_Btn_2");
+                phone.Click("UIIndexFilterItem_3");
+                Assert.Equal(all.Where(w => w.Themes.Contains(3)).Select(w => w.Id).OrderBy(id => id), Works(phone).OrderBy(id => id));
+                phone.Click("MainArtWorkList_Filter_Btn_1");
+                phone.Click("SortItem_2");
+                Assert.Equal(all.Where(w => w.Themes.Contains(3)).OrderByDescending(w => w.AddDateTime).Select(w => w.Id), Works(phone));
+                phone.Click("MainArtWorkList_Filter_Btn_2");
+                phone.Click("ThemeItem_0");
+                Assert.Equal(all.OrderByDescending(w => w.AddDateTime).Take(10).Select(w => w.Id), Works(phone));
+            }
+        }
+
+        [Fact]
+        public void J14_TheBannersAdvanceAndOpenTheirPages()
+        {
+            using (Phone phone = LoggedIn("13800000001", "123456"))
+            {
+                Assert.Contains("title_Course: \"本周精选\"", phone.Screen);
+                PlayerLoop.Run(3.5f);
+                Assert.Contains("title_Course: \"创客活动\"", phone.Screen);
+                phone.Click("BannerItem(Clone)");
+                Assert.Contains("UniWebView_Page: \"儿童创客节开始报名啦", phone.Screen);
+                phone.Click("UIShowWebView_BackBtn");
+                PlayerLoop.Run(3.5f);
+                Assert.Contains("title_Course: \"本周精选\"", phone.Screen);
+                phone.Click("BannerItem(Clone)");
+                Assert.Contains("[UIPreView(Clone)]", phone.Screen);
+                Assert.Contains("UniWebView_Page: \"太空旅行", phone.Screen);
+            }
+        }
+
+        [Fact]
+        public void J18_OpenAWorkAndReportIt()
+        {
+            using (Phone phone = LoggedIn("13800000001", "123456"))
+            {
+                phone.Click("UIReceiveCourseTips_CloseBtn");
+                phone.Click("UIIndexWorkItem_5");
+                Assert.Contains("UniWebView_Page: \"彩色的房子", phone.Screen);
+                phone.Click("UIPreView_ReportBtn");
+                phone.Click("UIArtworkReport_Submit");
+                Assert.Contains("Toast_Text: \"请选择举报内容分类！\"", phone.Screen);
+                PlayerLoop.Run(5f);
+                Assert.True(PlayerLoop.Toggle("UIArtworkReport_Toggle_2"));
+                phone.Type("UIArtworkReport_Phone", "12345");
+                phone.Click("UIArtworkReport_Submit");
+                Assert.Contains("Toast_Text: \"手机号码格式错误！\"", phone.Screen);
+                PlayerLoop.Run(5f);
+                phone.Type("UIArtworkReport_Phone", "13912345678");
+                phone.Type("UIArtworkReport_Suggestion", "不适合小朋友");
+                phone.Click("UIArtworkReport_Submit");
+                Assert.Contains("Toast_Text: \"提交成功！\"", phone.Screen);
+                Assert.Contains("[UIPreView(Clone)]", phone.Screen);
+                System.Text.Json.JsonElement report = phone.Server.Store.Reports.Single();
+                Assert.Equal(5, report.GetProperty("ArtworkId").GetInt32());
+                Assert.Equal("政治敏感", report.GetProperty("Labels").GetString());
+                Assert.Equal("13912345678", report.GetProperty("TelPhone").GetString());
+            }
+        }
+
+        [Fact]
+        public void J26_ClaimTheFreeCourse()
+        {
+            using (Phone phone = LoggedIn("13800000001", "123456"))
+            {
+                Assert.Contains("[UIReceiveCourseTips(Clone)]", phone.Screen);
+                phone.Click("UIReceiveCourseTips_ReceiveBtn");
+                Assert.Contains("DescText: \"领取后可以学习巧思课程第一级\"", phone.Screen);
+                phone.Click("ReceiveButton");
+                Assert.Contains("UIMessageBox_Text: \"领取成功！\"", phone.Screen);
+                phone.Click("UIMessageBox_OKBtn");
+                Assert.Contains("ReceiveButton_Text: \"已领取\"", phone.Screen);
+                Assert.Equal(1, ConfigManager.GetInstance().obj.CourseReceiveStatus);
+                Assert.True(phone.Server.Store.Infant(1).ReceivedFreeCourse);
+                Assert.Contains(phone.Server.Store.Unlocks, u => u.InfantId == 1 && u.Level == 1);
+            }
+            using (Phone phone = LoggedIn("13800000004", "222222"))
+            {
+                phone.Click("UIReceiveCourseTips_ReceiveBtn");
+                // Claimed meanwhile on another phone: the server refuses the second claim.
+                phone.Server.Store.Infant(4).ReceivedFreeCourse = true;
+                phone.Click("ReceiveButton");
+                Assert.Contains("UIMessageBox_Text: \"您已经领取过免费课程了\"", phone.Screen);
+            }
+        }
+
+        [Fact]
+        public void J4_ThePrivacyPageFromTheLoginScreen()
+        {
+            using (Phone phone = new Phone())
+            {
+                phone.Click("Account_Pact_Btn");
+                Assert.Contains("UniWebView_Page: \"用户注册及使用APP隐私协议 (http://www.app-vendor.example/Privacy)\"", phone.Screen);
+                phone.Click("UIShowWebView_BackBtn");
+                Assert.Contains("[UILogin(Clone)]", phone.Screen);
+                Assert.DoesNotContain("[UIShowWebView(Clone)]", phone.Screen);
+            }
+        }
+    }
+}
