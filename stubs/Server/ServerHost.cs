@@ -50,6 +50,8 @@ namespace Server
             WebRoutes.Map(app, store);
             HomeRoutes.Map(app, store);
             ProfileRoutes.Map(app, store);
+            CourseRoutes.Map(app, store);
+            ListRoutes.Map(app, store);
 
             return new ServerHost(app, store);
         }

@@ -58,7 +58,7 @@ namespace Server
         }
     }
 
-    public sealed class Account
+    public sealed partial class Account
     {
         public int Id { get; set; }
         public string Phone { get; set; }
@@ -66,7 +66,7 @@ namespace Server
         public string UserToken { get; set; } // set by Login
     }
 
-    public sealed class Infant
+    public sealed partial class Infant
     {
         public int Id { get; set; }
         public int AccountId { get; set; }
@@ -79,14 +79,14 @@ namespace Server
         public bool ReceivedFreeCourse { get; set; }
     }
 
-    public sealed class Organ
+    public sealed partial class Organ
     {
         public int Id { get; set; }
         public string Code { get; set; }
         public string Name { get; set; }
     }
 
-    public sealed class Course
+    public sealed partial class Course
     {
         public int Id { get; set; }
         public string Title { get; set; }
@@ -95,7 +95,7 @@ namespace Server
     }
 
     // A child's work; Thumb is an object storage key, themes are Theme ids.
-    public sealed class Work
+    public sealed partial class Work
     {
         public int Id { get; set; }
         public int InfantId { get; set; }
@@ -114,14 +114,14 @@ namespace Server
         public bool Published { get; set; } = true;
     }
 
-    public sealed class Theme
+    public sealed partial class Theme
     {
         public int Id { get; set; }
         public string Name { get; set; }
     }
 
     // Type 1 shows a work (ID is the work's id), other types a web page (Url, relative to the server).
-    public sealed class Banner
+    public sealed partial class Banner
     {
         public int ID { get; set; }
         public int Type { get; set; }
@@ -131,14 +131,14 @@ namespace Server
         public string Description { get; set; }
     }
 
-    public sealed class News
+    public sealed partial class News
     {
         public int Id { get; set; }
         public string Title { get; set; }
         public string Contents { get; set; }
     }
 
-    public sealed class FreeCourse
+    public sealed partial class FreeCourse
     {
         public string Description { get; set; }
         public int CourseType { get; set; }
@@ -146,7 +146,7 @@ namespace Server
     }
 
     // A course level a child may open.
-    public sealed class Unlock
+    public sealed partial class Unlock
     {
         public int InfantId { get; set; }
         public int CourseType { get; set; }
