@@ -138,7 +138,7 @@ namespace PriveRia
             return WriteRecord(path) ? path : string.Empty;
         }
 
-        private bool WriteRecord(string path)
+        internal bool WriteRecord(string path)
         {
             float[] data = RecordedData();
             if (data == null)

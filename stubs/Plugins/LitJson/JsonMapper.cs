@@ -204,33 +204,10 @@ namespace LitJson
             return n;
         }
 
+        // A quoted JSON string, escaped as JSON allows.
         private static void WriteString(StringBuilder sb, string s)
         {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    default:
-                        if (c >= ' ' && c <= '~')
-                        {
-                            sb.Append(c);
-                        }
-                        else
-                        {
-                            sb.Append("\\u").Append(((int)c).ToString("X4"));
-                        }
-                        break;
-                }
-            }
-            sb.Append('"');
+            sb.Append(System.Text.Json.JsonSerializer.Serialize(s));
         }
 
         #endregion

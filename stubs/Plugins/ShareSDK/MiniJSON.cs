@@ -121,34 +121,10 @@ namespace cn.sharesdk.unity3d
             }
         }
 
-        // MiniJSON escapes everything outside 0x20-0x7E as \uxxxx
+        // A quoted JSON string, escaped as JSON allows.
         private static void WriteString(StringBuilder sb, string s)
         {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c >= ' ' && c <= '~')
-                        {
-                            sb.Append(c);
-                        }
-                        else
-                        {
-                            sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        }
-                        break;
-                }
-            }
-            sb.Append('"');
+            sb.Append(System.Text.Json.JsonSerializer.Serialize(s));
         }
     }
 }
