@@ -75,6 +75,7 @@ public class UISideLine : UIBaseWindow
         BtnOnClick("UISideLine_Help", this.OnClick);
         BtnOnClick("Button_avatar", OnClick);
         BtnOnClick("UISideLine_BackBtn", OnClick);
+        BtnOnClick("Button_Back", OnClick);
     }
 
 
@@ -158,6 +159,7 @@ public class UISideLine : UIBaseWindow
     {
         glb_Control.isUISideLine = true;
         Debug.Log("OnUIShow");
+        SetKidInfo();
     }
 
     public void SetKidInfo()

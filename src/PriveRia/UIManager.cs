@@ -95,12 +95,15 @@ namespace PriveRia
             return window;
         }
 
+        // 关闭窗体：下次打开时重新创建
         public void HideWindow(WindowID id, Action onCompleted = null)
         {
             UIBaseWindow window = GetGameWindow(id);
             if (window != null)
             {
+                windows.Remove(id);
                 window.gameObject.SetActive(false);
+                Destroy(window.gameObject);
             }
             if (onCompleted != null)
             {

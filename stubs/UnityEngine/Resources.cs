@@ -107,7 +107,8 @@ namespace UnityEngine
 
         // A prefab file, where a job needs one, holds the part of the view the scripts do not make themselves:
         // one object a line, children two spaces deeper than their parent, the first line being the root;
-        // after the name: "tag=X", "inactive", "Button", "Toggle" or "Toggle=on", and last "Text=..." (rest of line).
+        // after the name: "tag=X", "inactive", "Toggle=on", a component's class name (an engine UI class or
+        // a script, e.g. "Button", "InputField", "UIChildrenDraw_LevelItem"), and last "Text=..." (rest of line).
         static void ReadPrefab(GameObject prefab, string[] lines)
         {
             List<GameObject> path = new List<GameObject>();
@@ -147,13 +148,13 @@ namespace UnityEngine
                     {
                         go.activeFlag = false;
                     }
-                    else if (word == "Button")
-                    {
-                        go.AddComponent<UI.Button>();
-                    }
                     else if (word.StartsWith("Toggle"))
                     {
                         go.AddComponent<UI.Toggle>().isOn = word == "Toggle=on";
+                    }
+                    else
+                    {
+                        go.AddComponent(ComponentType(word));
                     }
                 }
                 if (text != null)
@@ -161,6 +162,12 @@ namespace UnityEngine
                     go.AddComponent<UI.Text>().text = text;
                 }
             }
+        }
+
+        static Type ComponentType(string name)
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name) ?? a.GetType("UnityEngine.UI." + name))
+                .First(t => t != null && typeof(Component).IsAssignableFrom(t));
         }
 
         internal static IEnumerable<Object> LoadedAssets()

@@ -1,9 +1,9 @@
 // Stand-in for RenderHeads AVPro Video 1.x: the MediaPlayer script. It opens the video the app names: a web
 // URL, or a file (a path or a file:// URL) that must exist; nothing is decoded or shown. Playback runs over
-// the player loop's simulated time: once open it is ready to play (ReadyToPlay) on the next frame, starts
-// (Started) when auto-started or told to Play, and at its duration stops and reports FinishedPlaying, or
-// starts over when looping. The duration of a local file is the one its MP4 'mvhd' box states; a URL (or a
-// file without that box) is not fetched here and plays for a fixed 10 seconds.
+// the player loop's simulated time: once open it is ready to play (ReadyToPlay) on the next frame (a URL once
+// it has been fetched; one that cannot be fetched never gets ready), starts (Started) when auto-started or
+// told to Play, and at its duration stops and reports FinishedPlaying, or starts over when looping. The
+// duration is the one the MP4's 'mvhd' box states; a video without that box plays for a fixed 10 seconds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,8 +68,8 @@ namespace RenderHeads.Media.AVProVideo
             RelativeToPeristentDataFolder
         }
 
-        // What a URL plays for: the stand-in does not download the video to read its length.
-        const float UrlDurationMs = 10000f;
+        // What a video whose header states no duration plays for.
+        const float DefaultDurationMs = 10000f;
 
         public string m_VideoPath;
         public bool m_AutoStart = true;
@@ -83,6 +83,8 @@ namespace RenderHeads.Media.AVProVideo
         bool playing;
         bool started;
         bool finished;
+        // The download of a URL being opened.
+        WWW download;
         MediaPlayerEvent events;
         Playback playback;
 
@@ -110,7 +112,8 @@ namespace RenderHeads.Media.AVProVideo
             if (web || File.Exists(full))
             {
                 opened = full;
-                durationMs = web ? UrlDurationMs : Mp4DurationMs(full);
+                download = web ? new WWW(full) : null;
+                durationMs = web ? 0f : Mp4DurationMs(File.ReadAllBytes(full));
                 m_AutoStart = autoPlay;
                 return true;
             }
@@ -121,6 +124,7 @@ namespace RenderHeads.Media.AVProVideo
         public void CloseVideo()
         {
             opened = null;
+            download = null;
             durationMs = 0f;
             timeMs = 0f;
             ready = false;
@@ -164,6 +168,21 @@ namespace RenderHeads.Media.AVProVideo
             if (opened == null)
             {
                 return;
+            }
+            if (download != null)
+            {
+                if (!download.isDone)
+                {
+                    return;
+                }
+                if (download.error != null)
+                {
+                    Debug.LogError("[AVProVideo] Error: failed to load video '" + opened + "': " + download.error);
+                    CloseVideo();
+                    return;
+                }
+                durationMs = Mp4DurationMs(download.bytes);
+                download = null;
             }
             if (!ready)
             {
@@ -256,19 +275,19 @@ namespace RenderHeads.Media.AVProVideo
 
         #region MP4 duration
         // The movie header box moov/mvhd holds the time scale (units a second) and the duration in those units.
-        static float Mp4DurationMs(string file)
+        static float Mp4DurationMs(byte[] video)
         {
             try
             {
-                using (FileStream stream = File.OpenRead(file))
+                using (MemoryStream stream = new MemoryStream(video))
                 {
                     float ms = FindMvhd(stream, 0, stream.Length);
-                    return ms > 0f ? ms : UrlDurationMs;
+                    return ms > 0f ? ms : DefaultDurationMs;
                 }
             }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            catch (IOException)
             {
-                return UrlDurationMs;
+                return DefaultDurationMs;
             }
         }
 
