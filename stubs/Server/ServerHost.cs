@@ -52,6 +52,7 @@ namespace Server
             ProfileRoutes.Map(app, store);
             CourseRoutes.Map(app, store);
             ListRoutes.Map(app, store);
+            PublishRoutes.Map(app, store);
 
             return new ServerHost(app, store);
         }
