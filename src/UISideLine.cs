@@ -159,7 +159,6 @@ public class UISideLine : UIBaseWindow
     {
         glb_Control.isUISideLine = true;
         Debug.Log("OnUIShow");
-        SetKidInfo();
     }
 
     public void SetKidInfo()

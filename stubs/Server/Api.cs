@@ -1,6 +1,8 @@
 // Part of the stand-in for the app's web API: the reply envelope and the route helper.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
@@ -71,6 +73,33 @@ namespace Server
                 }
                 Call call = new Call { Body = body, BaseUrl = BaseUrl(context), UserToken = context.Request.Headers["UserToken"] };
                 await context.Response.WriteAsJsonAsync(handler(call), Json);
+            });
+        }
+
+        // Maps POST /api/{name} to a handler of a form upload (multipart/form-data): the "File" part reaches it
+        // as bytes (null when absent), the other fields as the call's Body (a JSON object of strings).
+        public static void MapForm(IEndpointRouteBuilder app, string name, Func<Call, byte[], Reply> handler)
+        {
+            app.MapPost("/api/" + name, async (HttpContext context) =>
+            {
+                if (!context.Request.HasFormContentType)
+                {
+                    context.Response.StatusCode = 400;
+                    return;
+                }
+                IFormCollection form = await context.Request.ReadFormAsync();
+                byte[] bytes = null;
+                if (form.Files["File"] != null)
+                {
+                    using (MemoryStream stream = new MemoryStream())
+                    {
+                        await form.Files["File"].CopyToAsync(stream);
+                        bytes = stream.ToArray();
+                    }
+                }
+                Dictionary<string, string> fields = form.Keys.ToDictionary(k => k, k => form[k].ToString());
+                Call call = new Call { Body = JsonSerializer.SerializeToElement(fields), BaseUrl = BaseUrl(context), UserToken = form["UserToken"] };
+                await context.Response.WriteAsJsonAsync(handler(call, bytes), Json);
             });
         }
 

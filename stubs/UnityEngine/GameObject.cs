@@ -171,8 +171,14 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    GameObject child = (Deep(tr, f.Name) ?? tr.Find(f.Name)).gameObject;
-                    f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.FindOrMake(ft));
+                    Transform found = Deep(tr, f.Name);
+                    GameObject child = (found ?? tr.Find(f.Name)).gameObject;
+                    object value = ft == typeof(GameObject) ? (object)child : child.FindOrMake(ft);
+                    f.SetValue(c, value);
+                    if (found == null && c is MonoBehaviour mb)
+                    {
+                        mb.madeForFields.Add(new KeyValuePair<FieldInfo, object>(f, value));
+                    }
                 }
             }
         }

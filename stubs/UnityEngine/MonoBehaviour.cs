@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: MonoBehaviour, the base of the app's scripts.
 using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -9,6 +11,8 @@ namespace UnityEngine
         internal bool awoken;
         internal bool enabledState;
         internal bool started;
+        // Children made for empty inspector fields; one the script's Awake points elsewhere was not the prefab's.
+        internal readonly List<KeyValuePair<FieldInfo, object>> madeForFields = new List<KeyValuePair<FieldInfo, object>>();
 
         public MonoBehaviour()
         {

@@ -439,6 +439,14 @@ namespace UnityEngine
             {
                 mb.awoken = true;
                 CallMethod(mb, "Awake", null, false);
+                foreach (KeyValuePair<FieldInfo, object> made in mb.madeForFields)
+                {
+                    if (!ReferenceEquals(made.Key.GetValue(mb), made.Value))
+                    {
+                        Object.Destroy(made.Value is Component c ? c.gameObject : (GameObject)made.Value);
+                    }
+                }
+                mb.madeForFields.Clear();
             }
             bool enable = active && mb.enabledFlag && mb.awoken && !mb.destroyed;
             if (enable && !mb.enabledState)

@@ -59,7 +59,7 @@ namespace Server
                     OrganId = organ == null ? "0" : organ.Id.ToString(),
                     OrganCode = organ == null ? "" : organ.Code,
                     OrganName = organ == null ? "" : organ.Name,
-                    UnReadMsgCount = 0,
+                    UnReadMsgCount = infant == null ? 0 : store.Notifies.Count(n => n.InfantId == infant.Id && !n.IsRead),
                     UnReadCommentCount = 0,
                     UnReadCreativeLibraryCount = 0
                 });

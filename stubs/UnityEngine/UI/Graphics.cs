@@ -10,7 +10,14 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text { get; set; } = string.Empty;
+        string value = string.Empty;
+
+        // Unity keeps an empty string for null.
+        public string text
+        {
+            get { return value; }
+            set { this.value = value ?? string.Empty; }
+        }
     }
 
     public class Image : Graphic
