@@ -1,0 +1,57 @@
+using System.Linq;
+using JPush;
+using UnityEngine;
+using Xunit;
+
+namespace PriveRia.Tests
+{
+    // What runs behind the windows: push notifications and analytics (J46, J48).
+    [Collection("app")]
+    public class BackgroundTests
+    {
+        static void Push(Phone phone, string json)
+        {
+            Assert.True(JPushBinding.Deliver(json));
+            PlayerLoop.RunUntilIdle();
+        }
+
+        [Fact]
+        public void J46_PushBindsTheDeviceAndOpensWhatANotificationNames()
+        {
+            using (Phone phone = new Phone())
+            {
+                phone.LogIn("13800000001", "123456");
+                phone.Restart();
+                Server.Device device = phone.Server.Store.Devices.Single();
+                Assert.Equal(JPushBinding.GetRegistrationId(), device.UniqueId);
+                Assert.Equal(1, device.InfantId);
+
+                Push(phone, "{\"extras\":{\"openType\":1}}");
+                Assert.Contains("[UIMessage(Clone)]", phone.Screen);
+                Push(phone, "{\"extras\":{\"openType\":2,\"openContent\":\"" + phone.Server.BaseUrl + "web/News/View/1\"}}");
+                Assert.Contains("UniWebView_Page: \"儿童创客节开始报名啦", phone.Screen);
+                Push(phone, "{\"alert\":\"hello\"}");
+                Assert.Contains("[UIIndex(Clone)]", phone.Screen);
+                Assert.DoesNotContain("[UIShowWebView(Clone)]", phone.Screen);
+
+                phone.Click("GuideMask");
+                phone.Click("UIHome_ARBtn");
+                phone.Click("UISideLine_Setting");
+                phone.Click("UISetting_LogOut");
+                phone.Click("UIMessageBox_RightBtn");
+                Assert.Empty(phone.Server.Store.Devices);
+            }
+        }
+
+        [Fact]
+        public void J48_TrackedPagesAndEventsReachTheServer()
+        {
+            using (Phone phone = new Phone())
+            {
+                phone.LogIn("13800000001", "123456");
+                Assert.Contains(phone.Server.Store.Events, e => e.GetProperty("EventId").GetString() == "DailyUseApp"
+                    && e.GetProperty("InfantId").GetInt32() == 1);
+            }
+        }
+    }
+}
