@@ -87,6 +87,7 @@ public class UIARCreat : UIBaseWindow
         BtnOnClick("UIARCreat_ClaBtn", OnClick);        
         BtnOnClick("UIARCreat_ProBtn", OnClick);
         BtnOnClick("UIARCreat_PlayCourseVideo", OnClick);
+        BtnOnClick("UIARCreat_SelectBtn", OnClick);
         SuggestionShodaw = GameUtility.FindDeepChild<RawImage>(this.gameObject, "SuggestionShodaw");
         SuggestionShodawBottom = GameUtility.FindDeepChild<RawImage>(this.gameObject, "SuggestionShodawBottom");        
         topTitel = GameUtility.FindDeepChild<Text>(this.gameObject, "UIARCreat_TopBG_Text");

@@ -41,6 +41,7 @@ public class UIGlobalSearch : UIBaseWindow
     {
         BtnOnClick("UIGlobalSearch_CancelBtn", OnClick);
         BtnOnClick("HistoryItemRemoveBtn", OnClick);
+        SearchInput.onEndEdit.AddListener(s => LoadSearchList());  // 输入结束后搜索
 
         // 控制脚本
         glb_Control = GameObject.Find("UIManager").GetComponent<GlobalControl>();

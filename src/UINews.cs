@@ -265,7 +265,7 @@ public class UINews : UIBaseWindow
         {
             webView.Hide(true);
             Assets.Scripts.UIModule.Toast toast = Assets.Scripts.UIModule.Toast.GetInstance("网络连接错误，请检查网络");
-            toast.DisplayUnityToast("Canvas", 3f, toastPath + "Toast/ToastPanel", -280f);
+            toast.DisplayUnityToast("Canvas", 3f, string.Empty, -280f);
             Debug.LogError("Something wrong in web view loading: " + errorMessage);
         }
     }

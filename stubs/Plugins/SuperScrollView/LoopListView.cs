@@ -98,13 +98,21 @@ namespace SuperScrollView
             }
         }
 
+        // The list's ScrollRect content, which the real list puts its items under: where the view's prefab
+        // holds the scroll view's "Viewport", the object in it (a window names it, e.g. its grid); else a child
+        // "Content", made when missing.
         RectTransform Content
         {
             get
             {
                 if (content == null)
                 {
-                    Transform found = transform.Find("Content");
+                    Transform viewport = null;
+                    for (int i = 0; i < transform.childCount; i++)
+                    {
+                        viewport = transform.GetChild(i).name == "Viewport" && transform.GetChild(i).childCount > 0 ? transform.GetChild(i) : viewport;
+                    }
+                    Transform found = viewport != null ? viewport.GetChild(0) : transform.Find("Content");
                     if (found == null)
                     {
                         GameObject go = new GameObject("Content");

@@ -60,8 +60,8 @@ namespace Server
                     OrganCode = organ == null ? "" : organ.Code,
                     OrganName = organ == null ? "" : organ.Name,
                     UnReadMsgCount = infant == null ? 0 : store.Notifies.Count(n => n.InfantId == infant.Id && !n.IsRead),
-                    UnReadCommentCount = 0,
-                    UnReadCreativeLibraryCount = 0
+                    UnReadCommentCount = infant == null ? 0 : store.Comments.Count(c => c.ToInfantId == infant.Id && !c.Read),
+                    UnReadCreativeLibraryCount = infant == null ? 0 : store.Works.Count(w => w.InfantId == infant.Id && w.IsCreativeLibrary == 1 && !w.LibraryTipRead)
                 });
             }
         }
