@@ -79,6 +79,7 @@ public class UIPublicShow : UIBaseWindow
 
         H5WorkManager.GetInstance(true).LoadDraft(this, InitDraft);
         BtnOnClick("UIPublicShow_SelThemeBtn", OnClick);
+        BtnOnClick("UIPublicShow_RecoardBtn", OnClick);
 
 
     }

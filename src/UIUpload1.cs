@@ -35,9 +35,15 @@ public class UIUpload1 : UIBaseWindow
         }
     }
 
+    // 作品是当前课程的：编号、标题、介绍和封面取自课程
     public override void OnUIShow()
     {
+        CourseInfo course = ClassRoomManager.GetInstance().CurrCourse;
+        ClassManager.GetInstance().nowId = GameUtility.ToInt(course.Id);
         CourseInfo item = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId);
+        item.Title = course.Title;
+        item.Introduce = course.Introduce;
+        item.TvThumb = course.TvThumb;
         title.text = item.Title;
         if (string.IsNullOrEmpty(item.ImgURL))
         {

@@ -46,14 +46,15 @@ namespace PriveRia
 
         #region 窗体
         // WindowID_X 对应窗体类 X（不以 UI 开头的补 UI），三个例外
-        private static Type WindowType(WindowID id)
+        private Type WindowType(WindowID id)
         {
             switch (id)
             {
                 case WindowID.WindowID_Home:
                     return typeof(UIIndex);
                 case WindowID.WindowID_UIRecorder:
-                    return typeof(UIWorkRecord);
+                    // 旧版上传流程（UIUpload2）用旧版录音 UIRecord
+                    return shownOrder.Count > 0 && shownOrder[shownOrder.Count - 1] == WindowID.WindowID_Upload2 ? typeof(UIRecord) : typeof(UIWorkRecord);
                 case WindowID.WindowID_AR:
                     return typeof(WXB.UIAR);
             }

@@ -53,6 +53,7 @@ namespace Server
             CourseRoutes.Map(app, store);
             ListRoutes.Map(app, store);
             PublishRoutes.Map(app, store);
+            ArtworkPageRoutes.Map(app);
             DeviceRoutes.Map(app, store);
 
             return new ServerHost(app, store);

@@ -1,7 +1,10 @@
 // Stand-in for MobTech ShareSDK for Unity3D: the ShareSDK script. The share sheet is the phone's: showing it
-// is recorded as a native call, and the result comes back on the next frame, as the plugin's callback does,
-// with the user having shared to WeChat.
+// is recorded as a native call with the content, and the user's answer comes back as the plugin's does, the
+// native side calling _Callback on the script's object (the player's `send`) with the share's result as JSON:
+// {"reqID":1,"status":1,"platform":22,"res":{...}} (status 1 shared, 2 failed, 3 cancelled).
+using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 namespace cn.sharesdk.unity3d
@@ -21,20 +24,22 @@ namespace cn.sharesdk.unity3d
         public int ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)
         {
             reqID++;
-            string line = "ShareSDK.ShowPlatformList(" + content.shareParams["title"] + ", " + content.shareParams["url"] + ")";
+            string shared = string.Join(", ", content.shareParams.Keys.Cast<string>().OrderBy(k => k).Select(k => k + "=" + content.shareParams[k]));
+            string line = "ShareSDK.ShowPlatformList(" + reqID + ": " + shared + ")";
             PlayerLoop.NativeCalls.Add(line);
             Debug.Log("[native] " + line);
-            StartCoroutine(ShareResult(reqID, new Hashtable(content.shareParams)));
             return reqID;
         }
 
-        IEnumerator ShareResult(int id, Hashtable shared)
+        void _Callback(string data)
         {
-            yield return null;
-            if (shareHandler != null)
+            Hashtable answer = MiniJSON.jsonDecode(data) as Hashtable;
+            if (answer == null || shareHandler == null)
             {
-                shareHandler(id, ResponseState.Success, PlatformType.WeChat, shared);
+                return;
             }
+            shareHandler(Convert.ToInt32(answer["reqID"]), (ResponseState)Convert.ToInt32(answer["status"]),
+                (PlatformType)Convert.ToInt32(answer["platform"]), answer["res"] as Hashtable ?? new Hashtable());
         }
     }
 }
