@@ -17,6 +17,8 @@ public class EasyImageTargetBehaviourNew : ImageTargetBehaviour
         {
             Name = TargetName(gameObject.name);
         }
+        TargetFound += OnTargetFound;
+        TargetLost += OnTargetLost;
     }
 
     // 物体名 "ImageTarget_<名字>"，或从资源包实例化的 "<名字>(Clone)"
@@ -35,7 +37,7 @@ public class EasyImageTargetBehaviourNew : ImageTargetBehaviour
     }
 
     // EasyAR 识别到卡片
-    void OnTargetFound()
+    void OnTargetFound(ImageTargetBaseBehaviour target)
     {
         UIScreen screen = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_UIScreen) as UIScreen;
         if (screen != null && screen.HasARObj())
@@ -45,7 +47,7 @@ public class EasyImageTargetBehaviourNew : ImageTargetBehaviour
     }
 
     // EasyAR 丢失卡片：模型固定在原处（脱卡）
-    void OnTargetLost()
+    void OnTargetLost(ImageTargetBaseBehaviour target)
     {
         UIScreen screen = UIManager.GetInstance().GetGameWindow(WindowID.WindowID_UIScreen) as UIScreen;
         if (screen != null && screen.HasARObj())

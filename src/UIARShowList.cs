@@ -95,6 +95,7 @@ public class UIARShowList : PriveRia.UIBaseWindow
             int TotalCount = N["Data"]["TotalCount"].AsInt;
 
             pageCount = TotalPages;
+            if (pageIndex == 1) ClearAllItem(); //打开时调用方和 Start 各加载一次第一页
             int count = N["Data"]["Rows"].Count;
             Debug.Log("RectPostMsgOK Count:" + count);
             if (count == 0)

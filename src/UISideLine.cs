@@ -68,6 +68,7 @@ public class UISideLine : UIBaseWindow
         BtnOnClick("UISideLine_Setting", this.OnClick);
         BtnOnClick("UISideLine_MyCollection", this.OnClick);
         BtnOnClick("UISideLine_MyShowList", this.OnClick);
+        BtnOnClick("UISideLine_ShowList", this.OnClick);
         BtnOnClick("UISideLine_QiaoSi", this.OnClick);
         BtnOnClick("UISideLine_MyComment", this.OnClick);
         BtnOnClick("UISideLine_MessageBtn", this.OnClick);

@@ -82,6 +82,8 @@ namespace Player
                 case "send":
                     string[] parts = rest.Split(' ', 2);
                     return PlayerLoop.Send(arg, parts[0], parts.Length > 1 ? parts[1] : null) ? null : "no object named " + arg;
+                case "scan":
+                    return EasyAR.CameraDeviceBaseBehaviour.Show(string.Join(" ", words.Skip(1))) ? null : "the camera is off";
                 case "push":
                     return JPushBinding.Deliver(string.Join(" ", words.Skip(1))) ? null : "push is not set up";
                 case "page":
@@ -97,7 +99,7 @@ namespace Player
                 case "screen":
                     return null;
                 default:
-                    return "commands: click, type, toggle, key, drag, swipe, send, push, page, wait, screen, quit";
+                    return "commands: click, type, toggle, key, drag, swipe, send, scan, push, page, wait, screen, quit";
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for EasyAR SDK 2.x: ARBuilder, which builds the AR scene. When first asked for and not in the scene,
-// it makes the scene's startup object "EasyAR_Startup" holding it, with the camera child "ARCamera".
+// it makes the scene's startup object "EasyAR_Startup" holding it, with the camera child "ARCamera" and the QR code
+// scanner child "QRCodeScanner" (each made when the startup object lacks it).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,14 +26,20 @@ namespace EasyAR
                     {
                         instance = startup.AddComponent<ARBuilder>();
                     }
-                    if (startup.GetComponentsInChildren<CameraDeviceBaseBehaviour>(true).Length == 0)
-                    {
-                        GameObject camera = new GameObject("ARCamera");
-                        camera.transform.SetParent(startup.transform);
-                        camera.AddComponent<CameraDeviceBaseBehaviour>();
-                    }
+                    Part<CameraDeviceBaseBehaviour>(startup, "ARCamera");
+                    Part<QRCodeScannerBehaviour>(startup, "QRCodeScanner");
                 }
                 return instance;
+            }
+        }
+
+        static void Part<T>(GameObject startup, string name) where T : MonoBehaviour
+        {
+            if (startup.GetComponentsInChildren<T>(true).Length == 0)
+            {
+                GameObject part = new GameObject(name);
+                part.transform.SetParent(startup.transform);
+                part.AddComponent<T>();
             }
         }
 

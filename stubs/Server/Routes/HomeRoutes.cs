@@ -22,12 +22,15 @@ namespace Server
             Api.Map(app, "ReciveCourse", call => ClaimFreeCourse(store, call));
         }
 
-        // The works a child sees: published works of its kindergarten (its own when it has none), a page at a time.
+        // The works a child sees: published works of its kindergarten (its own when it has none), a page at a time;
+        // of a theme, of courses of a level, of courses of the groups named ("QS01,QS02") when asked.
         static Reply WorkList(Store store, Call call)
         {
             int pageIndex = Math.Max(1, Api.Int(call.Body, "PageIndex", 1));
             int pageSize = Math.Max(1, Api.Int(call.Body, "PageSize", 5));
             int themeId = Api.Int(call.Body, "CreativeThemeId");
+            int level = Api.Int(call.Body, "CourseLevelsId");
+            string[] groups = (Api.Str(call.Body, "CourseGroups") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             int sort = Api.Int(call.Body, "SortType");
             lock (store.Sync)
             {
@@ -38,6 +41,15 @@ namespace Server
                 if (themeId > 0)
                 {
                     works = works.Where(w => w.Themes.Contains(themeId));
+                }
+                Func<Work, Course> course = w => store.Courses.FirstOrDefault(c => c.Id == w.CourseId);
+                if (level > 0)
+                {
+                    works = works.Where(w => course(w)?.Levels == level);
+                }
+                if (groups.Length > 0)
+                {
+                    works = works.Where(w => groups.Contains(course(w)?.CourseGroup));
                 }
                 // 1: the most active first; 2: the newest first; else featured, then newest.
                 works = sort == 1 ? works.OrderByDescending(w => w.ReadCount + w.LikeCount)
