@@ -60,8 +60,7 @@ public class UIPreView : UIBaseWindow
         isShowMainMenuTab = isShowMainMenu;
         workName = name ?? string.Empty;
         topMainTitle.text = string.IsNullOrEmpty(workName) ? "作品详情" : workName;
-        // 作品页盖住原来的页面和主菜单
-        UIManager.GetInstance().HideWindow(returnWindowID);
+        // 作品页盖住原来的页面（它留着，返回时原样可见）；主菜单收起
         UIManager.GetInstance().HideWindow(WindowID.WindowID_UIMainMenu);
 
         string infantId = ConfigManager.GetInstance().obj.InfantId;
@@ -84,14 +83,13 @@ public class UIPreView : UIBaseWindow
         }
     }
 
-    // 举报：先收起 web 视图，举报窗体关闭时会重新显示本窗体和 web 视图
+    // 举报：先收起 web 视图，举报窗体关闭时会重新显示 web 视图
     private void ShowReport()
     {
         if (webView != null)
         {
             webView.Hide();
         }
-        UIManager.GetInstance().HideWindow(WindowID.WindowID_UIPreView);
         UIArtworkReport report = (UIArtworkReport)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIArtworkReport);
         report.artworkId = workId;
         report.artworkName = workName;

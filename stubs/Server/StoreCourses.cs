@@ -41,6 +41,7 @@ namespace Server
     public sealed partial class Course
     {
         public string Introduce { get; set; }
+        public string Advice { get; set; } // the parents' advice on the course's page
         public string CourseCode { get; set; } // the card's code and the AR files' name
         public string CourseGroup { get; set; }
         public int IsLib { get; set; }

@@ -37,6 +37,7 @@ namespace UnityEngine
         }
 
         readonly string requestUrl;
+        readonly int madeFrame = PlayerLoop.FrameCount;
         readonly Task<Result> task;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
 
@@ -198,9 +199,10 @@ namespace UnityEngine
             get { return requestUrl; }
         }
 
+        // As in Unity, a request is never done in the frame that made it.
         public bool isDone
         {
-            get { return task.IsCompleted; }
+            get { return task.IsCompleted && PlayerLoop.FrameCount > madeFrame; }
         }
 
         public float progress

@@ -114,7 +114,7 @@ namespace PriveRia.Tests
                 phone.Type("UIArtworkReport_Suggestion", "不适合小朋友");
                 phone.Click("UIArtworkReport_Submit");
                 Assert.Contains("Toast_Text: \"提交成功！\"", phone.Screen);
-                Assert.Contains("[UIPreView(Clone)]", phone.Screen);
+                Assert.Contains("UniWebView_Page: \"彩色的房子", phone.Screen);
                 System.Text.Json.JsonElement report = phone.Server.Store.Reports.Single();
                 Assert.Equal(5, report.GetProperty("ArtworkId").GetInt32());
                 Assert.Equal("政治敏感", report.GetProperty("Labels").GetString());

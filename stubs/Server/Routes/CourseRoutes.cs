@@ -92,6 +92,7 @@ namespace Server
                 c.Levels,
                 c.CourseType,
                 c.Introduce,
+                c.Advice,
                 Thumb = Oss(baseUrl, "AppCourseThumbs/portrait/", c),
                 TvThumb = Oss(baseUrl, "CourseTvThumbs/", c),
                 c.CourseCode,
@@ -117,7 +118,9 @@ namespace Server
                 return Reply.Fail(c == null ? "课程不存在" : "课程未解锁");
             }
             infant.LastCourseId = c.Id;
-            return Reply.Ok(new { Course = Card(store, c, infant.Id, call.BaseUrl) });
+            // The parents' explanation video, where the course's files hold one.
+            bool explain = store.Objects.ContainsKey("childmaker/CourseResourcesFile/" + c.Id + "/AR/video_explain.mp4");
+            return Reply.Ok(new { Course = Card(store, c, infant.Id, call.BaseUrl), IsHasVideoExplain = explain });
         }
 
         static Reply TaskComplete(Store store, Call call)
