@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PriveRia.Tests
 {
-    // What runs behind the windows: push notifications and analytics (J46, J48).
+    // What runs behind the windows: push notifications, the web page bridge and analytics (J46, J47, J48).
     [Collection("app")]
     public class BackgroundTests
     {
@@ -40,6 +40,39 @@ namespace PriveRia.Tests
                 phone.Click("UISetting_LogOut");
                 phone.Click("UIMessageBox_RightBtn");
                 Assert.Empty(phone.Server.Store.Devices);
+            }
+        }
+
+        static void Page(string url)
+        {
+            Assert.True(UniWebView.ReceivePageMessage(url), "no open page takes " + url);
+            PlayerLoop.RunUntilIdle();
+        }
+
+        [Fact]
+        public void J47_AWebPageDrivesTheApp()
+        {
+            using (Phone phone = new Phone())
+            {
+                phone.LogIn("13800000001", "123456");
+                string news = "{\"extras\":{\"openType\":2,\"openContent\":\"" + phone.Server.BaseUrl + "web/News/View/1\"}}";
+                Push(phone, news);
+                Page("childmakersview://setwindowtitle?title=活动报名");
+                Assert.Contains("topMainTitle: \"活动报名\"", phone.Screen);
+                // A recording made from the page is uploaded and its address handed back to the page.
+                Page("childmakersview://StartRecord?PanelIndex=1");
+                PlayerLoop.Run(2f);
+                Page("childmakersview://StopRecord?PanelIndex=1");
+                string uploaded = phone.Server.Store.Objects.Keys.Single(k => k.Contains("/Upload/"));
+                Assert.Contains(PlayerLoop.NativeCalls, c => c.StartsWith("js: ToJsPanelsound('1',") && c.Contains(uploaded));
+                Page("childmakersview://back");
+                Assert.Contains("[UIIndex(Clone)]", phone.Screen);
+                Assert.DoesNotContain("[UIShowWebView(Clone)]", phone.Screen);
+                // A redirect opens the window it names.
+                Push(phone, news);
+                Page("childmakersview://redirect?windowid=WindowID_UIPreView&h5workid=5");
+                PlayerLoop.Run(1f);
+                Assert.Contains("UniWebView_Page: \"彩色的房子", phone.Screen);
             }
         }
 
