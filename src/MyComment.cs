@@ -16,13 +16,15 @@ public class MyComment : MonoBehaviour
     private Text content;
     private Text date;
 
+    // 子物体名以类名开头（MyComment_Icon、OtherComment_Icon……）
     void Awake()
     {
-        icon = GameUtility.FindDeepChild<RawImage>(gameObject, "MyComment_Icon");
-        userName = GameUtility.FindDeepChild<Text>(gameObject, "MyComment_UserName");
-        contentTitle = GameUtility.FindDeepChild<Text>(gameObject, "MyComment_ContentTitle");
-        content = GameUtility.FindDeepChild<Text>(gameObject, "MyComment_Content");
-        date = GameUtility.FindDeepChild<Text>(gameObject, "MyComment_Date");
+        string prefix = GetType().Name;
+        icon = GameUtility.FindDeepChild<RawImage>(gameObject, prefix + "_Icon");
+        userName = GameUtility.FindDeepChild<Text>(gameObject, prefix + "_UserName");
+        contentTitle = GameUtility.FindDeepChild<Text>(gameObject, prefix + "_ContentTitle");
+        content = GameUtility.FindDeepChild<Text>(gameObject, prefix + "_Content");
+        date = GameUtility.FindDeepChild<Text>(gameObject, prefix + "_Date");
         UIEventListener.Get(gameObject).onClick = OnItemClick;
     }
 
@@ -33,7 +35,7 @@ public class MyComment : MonoBehaviour
     {
         this.contentType = contentType;
         this.contentID = contentID;
-        gameObject.name = "MyComment_" + id;
+        gameObject.name = GetType().Name + "_" + id;
 
         this.userName.text = Clean(userName);
         this.contentTitle.text = Clean(courseName);
@@ -43,7 +45,7 @@ public class MyComment : MonoBehaviour
     }
 
     // 接口里空值会是 "null"
-    private string Clean(string s)
+    protected static string Clean(string s)
     {
         return string.IsNullOrEmpty(s) || s == "null" ? string.Empty : s;
     }

@@ -9,11 +9,14 @@ using PriveRia;
 public class ShowPhotoSelected : MonoBehaviour
 {
     private RawImage image;
-    private string localPath;
+    // 全屏预览的类型（0 照片，1 视频）和文件
+    private int previewKind;
+    private string previewPath;
 
+    // 图片子物体名以类名开头（ShowPhotoSelected_Image、ShowShortVideoSelected_Image）
     void Awake()
     {
-        image = GameUtility.FindDeepChild<RawImage>(gameObject, "ShowPhotoSelected_Image");
+        image = GameUtility.FindDeepChild<RawImage>(gameObject, GetType().Name + "_Image");
         UIEventListener.Get(gameObject).onClick = OnClick;
     }
 
@@ -22,8 +25,15 @@ public class ShowPhotoSelected : MonoBehaviour
     /// </summary>
     public void SetImage(string path)
     {
-        localPath = path;
-        StartCoroutine(HTTPClient.GetInstance().LoadTexture("file:///" + path, (Texture2D tex) =>
+        Show(path, 0, path);
+    }
+
+    // 显示本地图片，点击时全屏预览 kind 类型的 path
+    protected void Show(string imagePath, int kind, string path)
+    {
+        previewKind = kind;
+        previewPath = path;
+        StartCoroutine(HTTPClient.GetInstance().LoadTexture("file:///" + imagePath, (Texture2D tex) =>
         {
             if (tex != null)
             {
@@ -35,6 +45,6 @@ public class ShowPhotoSelected : MonoBehaviour
     private void OnClick(GameObject go)
     {
         UIFullPreview preview = (UIFullPreview)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIFullPreview);
-        preview.StartPreview(0, localPath);
+        preview.StartPreview(previewKind, previewPath);
     }
 }

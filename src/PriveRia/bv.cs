@@ -1,17 +1,13 @@
+using PriveRia.BASE64.Encode;
+
 namespace PriveRia
 {
-    // 访问令牌的内容（同 Args_Token），以 LitJson 写成 {"AppKey":..,"UserToken":..,"TimeStamp":..} 后加密
-    public class bv<T1, T2, T3>
+    // 访问令牌的内容，同 Args_Token
+    public class bv<T1, T2, T3> : Args_Token<T1, T2, T3>
     {
-        public T1 AppKey { get; set; }
-        public T2 UserToken { get; set; }
-        public T3 TimeStamp { get; set; }
-
         public bv(T1 appKey, T2 userToken, T3 timeStamp)
+            : base(appKey, userToken, timeStamp)
         {
-            AppKey = appKey;
-            UserToken = userToken;
-            TimeStamp = timeStamp;
         }
     }
 }

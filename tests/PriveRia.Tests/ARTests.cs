@@ -12,26 +12,10 @@ namespace PriveRia.Tests
     [Collection("app")]
     public class ARTests
     {
-        // Child 1: level 2 of 巧思 and course 103 of level 1; child 4: levels 1 and 3 of 巧思.
-        static Phone LoggedIn(string number, string password)
-        {
-            Phone phone = new Phone();
-            phone.LogIn(number, password);
-            phone.Click("GuideMask");
-            phone.Click("UIReceiveCourseTips_CloseBtn");
-            return phone;
-        }
-
         static void Scan(string what)
         {
             Assert.True(EasyAR.CameraDeviceBaseBehaviour.Show(what), "the camera is off");
             PlayerLoop.RunUntilIdle();
-        }
-
-        // The works a list shows, top to bottom.
-        static int[] Works(Phone phone)
-        {
-            return Regex.Matches(phone.Screen, @"\[UIIndexWorkItem_(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
         }
 
         // A course's page, from the children's menu and the course map at the course's level.
@@ -60,7 +44,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J35_AnARLessonFromACoursePage()
         {
-            using (Phone phone = LoggedIn("13800000004", "222222"))
+            using (Phone phone = Phone.LoggedIn("13800000004", "222222", true))
             {
                 // The first time the files download behind the loading bar, then the camera looks for the card.
                 CoursePage(phone, 3, 401);
@@ -100,7 +84,7 @@ namespace PriveRia.Tests
                 Assert.Contains("[UIScreen(Clone)]", phone.Screen);
                 Assert.Contains(phone.Server.Store.CourseTasks, t => t.InfantId == 4 && t.CourseId == 401 && t.CompleteType == 2);
             }
-            using (Phone phone = LoggedIn("13800000004", "222222"))
+            using (Phone phone = Phone.LoggedIn("13800000004", "222222", true))
             {
                 // A course whose card picture is missing on the server.
                 phone.Server.Store.Objects.TryRemove("childmaker/CourseResourcesFile/101/client/QS0101.jpg", out _);
@@ -127,14 +111,14 @@ namespace PriveRia.Tests
                 phone.Click("UIDetailedCourse_InterActBtn");
                 PlayerLoop.Run(1f);
                 Assert.Contains("UIARShowList_MainText: \"彩虹桥作品展示\"", phone.Screen);
-                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1 }, Works(phone));
+                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1 }, phone.Works());
             }
         }
 
         [Fact]
         public void J36_ScanACourseCard()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Click("UIHome_ScanBtn");
                 Assert.Contains("[UIScan(Clone)]", phone.Screen);
@@ -164,7 +148,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J41_TheWorksOfACourseGroupAndOfTheKindergarten()
         {
-            using (Phone phone = LoggedIn("13800000004", "222222"))
+            using (Phone phone = Phone.LoggedIn("13800000004", "222222", true))
             {
                 // Four more works of the group 彩虹桥 belongs to, published meanwhile.
                 for (int id = 14; id < 18; id++)
@@ -175,9 +159,9 @@ namespace PriveRia.Tests
                 phone.Click("UIAR_Item_102");
                 phone.Click("UIARCreat_ShowGameBtn");
                 Assert.Contains("UIARShowList_MainText: \"彩虹桥作品展示\"", phone.Screen);
-                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1, 17, 16, 15 }, Works(phone));
+                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1, 17, 16, 15 }, phone.Works());
                 phone.Drag("UIARShowList_ScrollView", true);
-                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1, 17, 16, 15, 14 }, Works(phone));
+                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1, 17, 16, 15, 14 }, phone.Works());
                 phone.Drag("UIARShowList_ScrollView", true);
                 Assert.Contains("Toast_Text: \"已经没有更多啦\"", phone.Screen);
                 phone.Click("UIIndexWorkItem_10");
@@ -188,18 +172,18 @@ namespace PriveRia.Tests
                 phone.Click("ARCreateBackButton");
                 phone.Click("UIAr_BackBtn");
                 phone.Click("UISideLine_ShowList");
-                Assert.Equal(10, Works(phone).Length);
+                Assert.Equal(10, phone.Works().Length);
                 phone.Drag("UIArtWorkList_ScrollView", true);
-                Assert.Equal(17, Works(phone).Length);
+                Assert.Equal(17, phone.Works().Length);
                 phone.Click("UIArtWorkList_Filter_Btn_Level");
                 phone.Click("x_3");
-                Assert.Empty(Works(phone));
+                Assert.Empty(phone.Works());
                 Assert.Contains("No_Message_Text: \"还没有小朋友的作品哦\"", phone.Screen);
                 phone.Click("UIArtWorkList_Filter_Btn_Level");
                 phone.Click("x_2");
                 phone.Click("UIArtWorkList_Filter_Btn_Date");
                 phone.Click("x_2");
-                Assert.Equal(new[] { 11, 7, 3 }, Works(phone));
+                Assert.Equal(new[] { 11, 7, 3 }, phone.Works());
                 Assert.DoesNotContain("No_Message_Text", phone.Screen);
                 phone.Click("UIIndexWorkItem_7");
                 Assert.Contains("UniWebView_Page: \"踢足球", phone.Screen);
@@ -217,7 +201,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J42_TheARCourseList()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Click("UIMainMenu_ARBtn");
                 Assert.Contains("Toggle_1: toggle on", phone.Screen);

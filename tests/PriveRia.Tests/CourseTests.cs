@@ -12,16 +12,6 @@ namespace PriveRia.Tests
     [Collection("app")]
     public class CourseTests
     {
-        // Child 1: level 2 of 巧思 and level 1 of 神笔 unlocked, and of 巧思 level 1 only course 103.
-        static Phone LoggedIn()
-        {
-            Phone phone = new Phone();
-            phone.LogIn("13800000001", "123456");
-            phone.Click("GuideMask");
-            phone.Click("UIReceiveCourseTips_CloseBtn");
-            return phone;
-        }
-
         // The children's menu, from the profile page.
         static void ChildrensMenu(Phone phone)
         {
@@ -64,7 +54,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J33_TheCourseMapOfALevel()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 CourseMap(phone);
                 Assert.Contains("CourseGameItem_BtnRawImage: image Unfinish01-01.png", Part(phone, "CourseGameItem_101"));
@@ -95,7 +85,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J34_ACoursePageAndItsVideos()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 CourseMap(phone);
                 SwitchLevel(phone, 1, 2);
@@ -125,7 +115,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J37_TheDrawingCourseLevelsAndBooks()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 ChildrensMenu(phone);
                 phone.Click("Home_CreatedReadBtn");
@@ -152,7 +142,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J38_ARPictureBooks()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 ChildrensMenu(phone);
                 phone.Click("Home_CreatedReadBtn");
@@ -171,7 +161,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J39_H5StoryGames()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 ChildrensMenu(phone);
                 phone.Click("Home_CreatedReadBtn");
@@ -212,7 +202,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J25_BoughtCourses()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_QiaoSi");
@@ -237,7 +227,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J43_ALevelsIntroductionVideo()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Click("UIMainMenu_ARBtn");
                 Assert.Contains("Text: \"一级课程简介\"", phone.Screen);
@@ -260,7 +250,7 @@ namespace PriveRia.Tests
         [Fact]
         public void AnExchangeCodeUnlocksItsCourse()
         {
-            using (Phone phone = LoggedIn())
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Server.Store.ExchangeCodes.Add(new ExchangeCode { Code = "QS101-GIFT", CourseId = 101 });
                 CourseMap(phone);

@@ -11,35 +11,21 @@ namespace PriveRia.Tests
     [Collection("app")]
     public class HomeTests
     {
-        // The works the feed shows, top to bottom.
-        static int[] Works(Phone phone)
-        {
-            return Regex.Matches(phone.Screen, @"\[UIIndexWorkItem_(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-        }
-
-        static Phone LoggedIn(string number, string password)
-        {
-            Phone phone = new Phone();
-            phone.LogIn(number, password);
-            phone.Click("GuideMask");
-            return phone;
-        }
-
         [Fact]
         public void J12_BrowseTheFeedPageByPage()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
-                Assert.Equal(10, Works(phone).Length);
+                Assert.Equal(10, phone.Works().Length);
                 phone.Drag("MainScrollView", true);
-                Assert.Equal(13, Works(phone).Length);
+                Assert.Equal(13, phone.Works().Length);
                 phone.Drag("MainScrollView", true);
-                Assert.Equal(13, Works(phone).Distinct().Count());
+                Assert.Equal(13, phone.Works().Distinct().Count());
                 Assert.DoesNotContain("还没有小朋友的作品哦", phone.Screen);
             }
-            using (Phone phone = LoggedIn("13800000002", "abcdef"))
+            using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
             {
-                Assert.Empty(Works(phone));
+                Assert.Empty(phone.Works());
                 Assert.Contains("MainArtWork_Empty_Text: \"还没有小朋友的作品哦\"", phone.Screen);
             }
         }
@@ -47,18 +33,18 @@ namespace PriveRia.Tests
         [Fact]
         public void J13_FilterTheFeedByThemeAndSort()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 Work[] all = phone.Server.Store.Works.ToArray();
                 phone.Click("MainArtWorkList_Filter_Btn_2");
                 phone.Click("UIIndexFilterItem_3");
-                Assert.Equal(all.Where(w => w.Themes.Contains(3)).Select(w => w.Id).OrderBy(id => id), Works(phone).OrderBy(id => id));
+                Assert.Equal(all.Where(w => w.Themes.Contains(3)).Select(w => w.Id).OrderBy(id => id), phone.Works().OrderBy(id => id));
                 phone.Click("MainArtWorkList_Filter_Btn_1");
                 phone.Click("SortItem_2");
-                Assert.Equal(all.Where(w => w.Themes.Contains(3)).OrderByDescending(w => w.AddDateTime).Select(w => w.Id), Works(phone));
+                Assert.Equal(all.Where(w => w.Themes.Contains(3)).OrderByDescending(w => w.AddDateTime).Select(w => w.Id), phone.Works());
                 phone.Click("MainArtWorkList_Filter_Btn_2");
                 phone.Click("ThemeItem_0");
-                Assert.Equal(all.OrderByDescending(w => w.AddDateTime).Take(10).Select(w => w.Id), Works(phone));
+                Assert.Equal(all.OrderByDescending(w => w.AddDateTime).Take(10).Select(w => w.Id), phone.Works());
             }
         }
 
@@ -71,7 +57,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J14_TheBannersAdvanceAndOpenTheirPages()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 string shown = Banner(phone);
                 PlayerLoop.Run(3.5f);
@@ -96,7 +82,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J18_OpenAWorkAndReportIt()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIReceiveCourseTips_CloseBtn");
                 phone.Click("UIIndexWorkItem_5");
@@ -125,7 +111,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J26_ClaimTheFreeCourse()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 Assert.Contains("[UIReceiveCourseTips(Clone)]", phone.Screen);
                 phone.Click("UIReceiveCourseTips_ReceiveBtn");
@@ -138,7 +124,7 @@ namespace PriveRia.Tests
                 Assert.True(phone.Server.Store.Infant(1).ReceivedFreeCourse);
                 Assert.Contains(phone.Server.Store.Unlocks, u => u.InfantId == 1 && u.Level == 1);
             }
-            using (Phone phone = LoggedIn("13800000004", "222222"))
+            using (Phone phone = Phone.LoggedIn("13800000004", "222222"))
             {
                 phone.Click("UIReceiveCourseTips_ReceiveBtn");
                 // Claimed meanwhile on another phone: the server refuses the second claim.

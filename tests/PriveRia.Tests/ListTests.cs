@@ -16,18 +16,10 @@ namespace PriveRia.Tests
             return Regex.Matches(phone.Screen, @"\[(" + prefix + @"[^\]]*)\]").Select(m => m.Groups[1].Value).ToArray();
         }
 
-        static Phone LoggedIn(string number, string password)
-        {
-            Phone phone = new Phone();
-            phone.LogIn(number, password);
-            phone.Click("GuideMask");
-            return phone;
-        }
-
         [Fact]
         public void J15_SearchByKeyword()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIHome_SearchBtn");
                 phone.Type("SearchInput", "");
@@ -69,7 +61,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J16_HelpArticlesOpenInTheNewsWindow()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_Help");
@@ -94,7 +86,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J20_MyCollections()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyCollection");
@@ -124,7 +116,7 @@ namespace PriveRia.Tests
                 Assert.Contains("Toast_Text: \"删除失败\"", phone.Screen);
                 Assert.Contains("Collection_CourseTitel: \"暑期巧思课程上新\"", phone.Screen);
             }
-            using (Phone phone = LoggedIn("13800000002", "abcdef"))
+            using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyCollection");
@@ -136,7 +128,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J21_MyWorks()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyShowList");
@@ -161,7 +153,7 @@ namespace PriveRia.Tests
                 Assert.Equal(6, Items(phone, "UIMyArtWorkItem").Length);
                 Assert.DoesNotContain("prizeShowTitle", phone.Screen);
             }
-            using (Phone phone = LoggedIn("13800000002", "abcdef"))
+            using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyShowList");
@@ -173,7 +165,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J22_MyComments()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIHome_ARBtn");
                 Assert.NotNull(GameObject.Find("commentTipsImage"));
@@ -189,7 +181,7 @@ namespace PriveRia.Tests
                 Assert.Null(GameObject.Find("commentTipsImage"));
                 Assert.DoesNotContain(phone.Server.Store.Comments, c => c.ToInfantId == 1 && !c.Read);
             }
-            using (Phone phone = LoggedIn("13800000002", "abcdef"))
+            using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
             {
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyComment");
@@ -212,7 +204,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J44_TheIdeaLibrary()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 OpenIdeaLibrary(phone);
                 Assert.Equal(new[] { "LibItem_7", "LibItem_9" }, Items(phone, "LibItem_"));

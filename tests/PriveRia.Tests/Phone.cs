@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -63,6 +65,25 @@ namespace PriveRia.Tests
             Type("UILogin_InputMF", number);
             Type("UILogin_InputSec", password);
             Click("UILogin_OKBtn");
+        }
+
+        // A phone logged in at Home, the first-use guide closed (and the free course's tip, if asked).
+        public static Phone LoggedIn(string number, string password, bool closeCourseTip = false)
+        {
+            Phone phone = new Phone();
+            phone.LogIn(number, password);
+            phone.Click("GuideMask");
+            if (closeCourseTip)
+            {
+                phone.Click("UIReceiveCourseTips_CloseBtn");
+            }
+            return phone;
+        }
+
+        // The works a list shows, top to bottom.
+        public int[] Works()
+        {
+            return Regex.Matches(Screen, @"\[UIIndexWorkItem_(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
         }
 
         public void Dispose()

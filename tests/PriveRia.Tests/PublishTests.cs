@@ -13,14 +13,6 @@ namespace PriveRia.Tests
     [Collection("app")]
     public class PublishTests
     {
-        static Phone LoggedIn(string number, string password)
-        {
-            Phone phone = new Phone();
-            phone.LogIn(number, password);
-            phone.Click("GuideMask");
-            return phone;
-        }
-
         // Home, the side bar, my works, publish.
         static void OpenPublish(Phone phone)
         {
@@ -56,22 +48,17 @@ namespace PriveRia.Tests
             phone.Click("UICoursePicker_FinishBtn");
         }
 
-        static int[] Feed(Phone phone)
-        {
-            return Regex.Matches(phone.Screen, @"\[UIIndexWorkItem_(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-        }
-
         [Fact]
         public void J27_PublishAWork()
         {
-            using (Phone phone = LoggedIn("13800000002", "abcdef"))
+            using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
             {
                 OpenPublish(phone);
                 Assert.Contains("UIMessageBox_Text: \"领取课程后再来发布创客秀哦\"", phone.Screen);
                 phone.Click("UIMessageBox_OKBtn");
                 Assert.DoesNotContain("[UIPublicShow(Clone)]", phone.Screen);
             }
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 OpenPublish(phone);
                 Refused(phone, "请输入创意名称！");
@@ -122,7 +109,7 @@ namespace PriveRia.Tests
 
                 // First in the feed after the featured work, first in my works.
                 phone.Click("UIPreView_BackBtn");
-                Assert.Equal(new[] { 5, work.Id }, Feed(phone).Take(2));
+                Assert.Equal(new[] { 5, work.Id }, phone.Works().Take(2));
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyShowList");
                 Assert.Equal("纸盒机器人", Regex.Match(phone.Screen, "MyArtWork_Name: \"(.*?)\"").Groups[1].Value);
@@ -142,7 +129,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J28_ChooseTheThemeAndTheCourse()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 OpenPublish(phone);
                 phone.Click("UIPublicShow_SelThemeBtn");
@@ -171,7 +158,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J29_RecordAVoiceNote()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 OpenPublish(phone);
                 phone.Click("UIPublicShow_RecoardBtn");
@@ -202,7 +189,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J30_PreviewAPhotoAndAVideoFullScreen()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 OpenPublish(phone);
                 Assert.True(PlayerLoop.Send("Plugins", "messgae", Media(phone, "DCIM/a.jpg", "childmaker/Images/Works/3.png")));
@@ -225,7 +212,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J31_TheOlderUploadFlow()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIReceiveCourseTips_CloseBtn");
                 // Course 201's AR lesson once, from its page: its AR files come to the phone.
@@ -304,7 +291,7 @@ namespace PriveRia.Tests
         [Fact]
         public void J32_ShareAWebPage()
         {
-            using (Phone phone = LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 phone.Click("UIReceiveCourseTips_CloseBtn");
                 if (Regex.Match(phone.Screen, "title_Course: \"(.*?)\"").Groups[1].Value != "创客活动")

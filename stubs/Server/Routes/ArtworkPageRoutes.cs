@@ -21,8 +21,7 @@ namespace Server
                 string pictures = string.Concat(string.Join("|", q["VideoURL"], q["ImgURL"], q["TvThumb"])
                     .Split('|', StringSplitOptions.RemoveEmptyEntries).Select(u => "<img src=\"" + WebUtility.HtmlEncode(u) + "\">"));
                 string audio = string.IsNullOrEmpty(q["AudioURL"]) ? "" : "<audio src=\"" + e("AudioURL") + "\"></audio>";
-                return Results.Content("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + e("Title") + "</title></head><body class=\"" + e("bg")
-                    + "\"><h1>" + e("Title") + "</h1><p>" + e("Describ") + "</p><p>" + e("Introduce") + "</p>" + pictures + audio + "</body></html>", "text/html; charset=utf-8");
+                return WebRoutes.Page(q["Title"], "<div class=\"" + e("bg") + "\"><p>" + e("Describ") + "</p><p>" + e("Introduce") + "</p>" + pictures + audio + "</div>");
             });
         }
     }

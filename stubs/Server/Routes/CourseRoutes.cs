@@ -186,8 +186,7 @@ namespace Server
             {
                 return Results.Unauthorized();
             }
-            string title = WebUtility.HtmlEncode(c.Title + " - " + infant.Name);
-            return Results.Content("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + title + "</title></head><body><h1>" + title + "</h1></body></html>", "text/html; charset=utf-8");
+            return WebRoutes.Page(c.Title + " - " + infant.Name, "");
         }
 
         // As the app's AesEncryptHelper: AES-256-CBC, key = SHA-256 of the key string, zero IV, PKCS7, Base64.

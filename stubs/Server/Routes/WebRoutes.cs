@@ -38,7 +38,8 @@ namespace Server
             app.MapGet("/Privacy", () => Page("用户注册及使用APP隐私协议", "<p>我们重视儿童的隐私，只为提供服务收集必要的信息。</p>"));
         }
 
-        static IResult Page(string title, string body)
+        // A page with its title (as text) and body (as HTML).
+        internal static IResult Page(string title, string body)
         {
             string t = WebUtility.HtmlEncode(title);
             return Results.Content("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + t + "</title></head><body><h1>" + t + "</h1>" + body + "</body></html>", "text/html; charset=utf-8");
