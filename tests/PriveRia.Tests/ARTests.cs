@@ -111,7 +111,7 @@ namespace PriveRia.Tests
                 phone.Click("UIDetailedCourse_InterActBtn");
                 PlayerLoop.Run(1f);
                 Assert.Contains("UIARShowList_MainText: \"彩虹桥作品展示\"", phone.Screen);
-                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1 }, phone.Works());
+                Assert.Equal(new[] { 10, 9, 6, 5, 2, 13, 1 }, phone.Works());
             }
         }
 
@@ -159,9 +159,9 @@ namespace PriveRia.Tests
                 phone.Click("UIAR_Item_102");
                 phone.Click("UIARCreat_ShowGameBtn");
                 Assert.Contains("UIARShowList_MainText: \"彩虹桥作品展示\"", phone.Screen);
-                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1, 17, 16, 15 }, phone.Works());
+                Assert.Equal(new[] { 10, 9, 6, 5, 2, 13, 1, 17, 16, 15 }, phone.Works());
                 phone.Drag("UIARShowList_ScrollView", true);
-                Assert.Equal(new[] { 5, 10, 9, 6, 2, 13, 1, 17, 16, 15, 14 }, phone.Works());
+                Assert.Equal(new[] { 10, 9, 6, 5, 2, 13, 1, 17, 16, 15, 14 }, phone.Works());
                 phone.Drag("UIARShowList_ScrollView", true);
                 Assert.Contains("Toast_Text: \"已经没有更多啦\"", phone.Screen);
                 phone.Click("UIIndexWorkItem_10");

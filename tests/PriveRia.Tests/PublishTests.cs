@@ -107,9 +107,9 @@ namespace PriveRia.Tests
                 Assert.Equal(work.ImgURL[0], work.Thumb);
                 Assert.Equal(File.ReadAllBytes(video), phone.Server.Store.Objects[work.VideoURL.Substring(phone.Server.BaseUrl.Length + 4)]);
 
-                // First in the feed after the featured work, first in my works.
+                // First in the feed and in my works.
                 phone.Click("UIPreView_BackBtn");
-                Assert.Equal(new[] { 5, work.Id }, phone.Works().Take(2));
+                Assert.Equal(work.Id, phone.Works().First());
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyShowList");
                 Assert.Equal("纸盒机器人", Regex.Match(phone.Screen, "MyArtWork_Name: \"(.*?)\"").Groups[1].Value);

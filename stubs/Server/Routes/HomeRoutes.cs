@@ -51,10 +51,8 @@ namespace Server
                 {
                     works = works.Where(w => groups.Contains(course(w)?.CourseGroup));
                 }
-                // 1: the most active first; 2: the newest first; else featured, then newest.
-                works = sort == 1 ? works.OrderByDescending(w => w.ReadCount + w.LikeCount)
-                    : sort == 2 ? works.OrderByDescending(w => w.AddDateTime)
-                    : works.OrderByDescending(w => w.IsFeatured).ThenByDescending(w => w.AddDateTime);
+                // 1: the most active first; else the newest first (a featured work only wears its badge).
+                works = sort == 1 ? works.OrderByDescending(w => w.ReadCount + w.LikeCount) : works.OrderByDescending(w => w.AddDateTime);
                 List<Work> all = works.ToList();
                 return Reply.Ok(new
                 {
