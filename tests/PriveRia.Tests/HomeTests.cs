@@ -82,9 +82,8 @@ namespace PriveRia.Tests
         [Fact]
         public void J18_OpenAWorkAndReportIt()
         {
-            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                phone.Click("UIReceiveCourseTips_CloseBtn");
                 phone.Click("UIIndexWorkItem_5");
                 Assert.Contains("UniWebView_Page: \"彩色的房子", phone.Screen);
                 phone.Click("UIPreView_ReportBtn");

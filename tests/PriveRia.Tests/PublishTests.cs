@@ -212,9 +212,8 @@ namespace PriveRia.Tests
         [Fact]
         public void J31_TheOlderUploadFlow()
         {
-            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                phone.Click("UIReceiveCourseTips_CloseBtn");
                 // Course 201's AR lesson once, from its page: its AR files come to the phone.
                 phone.Click("UIHome_ARBtn");
                 phone.Click("Button_Back");
@@ -291,9 +290,8 @@ namespace PriveRia.Tests
         [Fact]
         public void J32_ShareAWebPage()
         {
-            using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                phone.Click("UIReceiveCourseTips_CloseBtn");
                 if (Regex.Match(phone.Screen, "title_Course: \"(.*?)\"").Groups[1].Value != "创客活动")
                 {
                     PlayerLoop.Run(3.5f);
