@@ -21,12 +21,7 @@ namespace PriveRia.Tests
         // A course's page, from the children's menu and the course map at the course's level.
         static void CoursePage(Phone phone, int level, int courseId)
         {
-            phone.Click("UIHome_ARBtn");
-            phone.Click("Button_Back");
-            PlayerLoop.Run(1f);
-            phone.Click("Home_QsiBtn");
-            PlayerLoop.Run(1f);
-            phone.Click("GuideMask_CloseBtn");
+            phone.OpenCourseMap();
             if (level != 1)
             {
                 Assert.True(PlayerLoop.Toggle("Toggle_1"));

@@ -12,22 +12,6 @@ namespace PriveRia.Tests
     [Collection("app")]
     public class CourseTests
     {
-        // The children's menu, from the profile page.
-        static void ChildrensMenu(Phone phone)
-        {
-            phone.Click("UIHome_ARBtn");
-            phone.Click("Button_Back");
-            PlayerLoop.Run(1f);
-        }
-
-        static void CourseMap(Phone phone)
-        {
-            ChildrensMenu(phone);
-            phone.Click("Home_QsiBtn");
-            PlayerLoop.Run(1f);
-            phone.Click("GuideMask_CloseBtn");
-        }
-
         // The map's level toggles: one off, another on, then the map reloads.
         static void SwitchLevel(Phone phone, int from, int to)
         {
@@ -56,7 +40,7 @@ namespace PriveRia.Tests
         {
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                CourseMap(phone);
+                phone.OpenCourseMap();
                 Assert.Contains("CourseGameItem_BtnRawImage: image Unfinish01-01.png", Part(phone, "CourseGameItem_101"));
                 Assert.Contains("CourseGameItem_BtnRawImage: image Unfinish01-02.png", Part(phone, "CourseGameItem_102"));
                 Assert.Contains("CourseGameItem_BtnRawImage: image Finish01-03.png", Part(phone, "CourseGameItem_103"));
@@ -87,7 +71,7 @@ namespace PriveRia.Tests
         {
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                CourseMap(phone);
+                phone.OpenCourseMap();
                 SwitchLevel(phone, 1, 2);
                 phone.Click("CourseGameItem_201");
                 PlayerLoop.Run(1f);
@@ -117,7 +101,7 @@ namespace PriveRia.Tests
         {
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                ChildrensMenu(phone);
+                phone.OpenChildrensMenu();
                 phone.Click("Home_CreatedReadBtn");
                 phone.Click("Level_2");
                 Assert.Contains("UIChildrenDraw_UnlockPanel_Title: \"【神笔童画2级】\"", phone.Screen);
@@ -144,7 +128,7 @@ namespace PriveRia.Tests
         {
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                ChildrensMenu(phone);
+                phone.OpenChildrensMenu();
                 phone.Click("Home_CreatedReadBtn");
                 phone.Click("LinkAR");
                 Assert.Contains("storyName: \"神笔画太阳\"", phone.Screen);
@@ -163,7 +147,7 @@ namespace PriveRia.Tests
         {
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                ChildrensMenu(phone);
+                phone.OpenChildrensMenu();
                 phone.Click("Home_CreatedReadBtn");
                 phone.Click("LinkGame");
                 Assert.Contains("gameName: \"小雨点\"", phone.Screen);
@@ -253,7 +237,7 @@ namespace PriveRia.Tests
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Server.Store.ExchangeCodes.Add(new ExchangeCode { Code = "QS101-GIFT", CourseId = 101 });
-                CourseMap(phone);
+                phone.OpenCourseMap();
                 phone.Click("CourseGameItem_101");
                 phone.Type("UIGameMap_InputField", "QS101-GIFT");
                 phone.Click("UIGameMap_UnlockBtn");

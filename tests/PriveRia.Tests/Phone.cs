@@ -80,6 +80,23 @@ namespace PriveRia.Tests
             return phone;
         }
 
+        // The children's menu, from Home through the profile page.
+        public void OpenChildrensMenu()
+        {
+            Click("UIHome_ARBtn");
+            Click("Button_Back");
+            PlayerLoop.Run(1f);
+        }
+
+        // The course map of the children's menu, its first-use guide closed.
+        public void OpenCourseMap()
+        {
+            OpenChildrensMenu();
+            Click("Home_QsiBtn");
+            PlayerLoop.Run(1f);
+            Click("GuideMask_CloseBtn");
+        }
+
         // The works a list shows, top to bottom.
         public int[] Works()
         {

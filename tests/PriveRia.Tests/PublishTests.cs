@@ -215,12 +215,7 @@ namespace PriveRia.Tests
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 // Course 201's AR lesson once, from its page: its AR files come to the phone.
-                phone.Click("UIHome_ARBtn");
-                phone.Click("Button_Back");
-                PlayerLoop.Run(1f);
-                phone.Click("Home_QsiBtn");
-                PlayerLoop.Run(1f);
-                phone.Click("GuideMask_CloseBtn");
+                phone.OpenCourseMap();
                 Assert.True(PlayerLoop.Toggle("Toggle_1") && PlayerLoop.Toggle("Toggle_2"));
                 PlayerLoop.Run(1f);
                 phone.Click("CourseGameItem_201");
