@@ -38,7 +38,6 @@ public class UIDetailedCourse : UICourseShowARBase
         ClassRoomManager.GetInstance().CurrentScreenOrientation = ScreenOrientation.LandscapeLeft;
 
         courseId = ClassRoomManager.GetInstance().CurrCourseId;
-        AliyunOssConfig.SetConfig(this);
         Course_BtnPanel = GameUtility.FindDeepChild(this.gameObject, "UIDetailedCourse_BtnPanel").gameObject;
         Course_ARText = GameUtility.FindDeepChild<Text>(this.gameObject, "UIDetailedCourse_ARText");
         Course_SubTitleDes = GameUtility.FindDeepChild<Text>(this.gameObject, "UIDetailedCourse_SubTitleDes");

@@ -28,8 +28,6 @@ public class UIMainMenu : UIBaseWindow
         barY = bar.anchoredPosition.y;
         foreach (string tabName in TabNames)
         {
-            // 页签在菜单栏下
-            GameUtility.FindDeepChild(bar.gameObject, tabName);
             BtnOnClick(tabName, OnTabClick);
         }
         // UIIndex 按名字 "GuideMask" 判断引导是否正在显示

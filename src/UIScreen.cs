@@ -498,7 +498,7 @@ public class UIScreen : UIBaseWindow {
 
     private void Update() {  
         if (isStart == false && isDone == false) StartCoroutine(loadForBundle(ClassRoomManager.GetInstance().CurrCourse.ARName));
-        if (ClassRoomManager.GetInstance().canInitPlane && ClassRoomManager.GetInstance().isGetJson && planePosition && AR_Target) { // 视频平面挂在识别图下：等资源包加载出识别图
+        if (ClassRoomManager.GetInstance().canInitPlane && ClassRoomManager.GetInstance().isGetJson && planePosition) {
             print("实例化Plane--------\n                          -----------");
             if (playMovie == null) {
                 playMovie = Instantiate(PlayMoviePrefab, Vector3.zero, Quaternion.identity).GetComponent<PlayMovie>();

@@ -17,8 +17,8 @@ public class UIVersionUpgrade : UIBaseWindow
     {
         title = GameUtility.FindDeepChild<Text>(gameObject, "UIVersionUpgrade_Title");
         message = GameUtility.FindDeepChild<Text>(gameObject, "UIVersionUpgrade_Msg");
-        upgradeText = GameUtility.FindDeepChild<Text>(BtnOnClick("UIVersionUpgrade_OKBtn", go => onUpgrade?.Invoke()), "UIVersionUpgrade_OKBtn_Text");
-        cancelBtn = BtnOnClick("UIVersionUpgrade_CancelBtn", go => onCancel?.Invoke());
+        upgradeText = GameUtility.FindDeepChild<Text>(BtnOnClick("UIVersionUpgrade_OKBtn", go => onUpgrade()), "UIVersionUpgrade_OKBtn_Text");
+        cancelBtn = BtnOnClick("UIVersionUpgrade_CancelBtn", go => onCancel());
     }
 
     // showCancel 为 false 时是强制更新

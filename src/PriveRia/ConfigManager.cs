@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using AliyunOss;
 using SimpleJSON;
 using UnityEngine;
 
@@ -101,6 +102,8 @@ namespace PriveRia
         public void Load(MonoBehaviour owner, Action onLoaded)
         {
             Read();
+            // 对象存储的设置（课程页的视频要用）也在启动时取
+            AliyunOssConfig.SetConfig(owner);
             onLoaded();
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,6 +33,9 @@ namespace PriveRia
         }
 
         #region 按钮
+        // 已绑定的按钮和它的回调
+        private readonly Dictionary<GameObject, BtnHandler> btnHandlers = new Dictionary<GameObject, BtnHandler>();
+
         // 找到窗体下名为 childName 的按钮，点击时回调 onClick
         public GameObject BtnOnClick(string childName, BtnHandler onClick)
         {
@@ -42,7 +46,12 @@ namespace PriveRia
                 return null;
             }
             GameObject go = child.gameObject;
-            child.GetComponent<Button>().onClick.AddListener(() => onClick(go));
+            // 再次绑定同一按钮时替换原来的回调
+            if (!btnHandlers.ContainsKey(go))
+            {
+                child.GetComponent<Button>().onClick.AddListener(() => btnHandlers[go](go));
+            }
+            btnHandlers[go] = onClick;
             return go;
         }
 

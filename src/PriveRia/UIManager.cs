@@ -26,7 +26,11 @@ namespace PriveRia
             if (instance == null)
             {
                 GameObject go = GameObject.Find("UIManager");
-                instance = go.GetComponent<UIManager>() ?? go.AddComponent<UIManager>();
+                instance = go.GetComponent<UIManager>();
+                if (instance == null)
+                {
+                    instance = go.AddComponent<UIManager>();
+                }
             }
             return instance;
         }

@@ -28,7 +28,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        // The phone's data folder: the setting PRIVERIA_DATA, else a folder in the user's local data.
+        // The app's data folder on the phone's storage, as on Android: <storage>/Android/data/<package>/files,
+        // the storage being the setting PRIVERIA_DATA, else a folder in the user's local data.
         public static string persistentDataPath { get; private set; }
 
         public static RuntimePlatform platform
@@ -77,8 +78,11 @@ namespace UnityEngine
             {
                 path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PriveRia");
             }
-            persistentDataPath = Path.GetFullPath(path);
+            string storage = Path.GetFullPath(path);
+            persistentDataPath = Path.Combine(storage, "Android", "data", "com.priveria.app", "files");
             Directory.CreateDirectory(persistentDataPath);
+            // the phone's camera folder
+            Directory.CreateDirectory(Path.Combine(storage, "DCIM", "Camera"));
         }
     }
 

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public float volume { get; set; } = 1f;
-
         float Length
         {
             get { return clip == null ? 0f : clip.length; }

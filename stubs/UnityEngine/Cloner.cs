@@ -64,6 +64,7 @@ namespace UnityEngine
             GameObject copy = new GameObject(original.name, false);
             copy.activeFlag = original.activeFlag;
             copy.blank = original.blank;
+            copy.emptyFields = original.emptyFields;
             copy.tag = original.tag;
             copy.layer = original.layer;
             map[original] = copy;

@@ -24,10 +24,10 @@ namespace UnityEngine
             objectName = value ?? string.Empty;
         }
 
-        // A destroyed object compares equal to null, as in Unity.
+        // A destroyed object, or a component made with new and never attached, compares equal to null, as in Unity.
         static bool IsNull(Object o)
         {
-            return ReferenceEquals(o, null) || o.destroyed;
+            return ReferenceEquals(o, null) || o.destroyed || o is Component c && ReferenceEquals(c.go, null);
         }
 
         public static implicit operator bool(Object o)
@@ -52,7 +52,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return other is Object o ? this == o : other == null && destroyed;
+            return other is Object o ? this == o : other == null && IsNull(this);
         }
 
         public override int GetHashCode()

@@ -35,9 +35,8 @@ namespace UnityEngine
 
         public static float Time { get; private set; }
 
-        // What the app logged, its errors (logged errors and exceptions) and its calls to the phone's native side.
+        // What the app logged and its calls to the phone's native side.
         public static readonly List<string> Log = new List<string>();
-        public static readonly List<string> Errors = new List<string>();
         public static readonly List<string> NativeCalls = new List<string>();
 
         // Where log lines go as well (the player prints errors); null keeps them in Log only.
@@ -59,7 +58,6 @@ namespace UnityEngine
             keysDown.Clear();
             keysPending.Clear();
             Log.Clear();
-            Errors.Clear();
             NativeCalls.Clear();
             FrameCount = 0;
             Time = 0f;
@@ -616,10 +614,6 @@ namespace UnityEngine
                 Log.RemoveRange(0, 1000);
             }
             Log.Add(line);
-            if (error)
-            {
-                Errors.Add(line);
-            }
             LogSink?.Invoke(line, error);
         }
         #endregion

@@ -107,7 +107,7 @@ namespace UnityEngine
 
         // A prefab file, where a job needs one, holds the part of the view the scripts do not make themselves:
         // one object a line, children two spaces deeper than their parent, the first line being the root;
-        // after the name: "tag=X", "inactive", "Toggle=on", a component's class name (an engine UI class or
+        // after the name: "tag=X", "inactive", "empty=FIELD" (a script's field the scene leaves empty), "Toggle=on", a component's class name (an engine UI class or
         // a script, e.g. "Button", "InputField", "UIChildrenDraw_LevelItem"), and last "Text=..." (rest of line).
         static void ReadPrefab(GameObject prefab, string[] lines)
         {
@@ -143,6 +143,10 @@ namespace UnityEngine
                     if (word.StartsWith("tag="))
                     {
                         go.tag = word.Substring(4);
+                    }
+                    else if (word.StartsWith("empty="))
+                    {
+                        go.emptyFields.Add(word.Substring(6));
                     }
                     else if (word == "inactive")
                     {
@@ -205,12 +209,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return values.ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Save();
         }
 
         // Kept as one key and one escaped value a line in the data folder.

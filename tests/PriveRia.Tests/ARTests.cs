@@ -51,7 +51,7 @@ namespace PriveRia.Tests
                 Assert.DoesNotContain("UIScreen_Skill", phone.Screen);
                 foreach (string file in new[] { "QS0301.jpg", "QS0301.assetbundle", "QS0301.mp4" })
                 {
-                    Assert.True(File.Exists(Path.Combine(phone.DataDir, "AR", file)), file);
+                    Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "AR", file)), file);
                 }
                 // The card seen: the model shows with its skill and replay; a level-3 model fixes its colours.
                 Scan("QS0301");
@@ -69,6 +69,9 @@ namespace PriveRia.Tests
                 Assert.Contains("UIScreen_AutoCapture: \"涂色导入完成，可以移开使用！\"", phone.Screen);
                 Assert.DoesNotContain("UIScreen_Lock", phone.Screen);
                 phone.Click("UIScreen_UnLock");
+                // The screenshot goes to the phone's camera folder.
+                phone.Click("ScreenButton");
+                Assert.Single(Directory.GetFiles(Path.Combine(phone.DataDir, "DCIM", "Camera"), "IMG_*.png"));
                 phone.Click("ScreenBack");
                 PlayerLoop.Run(1f);
                 Assert.Contains("UIDetailedCourse_Title: \"机器人朋友\"", phone.Screen);

@@ -214,9 +214,14 @@ namespace PriveRia.Tests
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
                 phone.Click("UIMainMenu_ARBtn");
+                // Another level and back: the list loads again, and the introduction opens one player.
+                SwitchLevel(phone, 1, 2);
+                Assert.Contains("Text: \"二级课程简介\"", phone.Screen);
+                SwitchLevel(phone, 2, 1);
                 Assert.Contains("Text: \"一级课程简介\"", phone.Screen);
                 phone.Click("UIAR_ViewLevelDescBtn");
                 PlayerLoop.Run(1f);
+                Assert.Single(phone.Screen.Split('\n'), l => l.Trim() == "[ChildVideoPalyer(Clone)]");
                 // Full screen, the level's video three seconds long.
                 Assert.Contains("_TopBG_Text: \"一级课程简介\"", Part(phone, "ChildVideoPalyer(Clone)"));
                 Assert.Contains(" / 00:03\"", phone.Screen);

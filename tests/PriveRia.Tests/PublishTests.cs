@@ -24,7 +24,7 @@ namespace PriveRia.Tests
         // A file the phone holds (a photo, a video, a screenshot), in its data folder, with the bytes of a seeded object.
         static string Media(Phone phone, string name, string seeded)
         {
-            string path = Path.Combine(phone.DataDir, name);
+            string path = Path.Combine(Application.persistentDataPath, name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, phone.Server.Store.Objects[seeded]);
             return path;
@@ -298,9 +298,9 @@ namespace PriveRia.Tests
                 PlayerLoop.RunUntilIdle();
                 phone.Click("UIShowWebView_ShareBtn");
                 string url = phone.Server.BaseUrl + "web/News/View/1";
-                Assert.Contains("ShareSDK.ShowPlatformList(1: comment=儿童创客, imagePath=" + Path.Combine(phone.DataDir, "share.png")
+                Assert.Contains("ShareSDK.ShowPlatformList(1: comment=儿童创客, imagePath=" + Path.Combine(Application.persistentDataPath, "share.png")
                     + ", shareType=4, site=儿童创客, siteUrl=" + url + ", text=快来报名吧, title=儿童创客节, titleUrl=" + url + ", url=" + url + ")", PlayerLoop.NativeCalls);
-                Assert.True(File.Exists(Path.Combine(phone.DataDir, "share.png")));
+                Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "share.png")));
                 // Shared to WeChat; then, asked by the page, cancelled.
                 Assert.True(PlayerLoop.Send("UIShowWebView(Clone)", "_Callback", "{\"reqID\":1,\"status\":1,\"platform\":22,\"res\":{\"title\":\"儿童创客节\"}}"));
                 Assert.Contains("share successfully - share result :", PlayerLoop.Log);

@@ -80,12 +80,9 @@ namespace Aliyun.OSS
             {
                 request.Content = new ByteArrayContent(data);
                 request.Content.Headers.ContentType = new MediaTypeHeaderValue(ContentType(key));
-                using (HttpResponseMessage response = Send(request, false))
+                using (Send(request, false))
                 {
-                    PutObjectResult result = new PutObjectResult();
-                    string etag = Header(response, "ETag");
-                    result.ETag = etag != null ? etag.Trim('"') : null;
-                    return result;
+                    return new PutObjectResult();
                 }
             }
         }

@@ -3,9 +3,6 @@ namespace Aliyun.OSS
 {
     public class PutObjectResult
     {
-        // the object's ETag as the storage answered it, without quotes (null if it sent none)
-        public string ETag { get; internal set; }
-
         internal PutObjectResult()
         {
         }

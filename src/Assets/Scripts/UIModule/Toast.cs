@@ -41,7 +41,6 @@ namespace Assets.Scripts.UIModule
             {
                 _instance = new Toast(message, callback);
             }
-            _instance.data = message; _instance.callback = callback;
             return _instance;
         }
 
