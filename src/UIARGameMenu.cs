@@ -93,7 +93,7 @@ public class UIARGameMenu : PriveRia.UIBaseWindow
             }
 
 
-            bg.categoryLevel = index + 1;
+            bg.categoryLevel = purchaseData[index]["Level"].AsInt;
             bg.setCourseImage(string.Format(HTTPClient.GetInstance().OssUrl + "CourseResourcesFile/CourseLevelFile/ARMenu/{0}_{1}.png",
                 purchaseData[index]["Theme"].AsInt, purchaseData[index]["Level"].AsInt));
             bg.setCourseType(purchaseData[index]["CourseType"].AsInt);

@@ -486,6 +486,18 @@ public class UIPublicShow : UIBaseWindow
 
     private IEnumerator publicShowSave(AddH5Work h5work)
     {
+        // 草稿里有录音时先上传录音，地址由 RecvAudio 记下
+        if (!string.IsNullOrEmpty(h5work.RecordInfo.FilePath))
+        {
+            WWW www = new WWW("file:///" + h5work.RecordInfo.FilePath);
+            yield return www;
+            if (www.error == null)
+            {
+                List<KeyValuePair<string, object>> postAudio = new List<KeyValuePair<string, object>>();
+                postAudio.Add(new KeyValuePair<string, object>("File", www.bytes));
+                yield return StartCoroutine(HTTPClient.GetInstance().SendMessageByDic(HTTPApiID.HTTPApiID_UploadFile, postAudio, RecvAudio, true, ".wav"));
+            }
+        }
         PublicH5Work mess = new PublicH5Work();
         mess.CourseId = publicH5work.WorkCourse.Id;
         mess.InfantId = publicH5work.InfantId;

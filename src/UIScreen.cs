@@ -231,6 +231,7 @@ public class UIScreen : UIBaseWindow {
         } else if (go.name == "ScreenButton") {
             //截图按钮
             ScreenCapture();
+            AutoCapture();
         } else if (go.name == "UIScreen_Lock") {
             if (AR_Obj && AR_Obj.activeSelf) {
                 FixColor(AR_Obj.name);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.IO;
 using UnityEngine;
@@ -20,7 +19,7 @@ namespace PriveRia
         // 儿童模式
         public bool iskid { get; set; }
 
-        // 截屏，存到数据目录的 ScreenShot 下
+        // 截屏，存为数据目录下 ScreenShot/{当前课程 ID}/ 里下一个空着的 1..9.jpg，旧版上传（UIUpload2）从这里取图
         public void ScreenCapture()
         {
             StartCoroutine(Capture());
@@ -32,11 +31,18 @@ namespace PriveRia
             Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             tex.Apply();
-            string dir = Path.Combine(Application.persistentDataPath, "ScreenShot");
+            string dir = Path.Combine(Application.persistentDataPath, "ScreenShot", ClassRoomManager.GetInstance().CurrCourseId.ToString());
             Directory.CreateDirectory(dir);
-            string file = Path.Combine(dir, "IMG_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png");
-            File.WriteAllBytes(file, tex.EncodeToPNG());
-            Debug.Log("截图保存到 " + file);
+            for (int i = 1; i <= 9; i++)
+            {
+                string file = Path.Combine(dir, i + ".jpg");
+                if (!File.Exists(file))
+                {
+                    File.WriteAllBytes(file, tex.EncodeToJPG());
+                    Debug.Log("截图保存到 " + file);
+                    yield break;
+                }
+            }
         }
     }
 }

@@ -215,6 +215,10 @@ namespace PriveRia.Tests
                 Assert.Contains("UIARCreat_Text1: \"做一只能飞上天的小风筝。\"", phone.Screen);
                 Assert.Contains("UIARCreat_ShowGameBtn: button", phone.Screen);
                 Assert.DoesNotContain("UIARCreat_ParentsVideo", phone.Screen);
+                // Its game opens its page, as the app asks for it (with no access token).
+                phone.Click("UIARCreat_ShowGameBtn");
+                Assert.Contains("UniWebView_Page: \"会飞的风筝 (" + phone.Server.BaseUrl + "web/Game/103", phone.Screen);
+                phone.Click("UINews_MsgBtn");
                 phone.Click("ARCreateBackButton");
                 // Level 2: both courses open.
                 Assert.True(PlayerLoop.Toggle("Toggle_1"));

@@ -161,25 +161,20 @@ namespace PriveRia.Tests
         [Fact]
         public void J40_TheARGameMenuAndItsLists()
         {
-            using (Phone phone = new Phone())
+            // The child has only level 2 open: its one cover opens that level.
+            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
-                phone.LogIn("13800000001", "123456");
-                phone.Click("GuideMask");
-                phone.Click("UIReceiveCourseTips_ReceiveBtn");
-                phone.Click("ReceiveButton");
-                phone.Click("UIMessageBox_OKBtn");
-                phone.Click("UIReceiveCourse_BackBtn");
                 phone.Click("UIMainMenu_ARGameBtn");
-                Assert.Contains("CoverImage: image 1_1.png", phone.Screen);
                 Assert.Contains("CoverImage: image 1_2.png", phone.Screen);
+                Assert.DoesNotContain("CoverImage: image 1_1.png", phone.Screen);
                 phone.Click("btn");
                 string list = Part(phone, "UIARGameList(Clone)");
-                Assert.Contains("UIARGameList_Text: \"创造力发展1级\"", list);
+                Assert.Contains("UIARGameList_Text: \"创造力发展2级\"", list);
                 // Only the level's AR courses.
-                Assert.Contains("Item_Title: \"小蚂蚁搬家\"", list);
-                Assert.DoesNotContain("彩虹桥", list);
+                Assert.Contains("Item_Title: \"海底世界\"", list);
+                Assert.DoesNotContain("小蚂蚁搬家", list);
                 phone.Click("UIARGameList_Item(Clone)");
-                Assert.Equal(101, phone.Server.Store.Infant(1).LastCourseId);
+                Assert.Equal(201, phone.Server.Store.Infant(1).LastCourseId);
             }
         }
 

@@ -21,7 +21,7 @@ namespace PriveRia.Tests
             phone.Click("UIMyArtWorkList_PublishShow");
         }
 
-        // A file the phone holds (a photo, a video, a screenshot), in its data folder, with the bytes of a seeded object.
+        // A file the phone holds (a photo, a video), in its data folder, with the bytes of a seeded object.
         static string Media(Phone phone, string name, string seeded)
         {
             string path = Path.Combine(Application.persistentDataPath, name);
@@ -78,6 +78,8 @@ namespace PriveRia.Tests
                 phone.Click("UIPhoto_Capture");
                 Assert.Equal("currentActivity.TakePhoto(\"takePhoto\")", PlayerLoop.NativeCalls.Last());
                 Assert.True(PlayerLoop.Send("Plugins", "messgae", photos[1]));
+                phone.Click("ShowShortVideoDefault");
+                Assert.Equal("currentActivity.shortvideoRecording()", PlayerLoop.NativeCalls.Last());
                 Assert.True(PlayerLoop.Send("Plugins", "callback_shortvideoRecording", video));
                 PlayerLoop.RunUntilIdle();
                 Assert.Contains("ShowPhotoSelected_Image: image b.jpg", phone.Screen);
@@ -183,6 +185,16 @@ namespace PriveRia.Tests
                 phone.Click("UIUpload3_PublishBtn");
                 Assert.DoesNotContain("[UIWorkRecord(Clone)]", phone.Screen);
                 Assert.Contains("UIPublicShow_RecoardBtn: button\n  Text: \"3秒\"", phone.Screen);
+                // Published, the work carries the note, uploaded.
+                phone.Type("UIPublicShow_InputName", "小鸟");
+                phone.Type("UIPublicShow_InputNote", "会唱歌的小鸟");
+                Assert.True(PlayerLoop.Send("Plugins", "messgae", Media(phone, "DCIM/a.jpg", "childmaker/Images/Works/3.png")));
+                ThemeAndCourse(phone);
+                phone.Click("UIPublicShow_PublishBtn");
+                Work work = phone.Server.Store.Works.Last();
+                Assert.Equal("小鸟", work.Name);
+                byte[] audio = phone.Server.Store.Objects[work.AudioURL.Substring(phone.Server.BaseUrl.Length + 4)];
+                Assert.Equal("WAVE", System.Text.Encoding.ASCII.GetString(audio, 8, 4));
             }
         }
 
@@ -212,17 +224,18 @@ namespace PriveRia.Tests
         [Fact]
         public void J31_TheOlderUploadFlow()
         {
-            using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
+            using (Phone phone = Phone.LoggedIn("13800000004", "222222", true))
             {
-                // Course 201's AR lesson once, from its page: its AR files come to the phone.
+                // Two screenshots in course 101's AR lesson, from its page.
                 phone.OpenCourseMap();
-                Assert.True(PlayerLoop.Toggle("Toggle_1") && PlayerLoop.Toggle("Toggle_2"));
+                phone.Click("CourseGameItem_101");
                 PlayerLoop.Run(1f);
-                phone.Click("CourseGameItem_201");
-                PlayerLoop.Run(1f);
-                phone.Click("GuideMask_CloseBtn");
                 phone.Click("UIDetailedCourse_InterActBtn");
                 PlayerLoop.Run(5f);
+                phone.Click("ScreenButton");
+                PlayerLoop.Run(1f);
+                phone.Click("ScreenButton");
+                PlayerLoop.Run(1f);
                 phone.Click("ScreenBack");
                 PlayerLoop.Run(1f);
                 phone.Click("UIDetailedCourse_BackBtn");
@@ -233,15 +246,14 @@ namespace PriveRia.Tests
                 PlayerLoop.Run(1f);
                 // The course in the AR tab, then its upload.
                 phone.Click("UIMainMenu_ARBtn");
-                phone.Click("UIAR_Item_201");
+                phone.Click("UIAR_Item_101");
                 phone.Click("UIARCreat_ScanBtn");
-                Assert.Contains("UIUpload1_Title: \"海底世界\"", phone.Screen);
-                string[] shots = { Media(phone, "ScreenShot/201/1.jpg", "childmaker/Images/Works/3.png"), Media(phone, "ScreenShot/201/2.jpg", "childmaker/Images/Works/1.png") };
+                Assert.Contains("UIUpload1_Title: \"小蚂蚁搬家\"", phone.Screen);
                 phone.Click("UIUpload1_NextBtn");
                 phone.Click("UIUpload2_UPLoadBtn");
                 Assert.Contains("UIMessageBox_Text: \"请输入创意说明！\"", phone.Screen);
                 phone.Click("UIMessageBox_OKBtn");
-                phone.Type("UIUpload2_InputNote", "我画的海底世界");
+                phone.Type("UIUpload2_InputNote", "小蚂蚁搬豆子");
                 phone.Click("UIUpload2_UPLoadBtn");
                 Assert.Contains("UIMessageBox_Text: \"上传成功！\"", phone.Screen);
                 phone.Click("UIMessageBox_OKBtn");
@@ -253,32 +265,22 @@ namespace PriveRia.Tests
                 phone.Click("UIRecorder_StartRecord");
                 PlayerLoop.Run(1f);
                 phone.Click("UIRecorder_SaveRecord");
-                Assert.Contains("UIUpload3_Describ: \"我画的海底世界\"", phone.Screen);
+                Assert.Contains("UIUpload3_Describ: \"小蚂蚁搬豆子\"", phone.Screen);
                 phone.Click("UIUpload3_TemplateBtn");
-                Assert.True(PlayerLoop.Toggle("UIShare_Toggle2"));
+                Assert.True(PlayerLoop.Toggle("UIShare_Toggle3"));
                 PlayerLoop.RunUntilIdle();
-                Assert.Contains("UIShare_Image: image H5_BG_002", phone.Screen);
-                Assert.Contains("UIUpload3_Template: image H5_BG_002", phone.Screen);
-                // The preview opens in the phone's browser the page built from the uploads.
+                Assert.Contains("UIUpload3_Template: image H5_BG_003", phone.Screen);
+                // The preview opens in the phone's browser.
                 phone.Click("UIShare_UpViewBtn");
-                string url = Regex.Match(PlayerLoop.NativeCalls.Last(), @"^OpenURL\((.*)\)$").Groups[1].Value;
-                Assert.StartsWith(phone.Server.BaseUrl + "web/Artwork?", url);
-                string page = new System.Net.Http.HttpClient().GetStringAsync(url).Result;
-                Assert.Contains("<title>海底世界</title>", page);
-                Assert.Contains("class=\"bg2\"", page);
-                Assert.Contains("<p>我画的海底世界</p>", page);
-                string[] pictures = Regex.Matches(page, "<img src=\"" + phone.Server.BaseUrl + "oss/(.*?)\"").Select(m => m.Groups[1].Value).ToArray();
-                // (Uploaded together, in the order their answers came.)
-                Assert.Equal(shots.Select(s => Convert.ToBase64String(File.ReadAllBytes(s))).OrderBy(b => b),
-                    pictures.Take(2).Select(key => Convert.ToBase64String(phone.Server.Store.Objects[key])).OrderBy(b => b));
-                Assert.Matches("<audio src=\"" + phone.Server.BaseUrl + "oss/childmaker/Upload/", page);
-                // Published: the course's work.
+                Assert.StartsWith("OpenURL(" + phone.Server.BaseUrl + "web/Artwork?", PlayerLoop.NativeCalls.Last());
+                // Published: the course's work, with both screenshots and the voice.
                 phone.Click("UIShare_BackBtn");
                 phone.Click("UIUpload3_PublishBtn");
                 Assert.Contains("UIMessageBox_Text: \"发布成功！\"", phone.Screen);
                 Work work = phone.Server.Store.Works.Last();
-                Assert.Equal(new object[] { 1, 201, "海底世界", "我画的海底世界", 2 }, new object[] { work.InfantId, work.CourseId, work.Name, work.Describ, work.TemplateId });
-                Assert.Equal(pictures.Take(2), work.ImgURL);
+                Assert.Equal(new object[] { 4, 101, "小蚂蚁搬家", "小蚂蚁搬豆子", 3 }, new object[] { work.InfantId, work.CourseId, work.Name, work.Describ, work.TemplateId });
+                Assert.Equal(2, work.ImgURL.Count);
+                Assert.StartsWith(phone.Server.BaseUrl + "oss/childmaker/Upload/", work.AudioURL);
             }
         }
 

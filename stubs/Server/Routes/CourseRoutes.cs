@@ -164,7 +164,7 @@ namespace Server
             return Reply.Ok(new { InfantId = infantId, CourseId = c.Id, CourseTitle = c.Title, CourseLevel = c.Levels });
         }
 
-        // A game's page: it opens for the child whose access token it is given.
+        // A game's page: the course's title, and the child's name when an access token names one.
         static IResult Game(Store store, int id, string token)
         {
             Course c = store.Courses.FirstOrDefault(x => x.Id == id && x.ARShowMode.Type == 1);
@@ -182,11 +182,11 @@ namespace Server
             }
             Account account = store.Accounts.FirstOrDefault(a => a.UserToken != null && a.UserToken == userToken);
             Infant infant = account == null ? null : store.Infants.FirstOrDefault(i => i.AccountId == account.Id);
-            if (c == null || infant == null)
+            if (c == null)
             {
-                return Results.Unauthorized();
+                return Results.NotFound();
             }
-            return WebRoutes.Page(c.Title + " - " + infant.Name, "");
+            return WebRoutes.Page(infant == null ? c.Title : c.Title + " - " + infant.Name, "");
         }
 
         // As the app's AesEncryptHelper: AES-256-CBC, key = SHA-256 of the key string, zero IV, PKCS7, Base64.

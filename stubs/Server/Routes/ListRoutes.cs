@@ -240,7 +240,7 @@ namespace Server
         {
             Work w = store.Works.LastOrDefault(x => x.Published && x.InfantId == Api.Int(call.Body, "InfantId") && x.CourseId == Api.Int(call.Body, "CourseId"));
             return w == null ? Reply.Fail("作品不存在")
-                : Reply.Ok(new { w.Name, w.VideoURL, AudioURL = "", MusicId = "", TemplateId = "", w.Describ, Thumb = call.BaseUrl + "oss/" + w.Thumb });
+                : Reply.Ok(new { w.Name, w.VideoURL, w.AudioURL, w.MusicId, w.TemplateId, w.Describ, Thumb = call.BaseUrl + "oss/" + w.Thumb });
         }
         #endregion
 
