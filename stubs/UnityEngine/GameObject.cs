@@ -14,9 +14,8 @@ namespace UnityEngine
         internal bool isAsset;
         // Under a blank placeholder prefab, missing children and components are made on demand.
         internal bool blank;
-
-        // The fields of its scripts that the scene leaves empty (a prefab file's "empty=NAME").
-        internal HashSet<string> emptyFields = new HashSet<string>();
+        // The fields of its scripts that the scene leaves empty (a prefab file's "empty=NAME"); null when none.
+        internal HashSet<string> emptyFields;
         // Made by Instantiate: the screen shows it as a window or item of its own.
         internal bool instantiated;
         string goName;
@@ -170,7 +169,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     bool reference = ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsDefined(typeof(AddedAtRuntimeAttribute), true));
                     if (!reference || ft.Assembly == t.Assembly || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)
-                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || emptyFields.Contains(f.Name))
+                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null || (emptyFields != null && emptyFields.Contains(f.Name)))
                     {
                         continue;
                     }

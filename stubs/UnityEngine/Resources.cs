@@ -107,8 +107,9 @@ namespace UnityEngine
 
         // A prefab file, where a job needs one, holds the part of the view the scripts do not make themselves:
         // one object a line, children two spaces deeper than their parent, the first line being the root;
-        // after the name: "tag=X", "inactive", "empty=FIELD" (a script's field the scene leaves empty), "Toggle=on", a component's class name (an engine UI class or
-        // a script, e.g. "Button", "InputField", "UIChildrenDraw_LevelItem"), and last "Text=..." (rest of line).
+        // after the name: "tag=X", "inactive", "empty=FIELD" (a script's field the scene leaves empty), "Toggle=on",
+        // a component's class name (an engine UI class or a script, e.g. "Button", "InputField",
+        // "UIChildrenDraw_LevelItem"), and last "Text=..." (rest of line).
         static void ReadPrefab(GameObject prefab, string[] lines)
         {
             List<GameObject> path = new List<GameObject>();
@@ -146,6 +147,7 @@ namespace UnityEngine
                     }
                     else if (word.StartsWith("empty="))
                     {
+                        go.emptyFields = go.emptyFields ?? new HashSet<string>();
                         go.emptyFields.Add(word.Substring(6));
                     }
                     else if (word == "inactive")
