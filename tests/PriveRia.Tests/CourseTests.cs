@@ -164,6 +164,8 @@ namespace PriveRia.Tests
             // The child has only level 2 open: its one cover opens that level.
             using (Phone phone = Phone.LoggedIn("13800000001", "123456", true))
             {
+                // One of the level's courses is a works show, not an AR game.
+                phone.Server.Store.Courses.Single(c => c.Id == 202).ARShowMode.Type = 2;
                 phone.Click("UIMainMenu_ARGameBtn");
                 Assert.Contains("CoverImage: image 1_2.png", phone.Screen);
                 Assert.DoesNotContain("CoverImage: image 1_1.png", phone.Screen);
@@ -172,6 +174,7 @@ namespace PriveRia.Tests
                 Assert.Contains("UIARGameList_Text: \"创造力发展2级\"", list);
                 // Only the level's AR courses.
                 Assert.Contains("Item_Title: \"海底世界\"", list);
+                Assert.DoesNotContain("森林音乐会", list);
                 Assert.DoesNotContain("小蚂蚁搬家", list);
                 phone.Click("UIARGameList_Item(Clone)");
                 Assert.Equal(201, phone.Server.Store.Infant(1).LastCourseId);
