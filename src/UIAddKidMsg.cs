@@ -190,15 +190,17 @@ public class UIAddKidMsg : UIBaseWindow
         {
             yield break;
         }
-        WWW www = new WWW("file:///" + path);
-        yield return www;
-        if (www.error != null)
-        {
-            Debug.Log("LoadFile Error:" + www.error);
-            yield break;
-        }
         List<KeyValuePair<string, object>> postImage = new List<KeyValuePair<string, object>>();
-        postImage.Add(new KeyValuePair<string, object>("File", www.bytes));
+        using (WWW www = new WWW("file:///" + path))
+        {
+            yield return www;
+            if (www.error != null)
+            {
+                Debug.Log("LoadFile Error:" + www.error);
+                yield break;
+            }
+            postImage.Add(new KeyValuePair<string, object>("File", www.bytes));
+        }
         yield return HTTPClient.GetInstance().SendMessageByDic(HTTPApiID.HTTPApiID_UploadAvatart, postImage, RecvUploadAvatart, true, ".jpg", null, "1.0");
     }
 
@@ -206,6 +208,7 @@ public class UIAddKidMsg : UIBaseWindow
     {
         if ((string)N["Message"] != "OK")
         {
+            ShowToast("头像上传失败");
             return;
         }
         avatarUrl = (string)N["Data"]["FileUrl"];

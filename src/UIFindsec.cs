@@ -11,7 +11,6 @@ public class UIFindsec : UIBaseWindow
     Text checkCodeText;
     InputField password1;
     InputField password2;
-    string code;
     private int maxSec = 60;
     Color oldColor;
     GameObject scrollView;
@@ -57,11 +56,6 @@ public class UIFindsec : UIBaseWindow
                 Toast.GetInstance("请输入验证码！").DisplayUnityToast("Canvas", 1.5f);
                 return;
             }
-            if (checkCode.text.CompareTo(code) != 0)
-            {
-                Toast.GetInstance("验证码不正确！").DisplayUnityToast("Canvas", 1.5f);
-                return;
-            }
             if (password1.text == string.Empty)
             {
                 Toast.GetInstance("请输入密码！").DisplayUnityToast("Canvas", 1.5f);
@@ -105,6 +99,8 @@ public class UIFindsec : UIBaseWindow
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("selectCountryCode",2);
+            jo.Dispose();
+            jc.Dispose();
         }
     }
     public override void OnUIShow()
@@ -113,6 +109,8 @@ public class UIFindsec : UIBaseWindow
         this.CancelInvoke();
         maxSec = 60;
         sec.gameObject.SetActive(false);
+        checkCodeText.color = oldColor;
+        checkCodeText.gameObject.SetActive(true);
 
         phone.text = string.Empty;
         checkCode.text = string.Empty;
@@ -155,10 +153,13 @@ public class UIFindsec : UIBaseWindow
     }
     private void RectPostCode(SimpleJSON.JSONNode N)
     {
-        string CheckCode = (string)N["Data"]["CheckCode"];
-        code = CheckCode;
+        if ((string)N["Message"] != "OK")
+        {
+            Toast.GetInstance("请确认手机号后重新输入！").DisplayUnityToast("Canvas", 1.5f);
+            return;
+        }
         checkCodeText.color = new Color(0.5f, 0.5f, 0.5f, 1);
-        this.InvokeRepeating("UpdateSec", 0, 1);
+        this.InvokeRepeating("UpdateSec", 1, 1);
         UpdateSec();
         Debug.Log("RectPostCodeOK");
 

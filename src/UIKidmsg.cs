@@ -87,7 +87,7 @@ public class UIKidmsg : UIBaseWindow
 		{
 			selectedDate = DateTime.Parse(birthday);
 		}
-		inputBirthday.text = selectedDate.ToString("yyyy-MM-dd");
+		inputBirthday.text = (birthday != "请选择生日") ? selectedDate.ToString("yyyy-MM-dd") : birthday;
 		inputName.text = obj.KidName;
 		inputNick.text = obj.NickName;
 		organCode.text = obj.OrganCode;
@@ -335,6 +335,10 @@ public class UIKidmsg : UIBaseWindow
 	{
 		postImage = new List<KeyValuePair<string, object>>();
 		yield return StartCoroutine(LoadUploadAvatarFile(base64Sring));
+		if (postImage.Count == 0)
+		{
+			yield break;
+		}
 		StartCoroutine(HTTPClient.GetInstance().SendMessageByDic(HTTPApiID.HTTPApiID_UploadAvatart, postImage, RecvUploadAvatart, true, ".jpg", null, "1.0"));
 	}
 
@@ -353,6 +357,7 @@ public class UIKidmsg : UIBaseWindow
 			{
 				postImage.Add(new KeyValuePair<string, object>("File", www.bytes));
 			}
+			www.Dispose();
 		}
 	}
 

@@ -95,6 +95,8 @@ public class UILogin : UIBaseWindow
 			AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 			jo.Call("selectCountryCode", 0);
+			jo.Dispose();
+			jc.Dispose();
 		}
 		else if (go.name == "Account_Pact_Btn")
 		{

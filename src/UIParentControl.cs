@@ -148,6 +148,7 @@ public class UIParentControl : UIBaseWindow
         }
         if(answer1.text.Length > 0 && answer2.text.Length > 0)
         {
+            base.CancelInvoke("checkAnswer");
             base.Invoke("checkAnswer", 0.8f);
         }
     }

@@ -15,7 +15,6 @@ public class UIRegister : UIBaseWindow
     private InputField password1;
     private InputField password2;
 
-    private string code;
     private Color oldColor;
     private GameObject scrollView;
 
@@ -62,13 +61,6 @@ public class UIRegister : UIBaseWindow
             if (checkCode.text == string.Empty)
             {
                 Toast toast = Toast.GetInstance("请输入验证码!", null);
-                toast.DisplayUnityToast("Canvas", 1.5f, string.Empty, -280);
-                return;
-            }
-
-            if (checkCode.text.CompareTo(code) != 0)
-            {
-                Toast toast = Toast.GetInstance("验证码不正确!", null);
                 toast.DisplayUnityToast("Canvas", 1.5f, string.Empty, -280);
                 return;
             }
@@ -130,6 +122,8 @@ public class UIRegister : UIBaseWindow
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
             jo.Call("selectCountryCode",1);
+            jo.Dispose();
+            jc.Dispose();
         }
     }
 
@@ -139,6 +133,8 @@ public class UIRegister : UIBaseWindow
         CancelInvoke();
         maxSec = 60;
         sec.gameObject.SetActive(false);
+        checkCodeText.color = oldColor;
+        checkCodeText.gameObject.SetActive(true);
     }
 
     public override void OnUIHide()
@@ -211,12 +207,8 @@ public class UIRegister : UIBaseWindow
             return;
         }
         UpdateSec();
-        string code = (string)N["Data"]["Value"];
-
-        this.code = code;
-
         checkCodeText.color = new Color(0.5f,0.5f,0.5f,1f);
-        InvokeRepeating("UpdateSec", 0, 1);
+        InvokeRepeating("UpdateSec", 1, 1);
         Debug.Log("RectPostCodeOK");
     }
 }

@@ -164,18 +164,22 @@ public class UISetting : UIBaseWindow
     }
     void DelAll()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        if (jo != null)
-            jo.Call("ClearCache");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            if (jo != null)
+                jo.Call("ClearCache");
+        }
         GetCacheSize();
     }
     void GetCacheSize()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        if (jo != null)
-            CachaNumber.text = jo.Call<float>("GetCacheSize").ToString("#0.0") + "M";
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            if (jo != null)
+                CachaNumber.text = jo.Call<float>("GetCacheSize").ToString("#0.0") + "M";
+        }
     }
     public override void OnUIHide()
     {

@@ -79,13 +79,15 @@ namespace PriveRia.Tests
                 Assert.Contains("UIRegister_GetSignUpCode_Sec: \"5", phone.Screen);
                 string code = phone.Server.Store.Codes["13900000009"];
                 phone.Type("UIRegister_InputNum_Text", "000000");
-                Toast(phone, "UIRegister_OKBtn", "验证码不正确!");
-                phone.Type("UIRegister_InputNum_Text", code);
                 Toast(phone, "UIRegister_OKBtn", "请输入密码!");
                 phone.Type("UIRegister_InputSec", "pw1234");
                 phone.Type("UIRegister_InputSec2", "pw4321");
                 Toast(phone, "UIRegister_OKBtn", "两次密码输入不一致!");
                 phone.Type("UIRegister_InputSec2", "pw1234");
+                // The server checks the code; the app is never sent it.
+                Toast(phone, "UIRegister_OKBtn", "注册失败！");
+                Assert.DoesNotContain(phone.Server.Store.Accounts, a => a.Phone == "13900000009");
+                phone.Type("UIRegister_InputNum_Text", code);
                 phone.Click("UIRegister_OKBtn");
                 Assert.Contains("[UIAddKidMsg(Clone)]", phone.Screen);
                 Account account = phone.Server.Store.Accounts.Single(a => a.Phone == "13900000009");
@@ -116,18 +118,21 @@ namespace PriveRia.Tests
             {
                 phone.Click("UILogin_FindSec");
                 Toast(phone, "UIFindsec_OKBtn", "请输入手机号！");
+                phone.Type("UIFindsec_InputMF", "13900000009");
+                Toast(phone, "UIFindsec_GetSignUpCode", "请确认手机号后重新输入！");
                 phone.Type("UIFindsec_InputMF", "13800000002");
                 phone.Click("UIFindsec_GetSignUpCode");
                 string code = phone.Server.Store.Codes["13800000002"];
                 Toast(phone, "UIFindsec_OKBtn", "请输入验证码！");
                 phone.Type("UIFindsec_InputNum", "000000");
-                Toast(phone, "UIFindsec_OKBtn", "验证码不正确！");
-                phone.Type("UIFindsec_InputNum", code);
                 Toast(phone, "UIFindsec_OKBtn", "请输入密码！");
                 phone.Type("UIFindsec_InputSec", "newpass");
                 phone.Type("UIFindsec_InputSec2", "newpasx");
                 Toast(phone, "UIFindsec_OKBtn", "两次密码输入不一致！");
                 phone.Type("UIFindsec_InputSec2", "newpass");
+                // The server checks the code; the app is never sent it.
+                Toast(phone, "UIFindsec_OKBtn", "密码修改失败");
+                phone.Type("UIFindsec_InputNum", code);
                 phone.Click("UIFindsec_OKBtn");
                 Assert.Contains("[UILogin(Clone)]", phone.Screen);
                 phone.LogIn("13800000002", "abcdef");

@@ -38,7 +38,7 @@ namespace Server
 
         #region account
         // A random six-digit code for a new phone (sign-up; "001" when registered) or an account (reset; "003" when unknown).
-        // The app compares what the user types with the code it is sent back, as Value or CheckCode.
+        // The code goes to the phone by SMS only; SignUpCheck and CheckForgetPasswordCode check what the user types.
         static Reply SendCode(Store store, JsonElement body, bool reset)
         {
             string phone = Api.Str(body, "Phone");
@@ -54,7 +54,7 @@ namespace Server
             store.Codes[phone] = code;
             // The SMS the phone would get, for whoever plays the app by hand.
             Console.WriteLine("SMS to " + phone + ": " + code);
-            return Reply.Ok(reset ? new { CheckCode = code } : (object)new { Value = code });
+            return Reply.Ok(null);
         }
 
         // True once when the code is the one last sent to the phone.
