@@ -83,7 +83,7 @@ public class UIAssociatedTheme : UIBaseWindow
                 AddThemeItem(skillId, skillTitel);
             }
             int count_child = UIAssociatedTheme_Grid.transform.childCount;
-            UIAssociatedTheme_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIAssociatedTheme_Grid_ContentSize.x, (int)(count_child / 2) * 470);
+            UIAssociatedTheme_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIAssociatedTheme_Grid_ContentSize.x, (int)((count_child + 1) / 2) * 470);
         }
     }
     private void AddThemeItem(int id,string titel)

@@ -103,6 +103,11 @@ public class UICoursePicker : UIBaseWindow
 
     private void CoursePicker_Finish()
     {
+        if (selectedItem == null)
+        {
+            Assets.Scripts.UIModule.Toast.GetInstance("请选择程式巧思课程!").DisplayUnityToast("Canvas", 3f, string.Empty, -400);
+            return;
+        }
 
         H5WorkCourse item = selectedItem.GetH5WorkCourse();
         H5WorkManager.GetInstance().h5work.WorkCourse = item;

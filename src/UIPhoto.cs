@@ -63,7 +63,9 @@ public class UIPhoto : UIBaseWindow
             if (jo != null) // when not run from UnityPlayerActivity, it is null
             {                        
                jo.Call("TakePhoto", string.Empty);
+               jo.Dispose();
             }
+            jc.Dispose();
         }
         catch (Exception e)
         {
@@ -80,7 +82,9 @@ public class UIPhoto : UIBaseWindow
             if (jo != null) // when not run from UnityPlayerActivity, it is null
             { 
                 jo.Call("TakePhoto", "takePhoto");
+                jo.Dispose();
             }
+            jc.Dispose();
         }
         catch (Exception e)
         {

@@ -460,7 +460,10 @@ public class UIPublicShow : UIBaseWindow
             foreach (string img in makeM.ImgURL)
             {
                 string imgurl = AliyunOssClient.Instance().PutObjectFromFile(img, AliyunOssClient.ResourceExtType.Images);
-                publicH5work.ImgURL.Add(imgurl);
+                if (!string.IsNullOrEmpty(imgurl))
+                {
+                    publicH5work.ImgURL.Add(imgurl);
+                }
             }
 
             if (makeM.ImgURL.Count != publicH5work.ImgURL.Count)
@@ -486,16 +489,25 @@ public class UIPublicShow : UIBaseWindow
 
     private IEnumerator publicShowSave(AddH5Work h5work)
     {
-        // 草稿里有录音时先上传录音，地址由 RecvAudio 记下
+        // 草稿里有录音时先上传录音，地址由 RecvAudio 记下；读不到或上传失败就不发布
         if (!string.IsNullOrEmpty(h5work.RecordInfo.FilePath))
         {
-            WWW www = new WWW("file:///" + h5work.RecordInfo.FilePath);
-            yield return www;
-            if (www.error == null)
+            publicH5work.RecordInfo.FilePath = null;
+            using (WWW www = new WWW("file:///" + h5work.RecordInfo.FilePath))
             {
-                List<KeyValuePair<string, object>> postAudio = new List<KeyValuePair<string, object>>();
-                postAudio.Add(new KeyValuePair<string, object>("File", www.bytes));
-                yield return StartCoroutine(HTTPClient.GetInstance().SendMessageByDic(HTTPApiID.HTTPApiID_UploadFile, postAudio, RecvAudio, true, ".wav"));
+                yield return www;
+                if (www.error == null)
+                {
+                    List<KeyValuePair<string, object>> postAudio = new List<KeyValuePair<string, object>>();
+                    postAudio.Add(new KeyValuePair<string, object>("File", www.bytes));
+                    yield return StartCoroutine(HTTPClient.GetInstance().SendMessageByDic(HTTPApiID.HTTPApiID_UploadFile, postAudio, RecvAudio, true, ".wav"));
+                }
+            }
+            if (string.IsNullOrEmpty(publicH5work.RecordInfo.FilePath))
+            {
+                ShowTips(-1);
+                UIManager.GetInstance().ShowMessageBox("录音上传失败，请重试！");
+                yield break;
             }
         }
         PublicH5Work mess = new PublicH5Work();
@@ -531,13 +543,7 @@ public class UIPublicShow : UIBaseWindow
         }
         else
         {
-            Toast toast = Toast.GetInstance("上传失败", () =>
-            {
-                Debug.Log(ConfigManager.GetInstance().obj.CameraTipsShow);
-                ConfigManager.GetInstance().obj.CameraTipsShow = false;
-                ConfigManager.GetInstance().Save();
-            }
-            );
+            Toast toast = Toast.GetInstance("上传失败");
             toast.DisplayUnityToast("Canvas", 3f, string.Empty, -400);
         }
     }

@@ -252,6 +252,7 @@ public class UIRecord : UIBaseWindow
 
     public override void OnUIHide()
     {
+        isRecord = false;
         UnSaveRecord();
         CleanUI();
         OnDisable();
@@ -326,7 +327,7 @@ public class UIRecord : UIBaseWindow
 
             if (second >= maxTime)
             {
-                RecordTotalMSecond = 100;
+                RecordTotalMSecond = 0;
                 RecordTotalSecond = 59;
 
                 msecondText.text = 99.ToString();

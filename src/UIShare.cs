@@ -169,14 +169,14 @@ public class UIShare : UIBaseWindow
     {
         string url;
 
-        url = HTTPClient.GetInstance().WebSiteUrl + "Artwork?" + "TvThumb=" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TvThumb
+        url = HTTPClient.GetInstance().WebSiteUrl + "Artwork?" + "TvThumb=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TvThumb)
             + "&MusicId=" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).MusicId
-            + "&VideoURL=" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).VideoURL
-            + "&AudioURL=" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).AudioURL
-            + "&ImgURL=" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).ImgURL
-            + "&Title=" + System.Uri.EscapeUriString(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Title)
-             + "&Describ=" + System.Uri.EscapeUriString(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Describ)
-            + "&Introduce=" + System.Uri.EscapeUriString(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Introduce)
+            + "&VideoURL=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).VideoURL)
+            + "&AudioURL=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).AudioURL)
+            + "&ImgURL=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).ImgURL)
+            + "&Title=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Title)
+             + "&Describ=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Describ)
+            + "&Introduce=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Introduce)
             + "&bg=bg" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TemplateId;
         return url;
     }

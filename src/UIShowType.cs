@@ -49,22 +49,12 @@ public class UIShowType : UIBaseWindow
         }
         if (go.name == "UIShowType_LifeBtn")
         {
-            Toast _toast = Toast.GetInstance("该功能尚未开启，请进入课程秀", delegate
-            {
-                Debug.Log(ConfigManager.GetInstance().obj.CameraTipsShow);
-                ConfigManager.GetInstance().obj.CameraTipsShow = false;
-                ConfigManager.GetInstance().Save();
-            });
+            Toast _toast = Toast.GetInstance("该功能尚未开启，请进入课程秀");
             _toast.DisplayUnityToast("Canvas", 3f, "", -400.0f);
         }
         if (go.name == "UIShowType_ExpandBtn")
         {
-            Toast _toast = Toast.GetInstance("该功能尚未开启，请进入课程秀", delegate
-            {
-                Debug.Log(ConfigManager.GetInstance().obj.CameraTipsShow);
-                ConfigManager.GetInstance().obj.CameraTipsShow = false;
-                ConfigManager.GetInstance().Save();
-            });
+            Toast _toast = Toast.GetInstance("该功能尚未开启，请进入课程秀");
             _toast.DisplayUnityToast("Canvas", 3f, "", -400.0f);
         }
         if (go.name == "UIShowType_CloseBtn")

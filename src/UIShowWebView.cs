@@ -75,6 +75,7 @@ public class UIShowWebView : UIBaseWindow {
         CloseWebView();
         MicroPhoneManger mps = MicroPhoneManger.getInstance();
         mps.StopRecord();
+        CancelInvoke();
         if (returnWindowID == WindowID.WindowID_UIDetailedCourse) {
             UILoading ui = (UILoading)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UILoading);
             ui.ShowLoading(WindowID.WindowID_UIDetailedCourse, 0.8f, ScreenOrientation.Portrait, false);
@@ -361,9 +362,11 @@ public class UIShowWebView : UIBaseWindow {
     private IEnumerator stopRecord(string PanelIndex) {
         MicroPhoneManger mps = MicroPhoneManger.getInstance();
         mps.StopRecord();
+        CancelInvoke("GetVolume");
         string fileName = DateTime.Now.ToString("yyMMddHHmmss");
         string savePath = mps.SaveByH5Game(fileName);
         webView.EvaluatingJavaScript("ToJsPanelsoundLocal(" + "'" +  PanelIndex + "'" + "," + "'" + savePath + "'" + "," + "'" + "'" + ")");
+        UploadAudioUrl = null;
         yield return StartCoroutine(UploadRecord(savePath));
         if (string.IsNullOrEmpty(UploadAudioUrl)) {
             yield break;

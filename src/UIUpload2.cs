@@ -232,7 +232,7 @@ public class UIUpload2 : UIBaseWindow
 				}
 				updateImgNum ++;
 				print("imgNum:"+updateImgNum);
-				if (loadImgNum == updateImgNum)
+				if (loadImgNum == updateImgNum && loadImgNum + errorNum == maxImgNum)
 				{
 					doUpdate = false;
 					
@@ -262,6 +262,7 @@ public class UIUpload2 : UIBaseWindow
 		}
 		else
 		{
+			doUpdate = false;
 			UIManager.GetInstance().ShowMessageBox("上传失败！");
 		}		
 	}

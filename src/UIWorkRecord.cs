@@ -66,6 +66,7 @@ public class UIWorkRecord : UIBaseWindow
             {
                Toast toast = Toast.GetInstance("结束录音后再完成吧", ()=> { StopAllCoroutines(); });
                toast.DisplayUnityToast("Canvas",2, string.Empty, -280f);
+               return;
             }
             List<H5WorkRecord> List_record = H5WorkManager.GetInstance(false).GetRecordList();
 

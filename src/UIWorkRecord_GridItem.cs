@@ -101,6 +101,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
                        
                         if (go)
                         {
+                            go.GetComponent<UIWorkRecord_GridItem>().StopAllCoroutines();
                             GameObject  image_Audition = GameUtility.FindDeepChild(go, "Image_Audition").gameObject;
                             GameObject image_Audition_ing = GameUtility.FindDeepChild(go, "Image_Audition_ing").gameObject;
                             if (image_Audition_ing && image_Audition_ing.activeSelf)

@@ -2,6 +2,7 @@ using Aliyun.OSS;
 using Aliyun.OSS.Common;
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -117,8 +118,17 @@ namespace AliyunOss
                 using (var fs = File.Open(fileToUpload, FileMode.Open))
                 {
                     string callbackNotice = "Notice user: put object finish";
-                    _OssClient.BeginPutObject(_BucketName, key, fs, putObjectCallback,
-                                               callbackNotice.ToCharArray());
+                    _OssClient.BeginPutObject(_BucketName, key, fs, ar =>
+                    {
+                        try
+                        {
+                            putObjectCallback(ar);
+                        }
+                        finally
+                        {
+                            _event.Set();
+                        }
+                    }, callbackNotice.ToCharArray());
                     _event.WaitOne();
                 }
             }
@@ -149,7 +159,7 @@ namespace AliyunOss
                 AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                 if (jo != (object)null)
                 {
-                    bool success = jo.Call<bool>("UploadVideo");
+                    bool success = jo.Call<bool>("UploadVideo", fileToUpload, key);
                     if (success)
                     {
                         return GenerateFullUrl(key);
@@ -223,21 +233,21 @@ namespace AliyunOss
         {
             if (resourceExtType == ResourceExtType.Default)
             {
-                if (AliyunOssConfig.ImagesExt.Contains(ext))
+                if (AliyunOssConfig.ImagesExt.Split('|').Contains(ext))
                 {
                     return ResourceExtType.Images.ToString();
 
                 }
-                else if (AliyunOssConfig.AudioExt.Contains(ext))
+                else if (AliyunOssConfig.AudioExt.Split('|').Contains(ext))
                 {
                     return ResourceExtType.Audio.ToString();
 
                 }
-                else if (AliyunOssConfig.VideoExt.Contains(ext))
+                else if (AliyunOssConfig.VideoExt.Split('|').Contains(ext))
                 {
                     return ResourceExtType.Video.ToString();
                 }
-                else if (AliyunOssConfig.DocsExt.Contains(ext))
+                else if (AliyunOssConfig.DocsExt.Split('|').Contains(ext))
                 {
                     return ResourceExtType.Document.ToString();
                 }

@@ -33,7 +33,6 @@ namespace PriveRia
             public int UnReadCreativeLibraryCount;
             // 领取课程状态：-1 未查询，0 未领取，1 已领取
             public int CourseReceiveStatus = -1;
-            public bool CameraTipsShow = true;
             public bool IsHasNewVersion;
             public bool isControl;
         }

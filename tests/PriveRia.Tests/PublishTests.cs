@@ -133,12 +133,19 @@ namespace PriveRia.Tests
         {
             using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
+                phone.Server.Store.Themes.Add(new Theme { Id = 9, Name = "小小建筑师" });
                 OpenPublish(phone);
                 phone.Click("UIPublicShow_SelThemeBtn");
                 Assert.Equal(phone.Server.Store.Themes.Select(t => t.Name), Regex.Matches(phone.Screen, "Theme: \"(.*?)\"").Select(m => m.Groups[1].Value));
+                // Nine themes, two a row: the grid is five rows high.
+                Assert.Equal(5 * 470f, GameObject.Find("UIAssociatedTheme_Grid").GetComponent<RectTransform>().sizeDelta.y);
                 // The course theme asks for a course: finishing without one is refused.
                 phone.Click("ThemeItem(Clone)");
                 Assert.Contains("Course_Titel: \"小蚂蚁搬家\"", phone.Screen);
+                phone.Click("UICoursePicker_FinishBtn");
+                Assert.Contains("Toast_Text: \"请选择程式巧思课程!\"", phone.Screen);
+                Assert.Contains("[UICoursePicker(Clone)]", phone.Screen);
+                PlayerLoop.Run(5f);
                 phone.Click("UICoursePicker_CancelBtn");
                 phone.Click("UIAssociatedTheme_FinishBtn");
                 Assert.Contains("Toast_Text: \"请选择程式巧思课程!\"", phone.Screen);
@@ -185,6 +192,14 @@ namespace PriveRia.Tests
                 phone.Click("UIUpload3_PublishBtn");
                 Assert.DoesNotContain("[UIWorkRecord(Clone)]", phone.Screen);
                 Assert.Contains("UIPublicShow_RecoardBtn: button\n  Text: \"3秒\"", phone.Screen);
+                // Done while a new recording runs: refused; back, it is dropped.
+                phone.Click("UIPublicShow_RecoardBtn");
+                phone.Click("UIRecorder_StartRecord");
+                phone.Click("UIUpload3_PublishBtn");
+                Assert.Contains("Toast_Text: \"结束录音后再完成吧\"", phone.Screen);
+                Assert.Contains("[UIWorkRecord(Clone)]", phone.Screen);
+                phone.Click("UIUpload3_BackBtn");
+                Assert.DoesNotContain("[UIWorkRecord(Clone)]", phone.Screen);
                 // Published, the work carries the note, uploaded.
                 phone.Type("UIPublicShow_InputName", "小鸟");
                 phone.Type("UIPublicShow_InputNote", "会唱歌的小鸟");
@@ -260,6 +275,16 @@ namespace PriveRia.Tests
                 // The voice, recorded and uploaded; then the template.
                 phone.Click("UIUpload1_NextBtn");
                 phone.Click("UIUpload2_RecoardBtn");
+                // A recording to the 59 s limit plays back to its end.
+                phone.Click("UIRecorder_StartRecord");
+                PlayerLoop.Run(65f);
+                phone.Click("UIRecorder_StartRecord");
+                PlayerLoop.Run(1f);
+                phone.Click("UIRecorder_PlayRecord");
+                phone.Click("UIRecorder_PlayRecord");
+                Assert.Contains("showTitle: \"正在播放\"", phone.Screen);
+                PlayerLoop.Run(61f);
+                Assert.Contains("showTitle: \"点击播放\"", phone.Screen);
                 phone.Click("UIRecorder_StartRecord");
                 PlayerLoop.Run(3f);
                 phone.Click("UIRecorder_StartRecord");
