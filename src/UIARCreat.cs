@@ -350,6 +350,14 @@ public class UIARCreat : UIBaseWindow
             print("不存在，要下载");
             StartCoroutine(LoadDownMovie(Thumb));
         }
+        else
+        {
+            downText.gameObject.SetActive(false);
+            progressBar.gameObject.SetActive(false);
+            scanBtn.SetActive(true);
+            showBtn.SetActive(true);
+            wwwARRes = null;
+        }
     }
     private IEnumerator LoadDownMovie(string Thumb)
     {
@@ -391,6 +399,7 @@ public class UIARCreat : UIBaseWindow
             
             print("-----------------------出错");
         }
+        moviewww = null;
     }
 
     private void GetJsonString(string Thumb)
@@ -404,6 +413,7 @@ public class UIARCreat : UIBaseWindow
         {
             StreamReader sr = new StreamReader(JsonFile, System.Text.Encoding.Default);
             GetMovieData.Jsoncontent = sr.ReadToEnd();
+            sr.Close();
             print("本地读取：" + GetMovieData.Jsoncontent);
             isGetJson = true;
             UIManager.GetInstance().HideWindow(WindowID.WindowID_ARCreat);
@@ -565,6 +575,10 @@ public class UIARCreat : UIBaseWindow
     {
         imgTV.gameObject.SetActive(false);
         Transform trParent = GameUtility.FindDeepChild(this.gameObject, "Content");
+        foreach (ChildVideoPalyer old in trParent.GetComponentsInChildren<ChildVideoPalyer>(true))
+        {
+            GameObject.Destroy(old.gameObject);
+        }
         string uiprefPath = UIResourceDefine.UIPrefabPath + "ChildVideoPalyer";
         GameObject prefab = Resources.Load<GameObject>(uiprefPath);
         GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
@@ -766,8 +780,10 @@ public class UIARCreat : UIBaseWindow
         {
             Debug.Log("LoadARRes Error:" + wwwARRes.error);
             UIManager.GetInstance().ShowMessageBox("下载错误！" + wwwARRes.url);
+            downText.gameObject.SetActive(false);
             progressBar.gameObject.SetActive(false);
             isProgressBar = true;
+            isMovieProgressBar = true;
         }
         else
         if (wwwARRes.isDone)

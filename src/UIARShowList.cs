@@ -132,7 +132,7 @@ public class UIARShowList : PriveRia.UIBaseWindow
                     AddClassItem(item);
                 }
 
-                int childCount = UIARShowList_Grid.transform.childCount;
+                int childCount = pageIndex == 1 ? count : UIARShowList_Grid.transform.childCount; //第一页的旧行要到帧末才销毁
                 UIARShowList_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIARShowList_Grid_ContentSize.x, childCount * 920);
             }
 

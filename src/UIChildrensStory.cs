@@ -114,7 +114,7 @@ public class UIChildrensStory : UIBaseWindow
                 AddChildrensStoryItem(i, courseItem);
             }
             //设置滚动条的scrollbar
-            int lineNum = UIChildrensStory_Grid.transform.childCount / 3;
+            int lineNum = (UIChildrensStory_Grid.transform.childCount + 2) / 3;
             var GridOriginSize = UIChildrensStory_Grid_Rect.sizeDelta;
             float newHeight = lineNum * (360 + 70);
             float disH = newHeight - GridOriginSize.y;

@@ -78,7 +78,7 @@ public class UIChildrensStory_AR : UIBaseWindow
 
             }
             //设置滚动条的scrollbar
-            int lineNum = UIChildrensStory_Grid.transform.childCount / 3;
+            int lineNum = (UIChildrensStory_Grid.transform.childCount + 2) / 3;
             var GridOriginSize = UIChildrensStory_Grid_Rect.sizeDelta;
             float newHeight = lineNum * (360 + 40);
             float disH = newHeight - GridOriginSize.y;

@@ -432,6 +432,11 @@ public class UICourseShowARBase : UIBaseWindow
             print("不存在，要下载");
             StartCoroutine(LoadDownMovie(Thumb));
         }
+        else
+        {
+            isNeedDownRes = false;
+            uiLoading.ShowLoadingEnd();
+        }
     }
 
     private IEnumerator LoadDownMovie(string Thumb)
@@ -456,6 +461,7 @@ public class UICourseShowARBase : UIBaseWindow
             isHasMovieProgressBar = false;
         }
         isNeedDownRes = false;
+        moviewww = null;
         uiLoading.ShowLoadingEnd();
     }
 

@@ -146,6 +146,7 @@ public class UIReceiveCourse : UIBaseWindow
 
         },true,string.Empty,(N)=>{
              ReceiveLoading.SetActive(false);
+             ReceiveButton.interactable = true;
         }));
     }
 }

@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class UIScan1 : MonoBehaviour {
 	int PageMove = 0;
-	float ScanPosY = GameObject.Find ("ScanImg").transform.position.y;//(G动图初始位置为镜头中心)
+	float ScanPosY;//(G动图初始位置为镜头中心)
 	bool ScanOk = false;                                              //是否扫描到二维码
 	// Use this for initialization
 	void Start () {
-		
+		ScanPosY = GameObject.Find ("ScanImg").transform.position.y;
 	}
 	
 	// Update is called once per frame
@@ -19,7 +19,8 @@ public class UIScan1 : MonoBehaviour {
 			if(PageMove >= 30)
 			{
 				PageMove = 0;
-				GameObject.Find("ScanImg").transform.Translate(0, ScanPosY, 0); //回到镜头中心
+				Transform scanImg = GameObject.Find("ScanImg").transform;
+				scanImg.position = new Vector3(scanImg.position.x, ScanPosY, scanImg.position.z); //回到镜头中心
 			}
 		}
 	}

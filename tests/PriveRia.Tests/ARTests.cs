@@ -81,6 +81,15 @@ namespace PriveRia.Tests
                 PlayerLoop.Run(1f);
                 Assert.Contains("[UIScreen(Clone)]", phone.Screen);
                 Assert.Contains(phone.Server.Store.CourseTasks, t => t.InfantId == 4 && t.CourseId == 401 && t.CompleteType == 2);
+                // The bundle gone from the phone: it downloads again, and the kept video ends the loading.
+                string bundle = Path.Combine(Application.persistentDataPath, "AR", "QS0301.assetbundle");
+                File.Delete(bundle);
+                phone.Click("ScreenBack");
+                PlayerLoop.Run(1f);
+                phone.Click("UIDetailedCourse_InterActBtn");
+                PlayerLoop.Run(2f);
+                Assert.Contains("UIScreen_AutoCapture: \"请对准AR涂涂卡\"", phone.Screen);
+                Assert.True(File.Exists(bundle));
             }
             using (Phone phone = Phone.LoggedIn("13800000004", "222222", true))
             {
@@ -158,6 +167,8 @@ namespace PriveRia.Tests
                 phone.Click("UIARCreat_ShowGameBtn");
                 Assert.Contains("UIARShowList_MainText: \"彩虹桥作品展示\"", phone.Screen);
                 Assert.Equal(new[] { 10, 9, 6, 5, 2, 13, 1, 17, 16, 15 }, phone.Works());
+                // The first page loads twice on opening: the list is as high as its ten works.
+                Assert.Equal(10 * 920f, GameObject.Find("UIARShowList_Grid").GetComponent<RectTransform>().sizeDelta.y);
                 phone.Drag("UIARShowList_ScrollView", true);
                 Assert.Equal(new[] { 10, 9, 6, 5, 2, 13, 1, 17, 16, 15, 14 }, phone.Works());
                 phone.Drag("UIARShowList_ScrollView", true);

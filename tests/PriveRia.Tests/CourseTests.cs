@@ -115,6 +115,8 @@ namespace PriveRia.Tests
                 phone.Click("Level_1");
                 Assert.Contains("storyName: \"01 神笔画太阳\"", Part(phone, "UIChildrensStory_Content_301"));
                 Assert.Contains("storyName: \"02 小雨点\"", Part(phone, "UIChildrensStory_Content_302"));
+                // Two books fill one row of the grid (360 + 70 high).
+                Assert.Equal(430f, GameObject.Find("UIChildrensStory_Content_301").transform.parent.GetComponent<RectTransform>().sizeDelta.y);
                 phone.Click("UIChildrensStory_Content_301");
                 PlayerLoop.Run(1f);
                 string page = Part(phone, "UIDetailedCourse(Clone)");
@@ -133,6 +135,8 @@ namespace PriveRia.Tests
                 phone.Click("LinkAR");
                 Assert.Contains("storyName: \"神笔画太阳\"", phone.Screen);
                 Assert.Contains("storyLockName: \"大象的鼻子\"", phone.Screen);
+                // Two books fill one row of the grid (360 + 40 high).
+                Assert.Equal(400f, GameObject.Find("UIChildrensStory_AR_Grid").GetComponent<RectTransform>().sizeDelta.y);
                 phone.Click("storyLockBg");
                 Assert.Contains("Toast_Text: \"请先解锁神笔童画二级课程\"", phone.Screen);
                 Assert.Equal(0, phone.Server.Store.Infant(1).LastCourseId);

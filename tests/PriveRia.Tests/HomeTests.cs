@@ -115,6 +115,11 @@ namespace PriveRia.Tests
                 Assert.Contains("[UIReceiveCourseTips(Clone)]", phone.Screen);
                 phone.Click("UIReceiveCourseTips_ReceiveBtn");
                 Assert.Contains("DescText: \"领取后可以学习巧思课程第一级\"", phone.Screen);
+                // No network: the claim fails, and the button can be tapped again.
+                string url = HTTPClient.GetInstance().Url;
+                HTTPClient.GetInstance().Url = "http://127.0.0.1:1/";
+                phone.Click("ReceiveButton");
+                HTTPClient.GetInstance().Url = url;
                 phone.Click("ReceiveButton");
                 Assert.Contains("UIMessageBox_Text: \"领取成功！\"", phone.Screen);
                 phone.Click("UIMessageBox_OKBtn");
