@@ -23,6 +23,8 @@ public class ARLogicBase : MonoBehaviour
     // 模型已固定：涂色已导入，离开卡片也继续显示
     protected bool isFix;
     private bool isSkilling;
+    // 技能跳起前的位置（中途离开时恢复）
+    private Vector3 skillFrom;
 
     void Awake()
     {
@@ -56,6 +58,10 @@ public class ARLogicBase : MonoBehaviour
     {
         isShow = false;
         StopAllCoroutines();
+        if (isSkilling)
+        {
+            transform.localPosition = skillFrom;
+        }
         isSkilling = false;
         UIScreen screen = GetScreen();
         if (screen != null)
@@ -99,7 +105,7 @@ public class ARLogicBase : MonoBehaviour
     private IEnumerator SkillJump()
     {
         isSkilling = true;
-        Vector3 from = transform.localPosition;
+        Vector3 from = skillFrom = transform.localPosition;
         float time = 0f;
         while (time < SkillTime)
         {

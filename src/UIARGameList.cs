@@ -99,7 +99,8 @@ public class UIARGameList : PriveRia.UIBaseWindow
         }
         else
         {
-
+            Toast tos = Toast.GetInstance(msg);
+            tos.DisplayUnityToast("Canvas", 1.5f, string.Empty, -280f);
         }
     }
 

@@ -16,7 +16,7 @@ public class UIARGameMenu : PriveRia.UIBaseWindow
     LoopListView loopListView;
     private GameObject ARGameMenu_Grid;
     RectTransform rectTransform;
-    RectTransform r;
+    Vector2 r; //数据行的大小
     private List<JSONNode> purchaseData = new List<JSONNode>();
 
     void Awake()
@@ -85,11 +85,11 @@ public class UIARGameMenu : PriveRia.UIBaseWindow
             rectTransform = bg.GetComponent<RectTransform>();
             if (rectTransform.sizeDelta.y == 200)
             {
-                rectTransform.sizeDelta = r.sizeDelta;
+                rectTransform.sizeDelta = r;
             }
             else
             {
-                r = rectTransform;
+                r = rectTransform.sizeDelta;
             }
 
 

@@ -137,6 +137,7 @@ public class UIBoughtCourses : UIBaseWindow
             Toast to = Toast.GetInstance("获取已购课程失败");
             to.DisplayUnityToast("Canvas", 1.5f, string.Empty);
         }
+        ClearAllItem(); //连点时先到的应答已加过一组
         CreateCourseLevelItem(purchaseData);
     }
 

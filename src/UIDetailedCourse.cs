@@ -122,6 +122,7 @@ public class UIDetailedCourse : UICourseShowARBase
 
             PlayBgAudioByClick();
             LoadVideo(0);
+            animateBtnBgImage.SetActive(true);
             reviewBtnBgImage.SetActive(false);
             interactBtnBgImage.SetActive(false);
         }
@@ -130,6 +131,7 @@ public class UIDetailedCourse : UICourseShowARBase
             PlayBgAudioByClick();
             LoadVideo(1);
             animateBtnBgImage.SetActive(false);
+            reviewBtnBgImage.SetActive(true);
             interactBtnBgImage.SetActive(false);
         }
         else if (go.name == "UIDetailedCourse_InterActBtn")
@@ -227,7 +229,7 @@ public class UIDetailedCourse : UICourseShowARBase
         GameObject obj = Resources.Load<GameObject>(PrefabsPath);
         GameObject VideoObject = GameObject.Instantiate(obj, Vector3.zero, Quaternion.identity);
         VideoObject.name = "ChildVideoPalyer_" + videoType;
-        videoPlayer = VideoObject.GetComponent<ChildVideoPalyer>();
+        ChildVideoPalyer videoPlayer = this.videoPlayer = VideoObject.GetComponent<ChildVideoPalyer>(); //封面回调写入本次创建的播放器
         videoPlayer.originalSizeDelta = parent.GetComponent<RectTransform>().sizeDelta;
         videoPlayer.originalLocalPosition = startPos;
         if (videoPlayer)

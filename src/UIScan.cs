@@ -109,7 +109,7 @@ public class UIScan : UIBaseWindow {
             int courseId = 0;
             int courseLevel = 4;
             int.TryParse(CourseId, out courseId);
-            int.TryParse(CourseLevel, out courseLevel);
+            courseLevel = GameUtility.ToInt(CourseLevel, courseLevel);
 
             OnUIHide();
             
