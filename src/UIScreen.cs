@@ -271,11 +271,11 @@ public class UIScreen : UIBaseWindow {
     IEnumerator SaveFile() {
         HideUI();
         yield return new WaitForEndOfFrame();
-        string file = $"/IMG_{DateTime.Now.Year:D4}{DateTime.Now.Month:D2}{DateTime.Now.Day:D2}_{DateTime.Now.Hour:D2}{DateTime.Now.Minute:D2}{DateTime.Now.Second:D2}.png";
+        string file = $"/IMG_{DateTime.Now.Year:D4}{DateTime.Now.Month:D2}{DateTime.Now.Day:D2}_{DateTime.Now.Hour:D2}{DateTime.Now.Minute:D2}{DateTime.Now.Second:D2}.jpg";
         string path = Application.persistentDataPath;
         var pos = path.IndexOf("Android");
-        string dcim = path.Substring(0, pos);
-        filename = (dcim + "DCIM/Camera") + file;
+        string dcim = pos < 0 ? path : path.Substring(0, pos) + "DCIM/Camera";
+        filename = dcim + file;
 
 
         Texture2D screenShot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
@@ -286,6 +286,7 @@ public class UIScreen : UIBaseWindow {
         //注意一定要在Apply之前进行压缩，不然拿到的视频Texture2D数据是乱的
         screenShot.Apply();    
         System.IO.File.WriteAllBytes(filename, bytes);
+        Destroy(screenShot);
         Debug.Log(string.Format("截屏了一张图片: {0}", filename));
         Invoke("ShowUI", 0.5f);
         
@@ -556,6 +557,8 @@ public class UIScreen : UIBaseWindow {
         yield return asset;
 
         AssetBundle bundle = asset.assetBundle;
+        asset.Dispose();
+        if (bundle == null) yield break;
 
         AR_Obj = Instantiate(bundle.LoadAsset(arName)) as GameObject;
 
@@ -602,6 +605,8 @@ public class UIScreen : UIBaseWindow {
             } else {
                 isStart = false;
                 isDone = false;
+                asset.Dispose();
+                yield break;
             }
             resourceBundle = bundle.LoadAssetAsync<GameObject>(arName); // 加载bundle内的预制体
             yield return resourceBundle;
@@ -631,6 +636,7 @@ public class UIScreen : UIBaseWindow {
         } else {
             isDone = false;
         }
+        asset.Dispose();
         isStart = false;
     }
 

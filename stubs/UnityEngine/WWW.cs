@@ -230,9 +230,16 @@ namespace UnityEngine
             get { return isDone && error == null ? new Texture2D(FileName(true), bytes) : null; }
         }
 
+        // As in Unity, data that is not an asset bundle (whose file starts UnityFS, UnityWeb or UnityRaw) gives none.
         public AssetBundle assetBundle
         {
-            get { return isDone && error == null ? new AssetBundle(FileName(false), bytes) : null; }
+            get { return isDone && error == null && IsBundle(bytes) ? new AssetBundle(FileName(false), bytes) : null; }
+        }
+
+        static bool IsBundle(byte[] b)
+        {
+            string head = Encoding.ASCII.GetString(b, 0, Math.Min(8, b.Length));
+            return head.StartsWith("UnityFS") || head.StartsWith("UnityWeb") || head.StartsWith("UnityRaw");
         }
 
         public AudioClip GetAudioClip()

@@ -71,7 +71,7 @@ namespace PriveRia.Tests
                 phone.Click("UIScreen_UnLock");
                 // The screenshot goes to the phone's camera folder.
                 phone.Click("ScreenButton");
-                Assert.Single(Directory.GetFiles(Path.Combine(phone.DataDir, "DCIM", "Camera"), "IMG_*.png"));
+                Assert.Single(Directory.GetFiles(Path.Combine(phone.DataDir, "DCIM", "Camera"), "IMG_*.jpg"));
                 phone.Click("ScreenBack");
                 PlayerLoop.Run(1f);
                 Assert.Contains("UIDetailedCourse_Title: \"机器人朋友\"", phone.Screen);
@@ -81,6 +81,14 @@ namespace PriveRia.Tests
                 PlayerLoop.Run(1f);
                 Assert.Contains("[UIScreen(Clone)]", phone.Screen);
                 Assert.Contains(phone.Server.Store.CourseTasks, t => t.InfantId == 4 && t.CourseId == 401 && t.CompleteType == 2);
+                // A kept bundle file that holds no bundle: the screen still waits for the card.
+                phone.Click("ScreenBack");
+                PlayerLoop.Run(1f);
+                File.WriteAllText(Path.Combine(Application.persistentDataPath, "AR", "QS0301.assetbundle"), "broken");
+                phone.Click("UIDetailedCourse_InterActBtn");
+                PlayerLoop.Run(1f);
+                Assert.Contains("UIScreen_AutoCapture: \"请对准AR涂涂卡\"", phone.Screen);
+                Assert.DoesNotContain(PlayerLoop.Log, l => l.StartsWith("NullReferenceException"));
             }
             using (Phone phone = Phone.LoggedIn("13800000004", "222222", true))
             {
