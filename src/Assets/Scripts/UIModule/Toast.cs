@@ -51,6 +51,12 @@ namespace Assets.Scripts.UIModule
             if(Application.platform==RuntimePlatform.Android)
             {
                 Debug.Log("........................Android set Toast");
+                if (currentActivity == null)
+                {
+                    UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                    currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+                    context = currentActivity.Call<AndroidJavaObject>("getApplicationContext");
+                }
                 currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(ShowToast));
             }
             else
@@ -92,6 +98,7 @@ namespace Assets.Scripts.UIModule
                         UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");//连上Unity中的这个类
                         currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");//拿到Unity中的这个静态对象
                         context = currentActivity.Call<AndroidJavaObject>("getApplicationContext");//拿到的是上下文对象
+                        data = string.IsNullOrEmpty(message) ? data : message;
                         currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(ShowToast));//Unity支持的Java操作方法
                     }
                 }
