@@ -32,6 +32,7 @@ namespace PriveRia
         private BgAudioManager()
         {
             GameObject go = new GameObject("BgAudioManager");
+            Object.DontDestroyOnLoad(go);
             audioSource = go.AddComponent<AudioSource>();
             host = go.AddComponent<AudioHost>();
         }
@@ -55,9 +56,11 @@ namespace PriveRia
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("声音下载失败 " + url + ": " + www.error);
+                www.Dispose();
                 yield break;
             }
             AudioClip clip = www.GetAudioClip();
+            www.Dispose();
             downloaded[url] = clip;
             if (serial == playSerial)
             {

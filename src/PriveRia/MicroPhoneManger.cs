@@ -42,6 +42,7 @@ namespace PriveRia
         private MicroPhoneManger()
         {
             audioSource = new GameObject("MicroPhoneManger").AddComponent<AudioSource>();
+            UnityEngine.Object.DontDestroyOnLoad(audioSource.gameObject);
         }
 
         #region 状态

@@ -79,6 +79,11 @@ namespace UnityEngine
             }
         }
 
+        // No scene is ever unloaded here, so every object already stays.
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original);
