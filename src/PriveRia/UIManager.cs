@@ -42,7 +42,7 @@ namespace PriveRia
                 if (normalRoot == null)
                 {
                     normalRoot = new GameObject("UINormalWindowRoot").transform;
-                    normalRoot.SetParent(GameObject.Find("Canvas").transform);
+                    normalRoot.SetParent(GameObject.Find("Canvas").transform, false);
                 }
                 return normalRoot;
             }
@@ -78,7 +78,7 @@ namespace PriveRia
                     return null;
                 }
                 GameObject go = Instantiate(Resources.Load<GameObject>(UIResourceDefine.UIPrefabPath + type.Name));
-                go.transform.SetParent(UINormalWindowRoot);
+                go.transform.SetParent(UINormalWindowRoot, false);
                 window = (UIBaseWindow)go.GetComponent(type);
                 window.ID = id;
                 windows[id] = window;

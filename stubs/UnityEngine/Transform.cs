@@ -48,6 +48,12 @@ namespace UnityEngine
             PlayerLoop.Reparent(this, newParent);
         }
 
+        // World and local placement being the same here, keeping either is the same move.
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            PlayerLoop.Reparent(this, parent);
+        }
+
         public int childCount
         {
             get { return children.Count; }
