@@ -88,6 +88,7 @@ public class Plugins : MonoBehaviour
             }
             else if (UpdateStatus == 2)
             {
+                CancelInvoke("AndroidUpdateCheck");
                 InvokeRepeating("AndroidUpdateCheck", android_update_checking_init_interval, updatecheckingInterval);
                 UpdateStatus = 3;
             }
@@ -182,7 +183,7 @@ public class Plugins : MonoBehaviour
                 }
             }
 
-            if (Application.platform == RuntimePlatform.Android)
+            if (Application.platform == RuntimePlatform.Android && baseWindow != null)
             {
                 switch (baseWindow.name)
                 {
@@ -252,6 +253,8 @@ public class Plugins : MonoBehaviour
 
             updatecheckingInterval = updatecheckingInterval + android_update_fail_next_try;
 
+            CancelInvoke("AndroidUpdateCheck");
+            InvokeRepeating("AndroidUpdateCheck", updatecheckingInterval, updatecheckingInterval);
 
             if (updatecheckingfailcount > android_update_checking_threshhold || !sceneWin.CanInvokeUpdateCheck)
             {
@@ -300,6 +303,8 @@ public class Plugins : MonoBehaviour
                        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
                        jo.Call("deleteApk");
+                       jo.Dispose();
+                       jc.Dispose();
                    }
                }
             );
