@@ -79,7 +79,7 @@ public class UILoading : UIBaseWindow
 			loops = GameUtility.ToInt(Math.Ceiling(GameUtility.ToDouble(returnTime / time)));
 		}
 		Transform loadingImage = GameUtility.FindDeepChild(base.gameObject, "Loading_Image");
-		loadingImage.DORotate(new Vector3(0f, 0f, -359f), 40f, RotateMode.FastBeyond360).SetLoops(loops, LoopType.Restart);
+		loadingImage.DORotate(new Vector3(0f, 0f, -359f), time, RotateMode.FastBeyond360).SetLoops(loops, LoopType.Restart);
 	}
 
 	public void ShowLoadingProgressBar(bool _Loading_ProgressBarShow, string _Loading_ProgressBarText, float _Loading_ProgressBarValue)

@@ -87,6 +87,10 @@ namespace PriveRia
                                 action((T)(object)assetText);
                             }
                         }
+                        else if (failAction != null)
+                        {
+                            failAction();
+                        }
                     }
                 }, () =>
                 {
@@ -203,7 +207,7 @@ namespace PriveRia
             FileInfo t = new FileInfo(localFilePath);
             t.Delete();
             sw = t.CreateText();
-            sw.WriteLine(info);
+            sw.Write(info);
             sw.Close();
             sw.Dispose();
         }

@@ -31,6 +31,8 @@ namespace PriveRia
             Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             tex.Apply();
+            byte[] bytes = tex.EncodeToJPG();
+            Destroy(tex);
             string dir = Path.Combine(Application.persistentDataPath, "ScreenShot", ClassRoomManager.GetInstance().CurrCourseId.ToString());
             Directory.CreateDirectory(dir);
             for (int i = 1; i <= 9; i++)
@@ -38,7 +40,7 @@ namespace PriveRia
                 string file = Path.Combine(dir, i + ".jpg");
                 if (!File.Exists(file))
                 {
-                    File.WriteAllBytes(file, tex.EncodeToJPG());
+                    File.WriteAllBytes(file, bytes);
                     Debug.Log("截图保存到 " + file);
                     yield break;
                 }
