@@ -264,6 +264,7 @@ public class UIArtWorkList : UIBaseWindow
            true, string.Empty, (N) =>
            {
                Debug.Log("Fail parser");
+               pageIndex = Math.Max(1, pageIndex - 1);
            }));
     }
 
@@ -321,6 +322,10 @@ public class UIArtWorkList : UIBaseWindow
                 float height = count_child * 920 + 250 + GameUtility.GetOffsetHeight();
                 ArtWorkList_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(ArtWorkList_Grid_ContentSize.x, height);
 			}
+        }
+        else
+        {
+            pageIndex = Math.Max(1, pageIndex - 1);
         }
     }
     /// <summary>
@@ -393,6 +398,7 @@ public class UIArtWorkList : UIBaseWindow
         {
            if(canRefresh == true)
             {
+                pageIndex = 1;
                 ClearAllItem();
                 LoadList();
             }

@@ -220,9 +220,14 @@ public class UICollection : UIBaseWindow
                        }
                    }
                }
+               else
+               {
+                   this.LoadMoreFailed();
+               }
            }, true, string.Empty, (n) =>
            {
                UnityEngine.Debug.Log("Fail parser");
+               this.LoadMoreFailed();
            }, "1.1"));
     }
 
@@ -429,6 +434,19 @@ public class UICollection : UIBaseWindow
 
                 });
         }, 0.3f));
+    }
+
+    /// <summary>
+    /// 加载更多失败：退回页码，收起加载提示，可再次上拉加载
+    /// </summary>
+    void LoadMoreFailed()
+    {
+        if (this.loadMoreTipStatus == LoadMoreTipStatus.WaitLoad)
+        {
+            this.pageIndex = this.pageIndex - 1;
+            this.loadMoreTipStatus = LoadMoreTipStatus.None;
+            mainLoopListView.RefreshAllShownItem();
+        }
     }
 
     #endregion

@@ -239,6 +239,7 @@ public class UIHome : UIBaseWindow
     public void GetNews(int id=0)
     {
         GetNews item = new GetNews();
+        item.Id = id.ToString();
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetNews, item, RectNewsMsg, false));
     }
 

@@ -330,7 +330,11 @@ public class UIIndex : UIBaseWindow
                         action();
                     }
                 }
-            }, true, string.Empty, n => { Debug.Log("Fail parser"); }, "1.1"));
+                else
+                {
+                    LoadMoreFailed();
+                }
+            }, true, string.Empty, n => { Debug.Log("Fail parser"); LoadMoreFailed(); }, "1.1"));
     }
 
     LoopListViewItem OnGetWorkItemByIndex(LoopListView listView, int index)
@@ -515,6 +519,19 @@ public class UIIndex : UIBaseWindow
                 }, 0.3f));
             }
         });
+    }
+
+    /// <summary>
+    /// 加载更多失败：退回页码，收起加载提示，可再次上拉加载
+    /// </summary>
+    void LoadMoreFailed()
+    {
+        if (loadMoreTipStatus == LoadMoreTipStatus.WaitLoad)
+        {
+            pageIndex--;
+            loadMoreTipStatus = LoadMoreTipStatus.None;
+            mainLoopListView.RefreshAllShownItem();
+        }
     }
 
     private int bannerPageCount;
@@ -839,6 +856,7 @@ public class UIIndex : UIBaseWindow
         pageIndex = 1;
         LoadMainArtWorkList(() =>
         {
+            mainLoopListView.SetListItemCount(h5WorkTotalCount + 1, false);
             mainLoopListView.RefreshAllShownItem();
         });
     }

@@ -208,9 +208,14 @@ public class UIMyArtWorkList : UIBaseWindow
                         action();
                     }
              }
+             else
+             {
+                 LoadMoreFailed();
+             }
         }, true, string.Empty, delegate (JSONNode n)
         {
             Debug.Log("Fail parser");
+            LoadMoreFailed();
         }, "1.1"));
     }
 
@@ -384,6 +389,19 @@ public class UIMyArtWorkList : UIBaseWindow
                 mainLoopListView.RefreshAllShownItem();
             });
         }, 0.3f));
+    }
+
+    /// <summary>
+    /// 加载更多失败：退回页码，收起加载提示，可再次上拉加载
+    /// </summary>
+    private void LoadMoreFailed()
+    {
+        if (loadMoreTipStatus == LoadMoreTipStatus.WaitLoad)
+        {
+            pageIndex = pageIndex - 1;
+            loadMoreTipStatus = LoadMoreTipStatus.None;
+            mainLoopListView.RefreshAllShownItem();
+        }
     }
 
     /// <summary>

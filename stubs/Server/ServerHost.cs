@@ -18,6 +18,9 @@ namespace Server
         // The in-memory data, for tests to read what was stored.
         public Store Store { get; private set; }
 
+        // While a test sets it, the server is down: every request answers 503 Service Unavailable.
+        public bool Down { get; set; }
+
         ServerHost(WebApplication app, Store store)
         {
             this.app = app;
@@ -43,6 +46,16 @@ namespace Server
             }
             WebApplication app = builder.Build();
             Store store = Store.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            ServerHost host = new ServerHost(app, store);
+            app.Use(async (context, next) =>
+            {
+                if (host.Down)
+                {
+                    context.Response.StatusCode = 503;
+                    return;
+                }
+                await next();
+            });
 
             // One line per area of the API.
             AccountRoutes.Map(app, store);
@@ -56,7 +69,7 @@ namespace Server
             ArtworkPageRoutes.Map(app);
             DeviceRoutes.Map(app, store);
 
-            return new ServerHost(app, store);
+            return host;
         }
 
         internal void Run()

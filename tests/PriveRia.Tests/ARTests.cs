@@ -173,6 +173,16 @@ namespace PriveRia.Tests
                 Assert.Equal(10, phone.Works().Length);
                 phone.Drag("UIArtWorkList_ScrollView", true);
                 Assert.Equal(17, phone.Works().Length);
+                // Swiped up, the list loads again from its first page.
+                FingerGestures.Swipe("UIArtWorkList(Clone)", FingerGestures.SwipeDirection.Up);
+                PlayerLoop.RunUntilIdle();
+                Assert.Equal(10, phone.Works().Length);
+                // The server is down while the next page loads: the next pull loads it.
+                phone.Server.Down = true;
+                phone.Drag("UIArtWorkList_ScrollView", true);
+                phone.Server.Down = false;
+                phone.Drag("UIArtWorkList_ScrollView", true);
+                Assert.Equal(17, phone.Works().Length);
                 phone.Click("UIArtWorkList_Filter_Btn_Level");
                 phone.Click("x_3");
                 Assert.Empty(phone.Works());

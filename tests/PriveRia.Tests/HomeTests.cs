@@ -17,6 +17,11 @@ namespace PriveRia.Tests
             using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 Assert.Equal(10, phone.Works().Length);
+                // The server is down while the next page loads: the tip goes, the next pull loads it.
+                phone.Server.Down = true;
+                phone.Drag("MainScrollView", true);
+                phone.Server.Down = false;
+                Assert.DoesNotContain("加载中", phone.Screen);
                 phone.Drag("MainScrollView", true);
                 Assert.Equal(13, phone.Works().Length);
                 phone.Drag("MainScrollView", true);
@@ -45,6 +50,17 @@ namespace PriveRia.Tests
                 phone.Click("MainArtWorkList_Filter_Btn_2");
                 phone.Click("ThemeItem_0");
                 Assert.Equal(all.OrderByDescending(w => w.AddDateTime).Take(10).Select(w => w.Id), phone.Works());
+            }
+            using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
+            {
+                // Works published meanwhile all show once a sort is chosen.
+                for (int id = 14; id < 17; id++)
+                {
+                    phone.Server.Store.Works.Add(new Work { Id = id, InfantId = 2, CourseId = 101, Name = "作品" + id, Thumb = "childmaker/Images/Works/2.png", AddDateTime = "2024-12-0" + (id - 13) + " 10:00:00" });
+                }
+                phone.Click("MainArtWorkList_Filter_Btn_1");
+                phone.Click("SortItem_2");
+                Assert.Equal(new[] { 16, 15, 14 }, phone.Works());
             }
         }
 

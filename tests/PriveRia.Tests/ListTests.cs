@@ -91,6 +91,11 @@ namespace PriveRia.Tests
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyCollection");
                 Assert.Equal(10, Items(phone, "UICollectionItem").Length);
+                // The server is down while the next page loads: the tip goes, the next pull loads it.
+                phone.Server.Down = true;
+                phone.Drag("UICollection_ScrollView", true);
+                phone.Server.Down = false;
+                Assert.DoesNotContain("加载中", phone.Screen);
                 phone.Drag("UICollection_ScrollView", true);
                 Assert.Equal(11, Items(phone, "UICollectionItem").Length);
                 phone.Click("UICollectionItem0");
@@ -152,6 +157,20 @@ namespace PriveRia.Tests
                 phone.Click("UISideLine_MyShowList");
                 Assert.Equal(6, Items(phone, "UIMyArtWorkItem").Length);
                 Assert.DoesNotContain("prizeShowTitle", phone.Screen);
+                // Five more works make a second page; it loads on the pull after one made while the server was down.
+                for (int id = 14; id < 19; id++)
+                {
+                    phone.Server.Store.Works.Add(new Server.Work { Id = id, InfantId = 1, CourseId = 101, Name = "作品" + id, Thumb = "childmaker/Images/Works/2.png", AddDateTime = "2024-12-0" + (id - 13) + " 10:00:00" });
+                }
+                phone.Click("UIMyArtWorkList_BackBtn");
+                phone.Click("UISideLine_MyShowList");
+                Assert.Equal(10, Items(phone, "UIMyArtWorkItem").Length);
+                phone.Server.Down = true;
+                phone.Drag("UIMyArtWorkList_ScrollView", true);
+                phone.Server.Down = false;
+                Assert.DoesNotContain("加载中", phone.Screen);
+                phone.Drag("UIMyArtWorkList_ScrollView", true);
+                Assert.Equal(11, Items(phone, "UIMyArtWorkItem").Length);
             }
             using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))
             {
