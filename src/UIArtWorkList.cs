@@ -39,6 +39,7 @@ public class UIArtWorkList : UIBaseWindow
     public int courseLevelsId;           //等级id
     public int dateTimeType;             //日期分类
     public int sortType;
+    public bool isLoading;               //正在加载
 
     public UIArtWorkList() : base(WindowChangeAnimation.Show) { }
 
@@ -260,10 +261,12 @@ public class UIArtWorkList : UIBaseWindow
         PostL.CourseLevelsId = courseLevelsId;
         PostL.SortType = sortType;             //排序方式
         PostL.InfantId = int.Parse(InfantId);
+        isLoading = true;
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetOrganH5WorkList, PostL, new MsgHandler(RectListMsg),
            true, string.Empty, (N) =>
            {
                Debug.Log("Fail parser");
+               isLoading = false;
                pageIndex = Math.Max(1, pageIndex - 1);
            }));
     }
@@ -273,6 +276,7 @@ public class UIArtWorkList : UIBaseWindow
     /// </summary>
     private void RectListMsg(SimpleJSON.JSONNode N)
     {
+        isLoading = false;
         string Message = (string)N["Message"];
         if (Message == "OK")
         {

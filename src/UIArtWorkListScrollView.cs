@@ -31,7 +31,7 @@ public class UIArtWorkListScrollView : ScrollRect {
             if (verticalScrollbar.value <= 0.25)
             {
                 ui_ArtWorkList = (UIArtWorkList)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_UIArtWorkList);
-                if (ui_ArtWorkList.pageIndex < ui_ArtWorkList.pageCount)
+                if (!ui_ArtWorkList.isLoading && ui_ArtWorkList.pageIndex < ui_ArtWorkList.pageCount)
                 {
                     ui_ArtWorkList.pageIndex += 1;
                     ui_ArtWorkList.LoadList();

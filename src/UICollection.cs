@@ -360,7 +360,7 @@ public class UICollection : UIBaseWindow
             return;
         }
 
-        if (this.pageCount > 0 && this.pageIndex > this.pageCount)
+        if (this.pageCount > 0 && this.pageIndex >= this.pageCount)
         {
             return;
         }

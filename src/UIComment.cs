@@ -115,6 +115,7 @@ public class UIComment : UIBaseWindow
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_CommentMyList, packet, RectLoadCommentList, true, string.Empty, (JSONNode n) =>
         {
             Debug.Log("Fail parser");
+            NoContent.SetActive(true);
         }));
     }
 
@@ -173,6 +174,10 @@ public class UIComment : UIBaseWindow
 
                 UIComment_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIComment_Grid_ContentSize.x, count1 * 530);
             }
+        }
+        else
+        {
+            NoContent.SetActive(true);
         }
     }
 

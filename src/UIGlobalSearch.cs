@@ -181,7 +181,7 @@ public class UIGlobalSearch : UIBaseWindow
         model.KeyWord = keyword;
         
 
-        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_SearchByKeyWord, model, RectListMsg, false, string.Empty,(n) => { Debug.Log("Fail parser");}));
+        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_SearchByKeyWord, model, RectListMsg, false, string.Empty,(n) => { Debug.Log("Fail parser"); Toast.GetInstance("网络连接错误，请检查网络").DisplayUnityToast("Canvas", 2.0f, string.Empty, -280); }));
     }
 
     private void RectListMsg(JSONNode N)

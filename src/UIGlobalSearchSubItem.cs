@@ -172,7 +172,7 @@ public class UIGlobalSearchSubItem : MonoBehaviour
     {
         if (string.IsNullOrEmpty(str) || string.IsNullOrEmpty(keyword))
         {
-            return string.Empty;
+            return str ?? string.Empty;
         }
 
         int index = 0;

@@ -47,8 +47,8 @@ public class UIIdeaLibrary : UIBaseWindow
 
         if (go.name == "UIIdeaLibrary_Refresh" && canRefresh)
         {
-            Start();
             canRefresh = false;
+            Start();
         }
     }
 
@@ -66,6 +66,7 @@ public class UIIdeaLibrary : UIBaseWindow
         string organ = ConfigManager.GetInstance().obj.OrganId;
         if (organ == String.Empty)
         {
+            canRefresh = true;
             return;
         }
 
@@ -248,8 +249,8 @@ public class UIIdeaLibrary : UIBaseWindow
         {
             if (canRefresh)
             {
-                Start();
                 canRefresh = false;
+                Start();
             }
         }
         // 左边缘滑出菜单

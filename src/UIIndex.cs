@@ -454,7 +454,7 @@ public class UIIndex : UIBaseWindow
         {
             return;
         }
-        if (pageCount > 0 && pageIndex > pageCount)
+        if (pageCount > 0 && pageIndex >= pageCount)
         {
             return;
         }

@@ -43,11 +43,11 @@ public class UIIndexWorkItem : UIBaseWindow
 	public void  SetInit( H5WorkListItem itemTemp)
 	{
 	    var item = GameUtility.DeepCopyByBin(itemTemp);
-        item.Thumb = resizeImage(item.Thumb);
 	    var time = item.AddDateTime;
 	    SetID(item.Id);
 	    string title = item.Name;
 	    item.Thumb = item.Thumb == "null" ? string.Empty : item.Thumb;
+        item.Thumb = resizeImage(item.Thumb);
 	    item.CreativeTheme = item.CreativeTheme=="null"?string.Empty:item.CreativeTheme;
 	    var name = item.Name.Length > 15 ? item.Name.Substring(0, 14)+"..." : item.Name;
 	    if(!string.IsNullOrEmpty(item.CreativeTheme))

@@ -323,7 +323,7 @@ public class UIMyArtWorkList : UIBaseWindow
         {
             return;
         }
-        if (pageCount > 0 && pageIndex > pageCount)
+        if (pageCount > 0 && pageIndex >= pageCount)
         {
             //表示不能加载更多
             return;

@@ -336,7 +336,9 @@ public class UINews : UIBaseWindow
     {
         using (AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         {
-            AndroidJavaObject view = unity.GetStatic<AndroidJavaObject>("currentActivity").Get<AndroidJavaObject>("mUnityPlayer").Call<AndroidJavaObject>("getView");
+            using (AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaObject player = activity.Get<AndroidJavaObject>("mUnityPlayer"))
+            using (AndroidJavaObject view = player.Call<AndroidJavaObject>("getView"))
             using (AndroidJavaObject rect = new AndroidJavaObject("android.graphics.Rect"))
             {
                 view.Call("getWindowVisibleDisplayFrame", rect);
