@@ -66,12 +66,11 @@ namespace PriveRia.Tests
                 string uploaded = phone.Server.Store.Objects.Keys.Single(k => k.Contains("/Upload/"));
                 Assert.Contains(PlayerLoop.NativeCalls, c => c.StartsWith("js: ToJsPanelsound('1',") && c.Contains(uploaded));
                 // No network: a second recording hands the page no address, and the volume poll ends.
-                string url = HTTPClient.GetInstance().Url;
-                HTTPClient.GetInstance().Url = "http://127.0.0.1:1/";
+                phone.Server.Down = true;
                 Page("childmakersview://StartRecord?PanelIndex=2");
                 PlayerLoop.Run(2f);
                 Page("childmakersview://StopRecord?PanelIndex=2");
-                HTTPClient.GetInstance().Url = url;
+                phone.Server.Down = false;
                 int polls = PlayerLoop.NativeCalls.Count(c => c.StartsWith("js: Theplayloop("));
                 PlayerLoop.Run(1f);
                 Assert.Equal(polls, PlayerLoop.NativeCalls.Count(c => c.StartsWith("js: Theplayloop(")));

@@ -132,10 +132,9 @@ namespace PriveRia.Tests
                 phone.Click("UIReceiveCourseTips_ReceiveBtn");
                 Assert.Contains("DescText: \"领取后可以学习巧思课程第一级\"", phone.Screen);
                 // No network: the claim fails, and the button can be tapped again.
-                string url = HTTPClient.GetInstance().Url;
-                HTTPClient.GetInstance().Url = "http://127.0.0.1:1/";
+                phone.Server.Down = true;
                 phone.Click("ReceiveButton");
-                HTTPClient.GetInstance().Url = url;
+                phone.Server.Down = false;
                 phone.Click("ReceiveButton");
                 Assert.Contains("UIMessageBox_Text: \"领取成功！\"", phone.Screen);
                 phone.Click("UIMessageBox_OKBtn");

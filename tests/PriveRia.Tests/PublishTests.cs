@@ -99,6 +99,11 @@ namespace PriveRia.Tests
                 Assert.Contains("[ShowShortVideoSelected]", phone.Screen);
 
                 ThemeAndCourse(phone);
+                // No network: the photos' upload fails, and nothing is published.
+                phone.Server.Down = true;
+                Refused(phone, "图片上传失败，请重试！");
+                phone.Server.Down = false;
+                Assert.DoesNotContain(phone.Server.Store.Works, w => w.Name == "纸盒机器人");
                 phone.Click("UIPublicShow_PublishBtn");
                 PlayerLoop.Run(1.5f);
                 Assert.Contains("UniWebView_Page: \"纸盒机器人", phone.Screen);
