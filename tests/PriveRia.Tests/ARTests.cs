@@ -196,11 +196,7 @@ namespace PriveRia.Tests
                 FingerGestures.Swipe("UIArtWorkList(Clone)", FingerGestures.SwipeDirection.Up);
                 PlayerLoop.RunUntilIdle();
                 Assert.Equal(10, phone.Works().Length);
-                // The server is down while the next page loads: the next pull loads it.
-                phone.Server.Down = true;
-                phone.Drag("UIArtWorkList_ScrollView", true);
-                phone.Server.Down = false;
-                phone.Drag("UIArtWorkList_ScrollView", true);
+                phone.PullWhileDownThenAgain("UIArtWorkList_ScrollView");
                 Assert.Equal(17, phone.Works().Length);
                 phone.Click("UIArtWorkList_Filter_Btn_Level");
                 phone.Click("x_3");

@@ -17,12 +17,7 @@ namespace PriveRia.Tests
             using (Phone phone = Phone.LoggedIn("13800000001", "123456"))
             {
                 Assert.Equal(10, phone.Works().Length);
-                // The server is down while the next page loads: the tip goes, the next pull loads it.
-                phone.Server.Down = true;
-                phone.Drag("MainScrollView", true);
-                phone.Server.Down = false;
-                Assert.DoesNotContain("加载中", phone.Screen);
-                phone.Drag("MainScrollView", true);
+                phone.PullWhileDownThenAgain("MainScrollView");
                 Assert.Equal(13, phone.Works().Length);
                 phone.Drag("MainScrollView", true);
                 Assert.Equal(13, phone.Works().Distinct().Count());

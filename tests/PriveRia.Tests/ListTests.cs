@@ -91,12 +91,7 @@ namespace PriveRia.Tests
                 phone.Click("UIHome_ARBtn");
                 phone.Click("UISideLine_MyCollection");
                 Assert.Equal(10, Items(phone, "UICollectionItem").Length);
-                // The server is down while the next page loads: the tip goes, the next pull loads it.
-                phone.Server.Down = true;
-                phone.Drag("UICollection_ScrollView", true);
-                phone.Server.Down = false;
-                Assert.DoesNotContain("加载中", phone.Screen);
-                phone.Drag("UICollection_ScrollView", true);
+                phone.PullWhileDownThenAgain("UICollection_ScrollView");
                 Assert.Equal(11, Items(phone, "UICollectionItem").Length);
                 phone.Click("UICollectionItem0");
                 Assert.Contains("UniWebView_Page: \"彩色的房子", phone.Screen);
@@ -165,11 +160,7 @@ namespace PriveRia.Tests
                 phone.Click("UIMyArtWorkList_BackBtn");
                 phone.Click("UISideLine_MyShowList");
                 Assert.Equal(10, Items(phone, "UIMyArtWorkItem").Length);
-                phone.Server.Down = true;
-                phone.Drag("UIMyArtWorkList_ScrollView", true);
-                phone.Server.Down = false;
-                Assert.DoesNotContain("加载中", phone.Screen);
-                phone.Drag("UIMyArtWorkList_ScrollView", true);
+                phone.PullWhileDownThenAgain("UIMyArtWorkList_ScrollView");
                 Assert.Equal(11, Items(phone, "UIMyArtWorkItem").Length);
             }
             using (Phone phone = Phone.LoggedIn("13800000002", "abcdef"))

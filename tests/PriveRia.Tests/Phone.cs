@@ -60,6 +60,17 @@ namespace PriveRia.Tests
             PlayerLoop.RunUntilIdle();
         }
 
+        // A pull for the next page while the server is down, then one after it is back: the loading tip has gone
+        // after the first, and the second loads the page.
+        public void PullWhileDownThenAgain(string list)
+        {
+            Server.Down = true;
+            Drag(list, true);
+            Server.Down = false;
+            Assert.DoesNotContain("加载中", Screen);
+            Drag(list, true);
+        }
+
         public void LogIn(string number, string password)
         {
             Type("UILogin_InputMF", number);
