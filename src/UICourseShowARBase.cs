@@ -9,6 +9,7 @@ using LitJson;
 using Assets.Scripts.UIModule;
 using SimpleJSON;
 using PriveRia;
+using PriveRia.BASE64.Encode;
 
 public class UICourseShowARBase : UIBaseWindow
 {
@@ -117,7 +118,7 @@ public class UICourseShowARBase : UIBaseWindow
                 {
                     AesEncryptHelper e = new AesEncryptHelper("<AES_KEY>", true);
                     string json = JsonMapper.ToJson(
-                        new bv<string, string, string>(HTTPClient.GetInstance().appkey,
+                        new Args_Token<string, string, string>(HTTPClient.GetInstance().appkey,
                         ConfigManager.GetInstance().obj.UserToken,
                         GameUtility.GetTimeStamp(true) + string.Empty
                         ));
