@@ -128,8 +128,7 @@ public class UIKidmsg : UIBaseWindow
 			UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 			if (array != null && array.Length > 0)
 			{
-				UnityEngine.Object[] array2 = array;
-				foreach (UnityEngine.Object obj in array2)
+				foreach (UnityEngine.Object obj in array)
 				{
 					NativeEditBox neb = obj as NativeEditBox;
 					if ((bool)neb)
@@ -175,8 +174,7 @@ public class UIKidmsg : UIBaseWindow
 					UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 					if (array != null && array.Length > 0)
 					{
-						UnityEngine.Object[] array2 = array;
-						foreach (UnityEngine.Object obj in array2)
+						foreach (UnityEngine.Object obj in array)
 						{
 							NativeEditBox neb2 = obj as NativeEditBox;
 							if ((bool)neb2)
@@ -201,8 +199,7 @@ public class UIKidmsg : UIBaseWindow
 			UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 			if (array != null && array.Length > 0)
 			{
-				UnityEngine.Object[] array2 = array;
-				foreach (UnityEngine.Object obj in array2)
+				foreach (UnityEngine.Object obj in array)
 				{
 					NativeEditBox neb = obj as NativeEditBox;
 					if ((bool)neb)
