@@ -162,13 +162,13 @@ public class UIKidmsg : UIBaseWindow
 				int returnCode = N["ReturnCode"].AsInt;
 				if (returnCode == 1)
 				{
-					string organName = (string)N["Data"]["OrganId"];
-					string organNames = (string)N["Data"]["OrganName"];
+					string organId = (string)N["Data"]["OrganId"];
+					string newOrganName = (string)N["Data"]["OrganName"];
 					organCode.text = text;
-					this.organName.text = organNames;
-					ConfigManager.GetInstance().obj.OrganId = organName;
+					this.organName.text = newOrganName;
+					ConfigManager.GetInstance().obj.OrganId = organId;
 					ConfigManager.GetInstance().obj.OrganCode = text;
-					ConfigManager.GetInstance().obj.OrganName = organNames;
+					ConfigManager.GetInstance().obj.OrganName = newOrganName;
 					ConfigManager.GetInstance().Save();
 					popObject.SetActive(false);
 					UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
