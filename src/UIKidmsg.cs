@@ -108,7 +108,7 @@ public class UIKidmsg : UIBaseWindow
 
 	private void InitEditOrganPop(string organNameStr)
 	{
-		Button editOrganTn = GameUtility.FindDeepChild<Button>(base.gameObject, "UIKidmsg_OrganCodeName");
+		Button editOrganBtn = GameUtility.FindDeepChild<Button>(base.gameObject, "UIKidmsg_OrganCodeName");
 		GameObject popObject = GameUtility.FindDeepChild(base.gameObject, "UIEditOrganPop").gameObject;
 		Text popOrganNameText = GameUtility.FindDeepChild<Text>(popObject, "UIKidmsg_Pop_OrganName_Text");
 		InputField popOrganCode = GameUtility.FindDeepChild<InputField>(popObject, "UIKidmsg_Pop_OrganCode");
@@ -123,7 +123,7 @@ public class UIKidmsg : UIBaseWindow
 				popErrorMsg.text = string.Empty;
 			}
 		});
-		editOrganTn.onClick.AddListener(delegate
+		editOrganBtn.onClick.AddListener(delegate
 		{
 			UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 			if (array != null && array.Length > 0)
@@ -328,10 +328,10 @@ public class UIKidmsg : UIBaseWindow
 		}
 	}
 
-	public IEnumerator UploadAvatarCallBack(string base64Sring)
+	public IEnumerator UploadAvatarCallBack(string path)
 	{
 		postImage = new List<KeyValuePair<string, object>>();
-		yield return StartCoroutine(LoadUploadAvatarFile(base64Sring));
+		yield return StartCoroutine(LoadUploadAvatarFile(path));
 		if (postImage.Count == 0)
 		{
 			yield break;
