@@ -131,7 +131,7 @@ public class UIKidmsg : UIBaseWindow
 				foreach (UnityEngine.Object obj in array)
 				{
 					NativeEditBox neb = obj as NativeEditBox;
-					if ((bool)neb)
+					if (neb)
 					{
 						if (neb.name == "UIKidmsg_Pop_OrganCode")
 						{
@@ -177,7 +177,7 @@ public class UIKidmsg : UIBaseWindow
 						foreach (UnityEngine.Object obj in array)
 						{
 							NativeEditBox neb2 = obj as NativeEditBox;
-							if ((bool)neb2)
+							if (neb2)
 							{
 								if (neb2.name == "UIKidmsg_Pop_OrganCode")
 								{
@@ -202,7 +202,7 @@ public class UIKidmsg : UIBaseWindow
 				foreach (UnityEngine.Object obj in array)
 				{
 					NativeEditBox neb = obj as NativeEditBox;
-					if ((bool)neb)
+					if (neb)
 					{
 						if (neb.name == "UIKidmsg_Pop_OrganCode")
 						{
@@ -389,7 +389,7 @@ public class UIKidmsg : UIBaseWindow
 
 	public override void OnUIHide()
 	{
-		if ((bool)GameObject.Find("UIMessageBox(Clone)"))
+		if (GameObject.Find("UIMessageBox(Clone)"))
 		{
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_MessageBox);
 		}

@@ -101,7 +101,7 @@ public class UILogin : UIBaseWindow
 		else if (go.name == "Account_Pact_Btn")
 		{
 			UIShowWebView page = (UIShowWebView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIShowWebView);
-			if ((bool)page)
+			if (page)
 			{
 				page.DoView("http://www.app-vendor.example/Privacy", "用户注册及使用APP隐私协议", ScreenOrientation.Portrait, false, true);
 				page.SetReturnWindowId(WindowID.WindowID_Login);
