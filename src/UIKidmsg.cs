@@ -249,7 +249,7 @@ public class UIKidmsg : UIBaseWindow
 			EditInfant ei = new EditInfant();
 			ei.Name = inputName.text;
 			ei.NickName = inputNick.text;
-			ei.Gender = ((!(textSex.text == "男")) ? "2" : "1");
+			ei.Gender = (textSex.text == "男") ? "1" : "2";
 			ei.Birth = inputBirthday.text;
 			ei.OrganCode = organCode.text.Trim();
 			ei.Province = "1";
@@ -313,7 +313,7 @@ public class UIKidmsg : UIBaseWindow
 			ConfigManager.GetInstance().obj.NickName = inputNick.text;
 			ConfigManager.GetInstance().obj.KidBirthday = inputBirthday.text;
 			ConfigManager.GetInstance().obj.KidGender = gender;
-			ConfigManager.GetInstance().obj.KidGenderValue = ((!(gender == "女")) ? 1 : 2);
+			ConfigManager.GetInstance().obj.KidGenderValue = (gender == "女") ? 2 : 1;
 			ConfigManager.GetInstance().obj.OrganCode = organCode.text;
 			ConfigManager.GetInstance().Save();
 			UIManager.GetInstance().ShowMessageBox("保存资料成功", "确定", delegate
@@ -372,7 +372,7 @@ public class UIKidmsg : UIBaseWindow
 
 	public void setUserIcon(string thumb)
 	{
-		if (string.IsNullOrEmpty(thumb) && string.IsNullOrEmpty(thumb))
+		if (string.IsNullOrEmpty(thumb))
 		{
 			thumb = ((ConfigManager.GetInstance().obj.KidGenderValue != 2) ? (HTTPClient.GetInstance().Url + "Static/DefaultAvatar/avatar_men.png") : (HTTPClient.GetInstance().Url + "Static/DefaultAvatar/avatar_women.png"));
 		}
