@@ -18,8 +18,6 @@ public class UILogin : UIBaseWindow
 
 	public string countryCode;
 
-	private static Action lq;
-
 	public UILogin()
 	{
 	}
