@@ -46,13 +46,11 @@ public class UIParentControl : UIBaseWindow
         List<int> randomList = GameUtility.RandomSort(intArray);
 
         //随机生成两个不相同的数
-        List<int> list;
         List<int> selectNum = new List<int>
         {
             0,1,2,3
         };
-        list = selectNum;
-        List<int> numChoose = GameUtility.RandomSort(list);
+        List<int> numChoose = GameUtility.RandomSort(selectNum);
 
         text1.text = randomList[0].ToString();
         text2.text = randomList[1].ToString();
