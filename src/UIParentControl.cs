@@ -61,9 +61,9 @@ public class UIParentControl : UIBaseWindow
     }
     void checkAnswer()
     {
-        int sumNum = int.Parse(answer1.text) * int.Parse(answer2.text);
+        int product = int.Parse(answer1.text) * int.Parse(answer2.text);
 
-        if (sumNum == int.Parse(ResultText.text))
+        if (product == int.Parse(ResultText.text))
         {
             UIHomeMenu win = UIManager.GetInstance().GetGameWindowScript<UIHomeMenu>(WindowID.WindowID_UIHomeMenu);
             if (win)
