@@ -46,7 +46,7 @@ public class UIAboutUS : UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection direction = (FingerGestures.SwipeDirection)gesture.Direction;
+        FingerGestures.SwipeDirection direction = gesture.Direction;
         Debug.Log("OnSwipe,move=" + move.ToString() + ",velocity=" + velocity + ",direction=" + direction.ToString());
         if (direction == FingerGestures.SwipeDirection.UP)
         {
