@@ -48,7 +48,7 @@ public class UIAboutUS : UIBaseWindow
         float velocity = gesture.Velocity;
         FingerGestures.SwipeDirection direction = gesture.Direction;
         Debug.Log("OnSwipe,move=" + move.ToString() + ",velocity=" + velocity + ",direction=" + direction.ToString());
-        if (direction == FingerGestures.SwipeDirection.UP)
+        if (direction == FingerGestures.SwipeDirection.Up)
         {
             OnUIHide();
         }
