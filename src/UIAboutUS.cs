@@ -46,9 +46,9 @@ public class UIAboutUS : UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection direction = (FingerGestures.SwipeDirection)gesture.Direction;
+        FingerGestures.SwipeDirection direction = gesture.Direction;
         Debug.Log("OnSwipe,move=" + move.ToString() + ",velocity=" + velocity + ",direction=" + direction.ToString());
-        if (direction == FingerGestures.SwipeDirection.UP)
+        if (direction == FingerGestures.SwipeDirection.Up)
         {
             OnUIHide();
         }

@@ -108,7 +108,7 @@ public class UIKidmsg : UIBaseWindow
 
 	private void InitEditOrganPop(string organNameStr)
 	{
-		Button editOrganTn = GameUtility.FindDeepChild<Button>(base.gameObject, "UIKidmsg_OrganCodeName");
+		Button editOrganBtn = GameUtility.FindDeepChild<Button>(base.gameObject, "UIKidmsg_OrganCodeName");
 		GameObject popObject = GameUtility.FindDeepChild(base.gameObject, "UIEditOrganPop").gameObject;
 		Text popOrganNameText = GameUtility.FindDeepChild<Text>(popObject, "UIKidmsg_Pop_OrganName_Text");
 		InputField popOrganCode = GameUtility.FindDeepChild<InputField>(popObject, "UIKidmsg_Pop_OrganCode");
@@ -123,16 +123,15 @@ public class UIKidmsg : UIBaseWindow
 				popErrorMsg.text = string.Empty;
 			}
 		});
-		editOrganTn.onClick.AddListener(delegate
+		editOrganBtn.onClick.AddListener(delegate
 		{
 			UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 			if (array != null && array.Length > 0)
 			{
-				UnityEngine.Object[] array2 = array;
-				foreach (UnityEngine.Object obj in array2)
+				foreach (UnityEngine.Object obj in array)
 				{
 					NativeEditBox neb = obj as NativeEditBox;
-					if ((bool)neb)
+					if (neb)
 					{
 						if (neb.name == "UIKidmsg_Pop_OrganCode")
 						{
@@ -163,23 +162,22 @@ public class UIKidmsg : UIBaseWindow
 				int returnCode = N["ReturnCode"].AsInt;
 				if (returnCode == 1)
 				{
-					string organName = (string)N["Data"]["OrganId"];
-					string organNames = (string)N["Data"]["OrganName"];
+					string organId = (string)N["Data"]["OrganId"];
+					string newOrganName = (string)N["Data"]["OrganName"];
 					organCode.text = text;
-					this.organName.text = organNames;
-					ConfigManager.GetInstance().obj.OrganId = organName;
+					this.organName.text = newOrganName;
+					ConfigManager.GetInstance().obj.OrganId = organId;
 					ConfigManager.GetInstance().obj.OrganCode = text;
-					ConfigManager.GetInstance().obj.OrganName = organNames;
+					ConfigManager.GetInstance().obj.OrganName = newOrganName;
 					ConfigManager.GetInstance().Save();
 					popObject.SetActive(false);
 					UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 					if (array != null && array.Length > 0)
 					{
-						UnityEngine.Object[] array2 = array;
-						foreach (UnityEngine.Object obj in array2)
+						foreach (UnityEngine.Object obj in array)
 						{
 							NativeEditBox neb2 = obj as NativeEditBox;
-							if ((bool)neb2)
+							if (neb2)
 							{
 								if (neb2.name == "UIKidmsg_Pop_OrganCode")
 								{
@@ -201,11 +199,10 @@ public class UIKidmsg : UIBaseWindow
 			UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(NativeEditBox));
 			if (array != null && array.Length > 0)
 			{
-				UnityEngine.Object[] array2 = array;
-				foreach (UnityEngine.Object obj in array2)
+				foreach (UnityEngine.Object obj in array)
 				{
 					NativeEditBox neb = obj as NativeEditBox;
-					if ((bool)neb)
+					if (neb)
 					{
 						if (neb.name == "UIKidmsg_Pop_OrganCode")
 						{
@@ -252,7 +249,7 @@ public class UIKidmsg : UIBaseWindow
 			EditInfant ei = new EditInfant();
 			ei.Name = inputName.text;
 			ei.NickName = inputNick.text;
-			ei.Gender = ((!(textSex.text == "男")) ? "2" : "1");
+			ei.Gender = (textSex.text == "男") ? "1" : "2";
 			ei.Birth = inputBirthday.text;
 			ei.OrganCode = organCode.text.Trim();
 			ei.Province = "1";
@@ -316,7 +313,7 @@ public class UIKidmsg : UIBaseWindow
 			ConfigManager.GetInstance().obj.NickName = inputNick.text;
 			ConfigManager.GetInstance().obj.KidBirthday = inputBirthday.text;
 			ConfigManager.GetInstance().obj.KidGender = gender;
-			ConfigManager.GetInstance().obj.KidGenderValue = ((!(gender == "女")) ? 1 : 2);
+			ConfigManager.GetInstance().obj.KidGenderValue = (gender == "女") ? 2 : 1;
 			ConfigManager.GetInstance().obj.OrganCode = organCode.text;
 			ConfigManager.GetInstance().Save();
 			UIManager.GetInstance().ShowMessageBox("保存资料成功", "确定", delegate
@@ -331,10 +328,10 @@ public class UIKidmsg : UIBaseWindow
 		}
 	}
 
-	public IEnumerator UploadAvatarCallBack(string base64Sring)
+	public IEnumerator UploadAvatarCallBack(string path)
 	{
 		postImage = new List<KeyValuePair<string, object>>();
-		yield return StartCoroutine(LoadUploadAvatarFile(base64Sring));
+		yield return StartCoroutine(LoadUploadAvatarFile(path));
 		if (postImage.Count == 0)
 		{
 			yield break;
@@ -375,7 +372,7 @@ public class UIKidmsg : UIBaseWindow
 
 	public void setUserIcon(string thumb)
 	{
-		if (string.IsNullOrEmpty(thumb) && string.IsNullOrEmpty(thumb))
+		if (string.IsNullOrEmpty(thumb))
 		{
 			thumb = ((ConfigManager.GetInstance().obj.KidGenderValue != 2) ? (HTTPClient.GetInstance().Url + "Static/DefaultAvatar/avatar_men.png") : (HTTPClient.GetInstance().Url + "Static/DefaultAvatar/avatar_women.png"));
 		}
@@ -392,7 +389,7 @@ public class UIKidmsg : UIBaseWindow
 
 	public override void OnUIHide()
 	{
-		if ((bool)GameObject.Find("UIMessageBox(Clone)"))
+		if (GameObject.Find("UIMessageBox(Clone)"))
 		{
 			UIManager.GetInstance().HideWindow(WindowID.WindowID_MessageBox);
 		}
