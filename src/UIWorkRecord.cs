@@ -200,7 +200,7 @@ public class UIWorkRecord : UIBaseWindow
         MicroPhoneManger.getInstance().EndRecord();
     }
 
-    System.Collections.IEnumerator PlayerAttack()
+    System.Collections.IEnumerator WaitForPlayEnd()
     {
         int time = MicroPhoneManger.getInstance().time;
         yield return new WaitForSeconds(time);
@@ -213,7 +213,7 @@ public class UIWorkRecord : UIBaseWindow
     public void PlayMusic()
     {
         MicroPhoneManger.getInstance().PlayRecord();           //播放录音
-        StartCoroutine(PlayerAttack());
+        StartCoroutine(WaitForPlayEnd());
     }
     /// <summary>
     /// 停止播放录音

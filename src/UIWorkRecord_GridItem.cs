@@ -83,7 +83,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
         {
             Image_Audition.SetActive(false);
             Image_Audition_ing.SetActive(true);
-            StartCoroutine(PlayerAttack());
+            StartCoroutine(WaitForPlayEnd());
         }
         else
         {
@@ -121,7 +121,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
     /// 播放完成切换按钮样式
     /// </summary>
     /// <returns></returns>
-    System.Collections.IEnumerator PlayerAttack()
+    System.Collections.IEnumerator WaitForPlayEnd()
     {
         yield return new WaitForSeconds(Time);
         MicroPhoneManger.getInstance().isPlay = false;
