@@ -77,18 +77,18 @@ public class UIWorkRecord : UIBaseWindow
                 return;
             }
 
-            H5WorkRecord IsUse_record = List_record.Find(x => x.IsUse == true);//查找使用的录音
+            H5WorkRecord usedRecord = List_record.Find(x => x.IsUse == true);//查找使用的录音
 
-            if (IsUse_record == null)
+            if (usedRecord == null)
             {
                 Toast toast = Toast.GetInstance("请选择录音后再完成", () => { StopAllCoroutines(); });
                 toast.DisplayUnityToast("Canvas", 2, string.Empty, -280f);
                 return;
             }
             H5WorkRecord record = new H5WorkRecord();
-            record.FileName = IsUse_record.FileName;
-            record.FilePath = IsUse_record.FilePath;
-            record.Second = IsUse_record.Second;
+            record.FileName = usedRecord.FileName;
+            record.FilePath = usedRecord.FilePath;
+            record.Second = usedRecord.Second;
 
             H5WorkManager.GetInstance(false).h5work.RecordInfo = record;
             H5WorkManager.GetInstance(false).SaveDraft();
@@ -97,7 +97,7 @@ public class UIWorkRecord : UIBaseWindow
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIPublicShow);
             UIPublicShow win = (UIPublicShow)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_UIPublicShow);
 
-            bool isok = win.CallBackAudioPicker(IsUse_record.Second);
+            bool isok = win.CallBackAudioPicker(usedRecord.Second);
             if (isok)
             {
                 UIManager.GetInstance().HideWindow(WindowID.WindowID_UIRecorder);
