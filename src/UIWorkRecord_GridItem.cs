@@ -15,7 +15,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
     public GameObject Image_Use;        //使用按钮
     public GameObject Image_Use_ing;        //暂停使用按钮
     string FilePath;           //文件路径
-    float Time;             //时间
+    float duration;         //时间
     GameObject RecorderGridList;
     #region Unity
     private void Start()
@@ -69,7 +69,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
         FileName.text = fileName;
         Second.text = second + "″";
         FilePath = filePath;
-        Time = second;
+        duration = second;
         if (isUse)
         {
             Image_Use_ing.SetActive(true);
@@ -123,7 +123,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
     /// <returns></returns>
     System.Collections.IEnumerator WaitForPlayEnd()
     {
-        yield return new WaitForSeconds(Time);
+        yield return new WaitForSeconds(duration);
         MicroPhoneManger.getInstance().isPlay = false;
         Image_Audition_ing.SetActive(false);
         Image_Audition.SetActive(true);
