@@ -381,14 +381,14 @@ public class UIPublicShow : UIBaseWindow
     private void InitDraft()
     {
         bool isHasDraft = H5WorkManager.GetInstance(false).isHasDraft;
-        AddH5Work makeM = H5WorkManager.GetInstance(false).h5work;
+        AddH5Work draft = H5WorkManager.GetInstance(false).h5work;
 
         if (!isHasDraft)
         {
             InitImageAndVideoList();
             return;
         }
-        if ((makeM.ImgURL == null || makeM.ImgURL.Count == 0) && string.IsNullOrEmpty(makeM.VideoURL))
+        if ((draft.ImgURL == null || draft.ImgURL.Count == 0) && string.IsNullOrEmpty(draft.VideoURL))
         {
             InitImageAndVideoList();
         }
@@ -399,12 +399,12 @@ public class UIPublicShow : UIBaseWindow
         }
 
         // 文字草稿
-        inputName.text = makeM.Name;
-        inputNote.text = makeM.Describ;
+        inputName.text = draft.Name;
+        inputNote.text = draft.Describ;
 
-        if (!string.IsNullOrEmpty(makeM.CreativeTheme.Id) && makeM.CreativeTheme.Id != "0")
+        if (!string.IsNullOrEmpty(draft.CreativeTheme.Id) && draft.CreativeTheme.Id != "0")
         {
-            CallBackCreativeThemePicker(makeM.CreativeTheme.Title);
+            CallBackCreativeThemePicker(draft.CreativeTheme.Title);
         }
     }
 
@@ -414,7 +414,7 @@ public class UIPublicShow : UIBaseWindow
     private void publicShow()
     {
        
-        AddH5Work makeM = H5WorkManager.GetInstance(false).h5work;
+        AddH5Work draft = H5WorkManager.GetInstance(false).h5work;
 
         if (string.IsNullOrEmpty(inputName.text))
         {
@@ -426,38 +426,38 @@ public class UIPublicShow : UIBaseWindow
             UIManager.GetInstance().ShowMessageBox("请输入创意描述！");
             return;
         }
-        else if (makeM.ImgURL == null || makeM.ImgURL.Count <= 0)
+        else if (draft.ImgURL == null || draft.ImgURL.Count <= 0)
         {
             UIManager.GetInstance().ShowMessageBox("请添加作品照片！");
             return;
         }
-        else if (makeM.CreativeTheme == null || string.IsNullOrEmpty(makeM.CreativeTheme.Id))
+        else if (draft.CreativeTheme == null || string.IsNullOrEmpty(draft.CreativeTheme.Id))
         {
             UIManager.GetInstance().ShowMessageBox("请选择创意主题！");
             return;
         }
         ShowTips(0);
 
-        makeM.Name = inputName.text;
-        makeM.Describ = inputNote.text;
+        draft.Name = inputName.text;
+        draft.Describ = inputNote.text;
 
         H5WorkManager.GetInstance(false).SaveDraft();
 
         //public mark user fill info
-        publicH5work.InfantId = makeM.InfantId;
-        publicH5work.WorkCourse = makeM.WorkCourse;
-        publicH5work.MusicId = makeM.MusicId;
-        publicH5work.TemplateId = makeM.TemplateId;
+        publicH5work.InfantId = draft.InfantId;
+        publicH5work.WorkCourse = draft.WorkCourse;
+        publicH5work.MusicId = draft.MusicId;
+        publicH5work.TemplateId = draft.TemplateId;
 
-        publicH5work.Describ = makeM.Describ;
-        publicH5work.Name = makeM.Name;
+        publicH5work.Describ = draft.Describ;
+        publicH5work.Name = draft.Name;
 
-        publicH5work.CreativeTheme = makeM.CreativeTheme;
+        publicH5work.CreativeTheme = draft.CreativeTheme;
 
-        if (makeM.ImgURL.Count > 0)
+        if (draft.ImgURL.Count > 0)
         {
             publicH5work.ImgURL.Clear();
-            foreach (string img in makeM.ImgURL)
+            foreach (string img in draft.ImgURL)
             {
                 string imgurl = AliyunOssClient.Instance().PutObjectFromFile(img, AliyunOssClient.ResourceExtType.Images);
                 if (!string.IsNullOrEmpty(imgurl))
@@ -466,16 +466,16 @@ public class UIPublicShow : UIBaseWindow
                 }
             }
 
-            if (makeM.ImgURL.Count != publicH5work.ImgURL.Count)
+            if (draft.ImgURL.Count != publicH5work.ImgURL.Count)
             {
                 ShowTips(-1);
                 UIManager.GetInstance().ShowMessageBox("图片上传失败，请重试！");
                 return;
             }
         }
-        if (!string.IsNullOrEmpty(makeM.VideoURL))
+        if (!string.IsNullOrEmpty(draft.VideoURL))
         {
-            publicH5work.VideoURL = AliyunOssClient.Instance().PutObjectFromFile(makeM.VideoURL, AliyunOssClient.ResourceExtType.ShortVideo);
+            publicH5work.VideoURL = AliyunOssClient.Instance().PutObjectFromFile(draft.VideoURL, AliyunOssClient.ResourceExtType.ShortVideo);
             if (string.IsNullOrEmpty(publicH5work.VideoURL))
             {
                 ShowTips(-1);
@@ -483,7 +483,7 @@ public class UIPublicShow : UIBaseWindow
                 return;
             }
         }
-        StartCoroutine(publicShowSave(makeM));
+        StartCoroutine(publicShowSave(draft));
 
     }
 
@@ -686,7 +686,7 @@ public class UIPublicShow : UIBaseWindow
     private void ConfirmSaveDraft()
     {
         bool hasContent = false;
-        AddH5Work makeM = H5WorkManager.GetInstance(false).h5work;
+        AddH5Work draft = H5WorkManager.GetInstance(false).h5work;
         if (!string.IsNullOrEmpty(inputName.text))
         {
             hasContent = true;
@@ -695,7 +695,7 @@ public class UIPublicShow : UIBaseWindow
         {
             hasContent = true;
         }
-        else if (makeM.ImgURL != null && makeM.ImgURL.Count > 0)
+        else if (draft.ImgURL != null && draft.ImgURL.Count > 0)
         {
             hasContent = true;
         }
