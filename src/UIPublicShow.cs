@@ -163,9 +163,9 @@ public class UIPublicShow : UIBaseWindow
 
     public bool CallBackAudioPicker(int Second)
     {
-        GameObject UIPublicShow_SelectCourse = GameObject.Find("UIPublicShow_RecoardBtn");
-        GameObject Text_record = UIPublicShow_SelectCourse.transform.Find("Text_record").gameObject;
-        GameObject Panel_RecordTime = UIPublicShow_SelectCourse.transform.Find("Panel_RecordTime").gameObject;
+        GameObject recordBtn = GameObject.Find("UIPublicShow_RecoardBtn");
+        GameObject Text_record = recordBtn.transform.Find("Text_record").gameObject;
+        GameObject Panel_RecordTime = recordBtn.transform.Find("Panel_RecordTime").gameObject;
 
         Text text = GameUtility.FindDeepChild(Panel_RecordTime, "Text").GetComponent<Text>();
         text.text = Second + "秒";
@@ -177,9 +177,9 @@ public class UIPublicShow : UIBaseWindow
 
     public bool CallBackCreativeThemePicker(string Title)
     {
-        GameObject UIPublicShow_SelectCourse = GameUtility.FindDeepChild(gameObject, "UIPublicShow_SelThemeBtn").gameObject;
-        GameObject BtnPanel= GameUtility.FindDeepChild(UIPublicShow_SelectCourse, "BtnPanel").gameObject;
-        GameObject ShowPanel = GameUtility.FindDeepChild(UIPublicShow_SelectCourse, "ShowPanel").gameObject;
+        GameObject themeBtn = GameUtility.FindDeepChild(gameObject, "UIPublicShow_SelThemeBtn").gameObject;
+        GameObject BtnPanel= GameUtility.FindDeepChild(themeBtn, "BtnPanel").gameObject;
+        GameObject ShowPanel = GameUtility.FindDeepChild(themeBtn, "ShowPanel").gameObject;
 
         Text text = GameUtility.FindDeepChild<Text>(ShowPanel, "Text");
         text.text = string.Format("#{0}#", Title);
@@ -261,10 +261,10 @@ public class UIPublicShow : UIBaseWindow
         {
             foreach (UnityEngine.Object o in objarr)
             {
-                NativeEditBox text = o as NativeEditBox;
-                if (text)
+                NativeEditBox editBox = o as NativeEditBox;
+                if (editBox)
                 {
-                    text.SetVisible(true);
+                    editBox.SetVisible(true);
                 }
             }
         }
@@ -323,20 +323,20 @@ public class UIPublicShow : UIBaseWindow
         {
             foreach (UnityEngine.Object o in objarr)
             {
-                NativeEditBox text = o as NativeEditBox;
-                if (text)
+                NativeEditBox editBox = o as NativeEditBox;
+                if (editBox)
                 {
-                    text.SetVisible(true);
+                    editBox.SetVisible(true);
                 }
             }
         }
         return true;
     }
 
-    private void SetGridCellSize(GameObject ImgListGrid, float x, float y)
+    private void SetGridCellSize(GameObject grid, float x, float y)
     {
-        UnityEngine.UI.GridLayoutGroup UIPublicShow_ImgList_GridLayout = ImgListGrid.GetComponent<UnityEngine.UI.GridLayoutGroup>();
-        UIPublicShow_ImgList_GridLayout.cellSize = new Vector2(x, y);
+        UnityEngine.UI.GridLayoutGroup gridLayout = grid.GetComponent<UnityEngine.UI.GridLayoutGroup>();
+        gridLayout.cellSize = new Vector2(x, y);
     }
 
     private void LoadShowCrouseRectTexture(Texture2D tex)
@@ -678,9 +678,9 @@ public class UIPublicShow : UIBaseWindow
         {
             window = WindowID.WindowID_UIActivityList;
         }
-        UIPreView window2 = (UIPreView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIPreView);
+        UIPreView preView = (UIPreView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIPreView);
         UIManager.GetInstance().HideWindow(WindowID.WindowID_UIPublicShow);
-        window2.DoView(id, window, true);
+        preView.DoView(id, window, true);
     }
 
     private void ConfirmSaveDraft()
