@@ -83,14 +83,14 @@ public class UIAssociatedTheme : UIBaseWindow
                 AddThemeItem(skillId, skillTitel);
             }
             int count_child = UIAssociatedTheme_Grid.transform.childCount;
-            UIAssociatedTheme_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIAssociatedTheme_Grid_ContentSize.x, (int)((count_child + 1) / 2) * 470);
+            UIAssociatedTheme_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIAssociatedTheme_Grid_ContentSize.x, (count_child + 1) / 2 * 470);
         }
     }
     private void AddThemeItem(int id,string titel)
     {
         string path = UIResourceDefine.UIPrefabPath + "ThemeItem";
         GameObject prefab = Resources.Load<GameObject>(path);
-        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         ThemeItem _item = go.GetComponent<ThemeItem>();
         _item.setInit(id, titel);
         go.transform.SetParent(UIAssociatedTheme_Grid.transform);

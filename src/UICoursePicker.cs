@@ -219,7 +219,7 @@ public class UICoursePicker : UIBaseWindow
 
             string path = UIResourceDefine.UIPrefabPath + "CourseName";
             GameObject prefab = Resources.Load<GameObject>(path);
-            GameObject go = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+            GameObject go = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
             go.tag = "courseNamePrefab";
             go.name = "courseNamePrefab_" + (VisableHomeworkCount + 1);
             CourseName script = go.GetComponent<CourseName>();

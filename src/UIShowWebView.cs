@@ -250,7 +250,7 @@ public class UIShowWebView : UIBaseWindow {
             string windowId = GameUtility.GetOrDefault(message.args, "windowid");
             int orientation = GameUtility.ToInt(GameUtility.GetOrDefault(message.args, "orientation"), (int)ScreenOrientation.Portrait);
             int mainmenu = GameUtility.ToInt(GameUtility.GetOrDefault(message.args, "mainmenu"), 0);
-            ScreenOrientation toOrientation = (ScreenOrientation)GameUtility.EnumParse<ScreenOrientation>(orientation);
+            ScreenOrientation toOrientation = GameUtility.EnumParse<ScreenOrientation>(orientation);
 
             if (string.IsNullOrEmpty(windowId)) {
                 return;

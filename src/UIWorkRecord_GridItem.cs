@@ -147,7 +147,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
             string path = UIResourceDefine.UIPrefabPath + "UIWorkRecord_GridItem";
             GameObject tempGo = (GameObject)Resources.Load(path);
 
-            GameObject go = GameObject.Instantiate(tempGo, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(tempGo, Vector3.zero, Quaternion.identity);
             UIWorkRecord_GridItem item = go.GetComponent<UIWorkRecord_GridItem>();
             item.SetInit(record.FileName,record.Second,record.FilePath,record.IsUse);
             //给布局设置物体
