@@ -36,9 +36,9 @@ public class ThemeItem : UIBaseWindow
             item.isSelected = false;
         }
         isSelected = true;
-        H5WorkCreativeTheme st = H5WorkManager.GetInstance(false).h5work.CreativeTheme;
-        st.Id = themeId + "";
-        st.Title = themeTitle;
+        H5WorkCreativeTheme theme = H5WorkManager.GetInstance(false).h5work.CreativeTheme;
+        theme.Id = themeId + "";
+        theme.Title = themeTitle;
 
         bgTheme.color = bgColorSelect;
         themeTitleText.color = textColorSelect;

@@ -78,9 +78,9 @@ public class UIAssociatedTheme : UIBaseWindow
             for (int i = 0; i < Count; i++)
             {
                 SimpleJSON.JSONNode child = N["Data"][i];
-                int skillId = child["Id"].AsInt;
-                string skillTitel = child["Name"].Value;
-                AddThemeItem(skillId, skillTitel);
+                int themeId = child["Id"].AsInt;
+                string themeName = child["Name"].Value;
+                AddThemeItem(themeId, themeName);
             }
             int count_child = UIAssociatedTheme_Grid.transform.childCount;
             UIAssociatedTheme_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIAssociatedTheme_Grid_ContentSize.x, (count_child + 1) / 2 * 470);
