@@ -89,7 +89,7 @@ public class UIRecord : UIBaseWindow
     {
         if (!isProgress && isPause)
         {
-            slider_Fill.fillAmount = ((MicroPhoneInput.getInstance().time * 100) / 59)*0.01f;
+            slider_Fill.fillAmount = ((MicroPhoneInput.getInstance().time * 100) / maxTime)*0.01f;
         }
 
         if (isScale)
@@ -328,7 +328,7 @@ public class UIRecord : UIBaseWindow
             if (second >= maxTime)
             {
                 RecordTotalMSecond = 0;
-                RecordTotalSecond = 59;
+                RecordTotalSecond = maxTime;
 
                 msecondText.text = 99.ToString();
                 secondText.text = maxTime.ToString();
