@@ -1,7 +1,6 @@
 using UnityEngine;
 using PriveRia;
 using UnityEngine.UI;
-using PriveRia;
 using System.IO;
 using cn.sharesdk.unity3d;
 
