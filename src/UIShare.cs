@@ -166,9 +166,7 @@ public class UIShare : UIBaseWindow
     }
     string SendUrl()
     {
-        string url;
-
-        url = HTTPClient.GetInstance().WebSiteUrl + "Artwork?" + "TvThumb=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TvThumb)
+        string url = HTTPClient.GetInstance().WebSiteUrl + "Artwork?" + "TvThumb=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TvThumb)
             + "&MusicId=" + ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).MusicId
             + "&VideoURL=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).VideoURL)
             + "&AudioURL=" + WWW.EscapeURL(ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).AudioURL)
