@@ -31,10 +31,10 @@ namespace AliyunOss
             {
                 return;
             }
-            MsgHandler gy = delegate(JSONNode N)
+            MsgHandler recvConfig = delegate(JSONNode N)
             {
-                int num = N["ReturnCode"].AsInt;
-                if (num == 1)
+                int returnCode = N["ReturnCode"].AsInt;
+                if (returnCode == 1)
                 {
                     string base64Str = (string)N["Data"];
                     AesEncryptHelper aesEncryptHelper = new AesEncryptHelper("<AES_KEY_PLACEHOLDER>", true);
@@ -47,7 +47,7 @@ namespace AliyunOss
                     AliyunOssConfig.BucketName=jsonData["BucketName"].ToString();
                 }
             };
-            monoBehaviour.StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetAliOssConfig, null,gy , false, string.Empty, null, "1.2"));
+            monoBehaviour.StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetAliOssConfig, null, recvConfig, false, string.Empty, null, "1.2"));
         }
 
     }
