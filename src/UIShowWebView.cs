@@ -242,8 +242,8 @@ public class UIShowWebView : UIBaseWindow {
                 redirectUrl = "http://" + redirectUrl;
             }
 
-            const string ipadressRegex = @"^http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$";
-            if (Regex.IsMatch(redirectUrl, ipadressRegex)) {
+            const string urlRegex = @"^http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$";
+            if (Regex.IsMatch(redirectUrl, urlRegex)) {
                 Application.OpenURL(redirectUrl);
             }
         } else if (message.path == "redirect") {
