@@ -75,17 +75,17 @@ public class UIUpload2 : UIBaseWindow
 
 	void SaveWork()
 	{
-		SaveH5Work a = new SaveH5Work();
-		a.CourseId = UIManager.GetInstance().getId + "";
-		a.InfantId = ConfigManager.GetInstance().obj.InfantId;
-		a.VideoURL = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).VideoURL;
-		a.AudioURL = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).AudioURL;
-		a.ImgURL = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).ImgURL;
-		a.Describ = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Describ;
-		a.MusicId = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).MusicId + "";
-		a.TemplateId = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TemplateId + "";
+		SaveH5Work req = new SaveH5Work();
+		req.CourseId = UIManager.GetInstance().getId + "";
+		req.InfantId = ConfigManager.GetInstance().obj.InfantId;
+		req.VideoURL = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).VideoURL;
+		req.AudioURL = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).AudioURL;
+		req.ImgURL = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).ImgURL;
+		req.Describ = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).Describ;
+		req.MusicId = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).MusicId + "";
+		req.TemplateId = ClassManager.GetInstance().GetItem(ClassManager.GetInstance().nowId).TemplateId + "";
 
-		StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_SaveH5Work,a,RecvPostCode));
+		StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_SaveH5Work,req,RecvPostCode));
 		doUpdate = false;
 
 		ClassManager.GetInstance().Save();
@@ -207,10 +207,10 @@ public class UIUpload2 : UIBaseWindow
 		{
 			fileType = ".jpg";
 		}
-		UploadFile a = new UploadFile();
-		a.File = file;
+		UploadFile param = new UploadFile();
+		param.File = file;
 
-		StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_UploadFile,a,RecvUpdate,true,fileType));
+		StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_UploadFile,param,RecvUpdate,true,fileType));
 	}
 
 	void RecvUpdate(SimpleJSON.JSONNode N)
