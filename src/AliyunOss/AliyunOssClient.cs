@@ -157,7 +157,7 @@ namespace AliyunOss
                 AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 //获取安卓中的Activity
                 AndroidJavaObject jo = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-                if (jo != (object)null)
+                if (jo != null)
                 {
                     bool success = jo.Call<bool>("UploadVideo", fileToUpload, key);
                     if (success)
