@@ -565,9 +565,9 @@ public class UIPublicShow : UIBaseWindow
             }
             else
             {
-                for (int i = N["Data"].Count, j = 0; j < i; j++)
+                for (int count = N["Data"].Count, i = 0; i < count; i++)
                 {
-                    JSONNode items = N["Data"][j];
+                    JSONNode items = N["Data"][i];
                     string fileUrl2 = items["FileUrl"];
                     if (!string.IsNullOrEmpty(fileUrl2))
                     {
