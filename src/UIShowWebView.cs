@@ -242,15 +242,15 @@ public class UIShowWebView : UIBaseWindow {
                 redirectUrl = "http://" + redirectUrl;
             }
 
-            const string ipadressRegex = @"^http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$";
-            if (Regex.IsMatch(redirectUrl, ipadressRegex)) {
+            const string urlRegex = @"^http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$";
+            if (Regex.IsMatch(redirectUrl, urlRegex)) {
                 Application.OpenURL(redirectUrl);
             }
         } else if (message.path == "redirect") {
             string windowId = GameUtility.GetOrDefault(message.args, "windowid");
             int orientation = GameUtility.ToInt(GameUtility.GetOrDefault(message.args, "orientation"), (int)ScreenOrientation.Portrait);
             int mainmenu = GameUtility.ToInt(GameUtility.GetOrDefault(message.args, "mainmenu"), 0);
-            ScreenOrientation toOrientation = (ScreenOrientation)GameUtility.EnumParse<ScreenOrientation>(orientation);
+            ScreenOrientation toOrientation = GameUtility.EnumParse<ScreenOrientation>(orientation);
 
             if (string.IsNullOrEmpty(windowId)) {
                 return;

@@ -77,18 +77,18 @@ public class UIWorkRecord : UIBaseWindow
                 return;
             }
 
-            H5WorkRecord IsUse_record = List_record.Find(x => x.IsUse == true);//查找使用的录音
+            H5WorkRecord usedRecord = List_record.Find(x => x.IsUse == true);//查找使用的录音
 
-            if (IsUse_record == null)
+            if (usedRecord == null)
             {
                 Toast toast = Toast.GetInstance("请选择录音后再完成", () => { StopAllCoroutines(); });
                 toast.DisplayUnityToast("Canvas", 2, string.Empty, -280f);
                 return;
             }
             H5WorkRecord record = new H5WorkRecord();
-            record.FileName = IsUse_record.FileName;
-            record.FilePath = IsUse_record.FilePath;
-            record.Second = IsUse_record.Second;
+            record.FileName = usedRecord.FileName;
+            record.FilePath = usedRecord.FilePath;
+            record.Second = usedRecord.Second;
 
             H5WorkManager.GetInstance(false).h5work.RecordInfo = record;
             H5WorkManager.GetInstance(false).SaveDraft();
@@ -97,7 +97,7 @@ public class UIWorkRecord : UIBaseWindow
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIPublicShow);
             UIPublicShow win = (UIPublicShow)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_UIPublicShow);
 
-            bool isok = win.CallBackAudioPicker(IsUse_record.Second);
+            bool isok = win.CallBackAudioPicker(usedRecord.Second);
             if (isok)
             {
                 UIManager.GetInstance().HideWindow(WindowID.WindowID_UIRecorder);
@@ -200,7 +200,7 @@ public class UIWorkRecord : UIBaseWindow
         MicroPhoneManger.getInstance().EndRecord();
     }
 
-    System.Collections.IEnumerator PlayerAttack()
+    System.Collections.IEnumerator WaitForPlayEnd()
     {
         int time = MicroPhoneManger.getInstance().time;
         yield return new WaitForSeconds(time);
@@ -213,7 +213,7 @@ public class UIWorkRecord : UIBaseWindow
     public void PlayMusic()
     {
         MicroPhoneManger.getInstance().PlayRecord();           //播放录音
-        StartCoroutine(PlayerAttack());
+        StartCoroutine(WaitForPlayEnd());
     }
     /// <summary>
     /// 停止播放录音
@@ -236,7 +236,7 @@ public class UIWorkRecord : UIBaseWindow
             string path = UIResourceDefine.UIPrefabPath + "UIWorkRecord_GridItem";
             GameObject tempGo = (GameObject)Resources.Load(path);
 
-            GameObject go = GameObject.Instantiate(tempGo, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(tempGo, Vector3.zero, Quaternion.identity);
             UIWorkRecord_GridItem item = go.GetComponent<UIWorkRecord_GridItem>();
             item.SetInit(record.FileName, record.Second, record.FilePath, record.IsUse);
             //给布局设置物体

@@ -15,7 +15,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
     public GameObject Image_Use;        //使用按钮
     public GameObject Image_Use_ing;        //暂停使用按钮
     string FilePath;           //文件路径
-    float Time;             //时间
+    float duration;         //时间
     GameObject RecorderGridList;
     #region Unity
     private void Start()
@@ -69,7 +69,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
         FileName.text = fileName;
         Second.text = second + "″";
         FilePath = filePath;
-        Time = second;
+        duration = second;
         if (isUse)
         {
             Image_Use_ing.SetActive(true);
@@ -83,7 +83,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
         {
             Image_Audition.SetActive(false);
             Image_Audition_ing.SetActive(true);
-            StartCoroutine(PlayerAttack());
+            StartCoroutine(WaitForPlayEnd());
         }
         else
         {
@@ -121,9 +121,9 @@ public class UIWorkRecord_GridItem : UIBaseWindow
     /// 播放完成切换按钮样式
     /// </summary>
     /// <returns></returns>
-    System.Collections.IEnumerator PlayerAttack()
+    System.Collections.IEnumerator WaitForPlayEnd()
     {
-        yield return new WaitForSeconds(Time);
+        yield return new WaitForSeconds(duration);
         MicroPhoneManger.getInstance().isPlay = false;
         Image_Audition_ing.SetActive(false);
         Image_Audition.SetActive(true);
@@ -147,7 +147,7 @@ public class UIWorkRecord_GridItem : UIBaseWindow
             string path = UIResourceDefine.UIPrefabPath + "UIWorkRecord_GridItem";
             GameObject tempGo = (GameObject)Resources.Load(path);
 
-            GameObject go = GameObject.Instantiate(tempGo, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(tempGo, Vector3.zero, Quaternion.identity);
             UIWorkRecord_GridItem item = go.GetComponent<UIWorkRecord_GridItem>();
             item.SetInit(record.FileName,record.Second,record.FilePath,record.IsUse);
             //给布局设置物体
