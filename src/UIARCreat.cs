@@ -342,13 +342,13 @@ public class UIARCreat : UIBaseWindow
         courseId = Id;
     }
 
-    private void LoadMovie(string Thumb)
+    private void LoadMovie(string url)
     {
         string path = Application.persistentDataPath + "/AR/" + courseInfo.ARName + ".mp4";
         if (!File.Exists(path))
         {
             print("不存在，要下载");
-            StartCoroutine(LoadDownMovie(Thumb));
+            StartCoroutine(LoadDownMovie(url));
         }
         else
         {
@@ -359,10 +359,10 @@ public class UIARCreat : UIBaseWindow
             wwwARRes = null;
         }
     }
-    private IEnumerator LoadDownMovie(string Thumb)
+    private IEnumerator LoadDownMovie(string url)
     {
         string fileMovieTarget = Application.persistentDataPath + "/AR/" + courseInfo.ARName + ".mp4";
-        moviewww = new WWW(Thumb);
+        moviewww = new WWW(url);
         yield return moviewww;
         if (moviewww.error == null)
         {
@@ -402,12 +402,12 @@ public class UIARCreat : UIBaseWindow
         moviewww = null;
     }
 
-    private void GetJsonString(string Thumb)
+    private void GetJsonString(string url)
     {
         string JsonFile = Application.persistentDataPath + "/AR/mp4.json";
         if (!File.Exists(JsonFile))
         {
-            StartCoroutine(GetJsonContent(Thumb));
+            StartCoroutine(GetJsonContent(url));
         }
         else
         {
@@ -419,12 +419,12 @@ public class UIARCreat : UIBaseWindow
             UIManager.GetInstance().HideWindow(WindowID.WindowID_ARCreat);
         }
     }
-    private IEnumerator GetJsonContent(string Thumb)
+    private IEnumerator GetJsonContent(string url)
     {
         string JsonFile = Application.persistentDataPath + "/AR/mp4.json";
-        WWW www = new WWW(Thumb);
+        WWW www = new WWW(url);
         yield return www;
-        print(Thumb);
+        print(url);
         if (www.error == null)
         {
             if (www.isDone)
@@ -697,13 +697,13 @@ public class UIARCreat : UIBaseWindow
     /// <summary>
     /// 加载ImageTarget
     /// </summary>
-    /// <param name="Thumb"></param>
-    public void LoadImageTarget(string Thumb)
+    /// <param name="url"></param>
+    public void LoadImageTarget(string url)
     {
         string path = Application.persistentDataPath + "/AR/" + courseInfo.ARName + ".jpg";
         if (!File.Exists(path))
         {
-            StartCoroutine(LoadTexture(Thumb));
+            StartCoroutine(LoadTexture(url));
         }
         else
         {
@@ -755,12 +755,12 @@ public class UIARCreat : UIBaseWindow
     }
 
 
-    public void LoadARRes(string Thumb)
+    public void LoadARRes(string url)
     {
         string path = Application.persistentDataPath + "/AR/" + courseInfo.ARName + ".assetbundle";
         if (!File.Exists(path))
         {
-            StartCoroutine(DownLoadARRes(Thumb));
+            StartCoroutine(DownLoadARRes(url));
         }
         else
         {

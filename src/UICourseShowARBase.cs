@@ -288,18 +288,18 @@ public class UICourseShowARBase : UIBaseWindow
         UIManager.GetInstance().HideWindow(tempCurrentWindowID);
     }
 
-    private void GetJsonString(string Thumb)
+    private void GetJsonString(string url)
     {
-        StartCoroutine(GetJsonContent(Thumb));
+        StartCoroutine(GetJsonContent(url));
     }
 
-    private IEnumerator GetJsonContent(string Thumb)
+    private IEnumerator GetJsonContent(string url)
     {
         string JsonFile = Application.persistentDataPath + "/AR/mp4.json";
 
-        WWW www = new WWW(Thumb);
+        WWW www = new WWW(url);
         yield return www;
-        print(Thumb);
+        print(url);
         if (www.error == null)
         {
             if (www.isDone)
@@ -319,13 +319,13 @@ public class UICourseShowARBase : UIBaseWindow
         }
     }
 
-    private void LoadImageTarget(string Thumb)
+    private void LoadImageTarget(string url)
     {
         string fileImageTarget = Application.persistentDataPath + "/AR/" + tempCourseInfo.ARName + ".jpg";
 
         if (!File.Exists(fileImageTarget))
         {
-            StartCoroutine(LoadTexture(Thumb));
+            StartCoroutine(LoadTexture(url));
         }
         else
         {
@@ -375,15 +375,15 @@ public class UICourseShowARBase : UIBaseWindow
         LoadARRes(ARResUrl);
     }
 
-    public void LoadARRes(string Thumb)
+    public void LoadARRes(string url)
     {
-        Thumb = Thumb.Replace("v3", HTTPClient.AR_VERSION);
+        url = url.Replace("v3", HTTPClient.AR_VERSION);
 
         string fileAssetTarget = Application.persistentDataPath + "/AR/" + tempCourseInfo.ARName + ".assetbundle";
 
         if (!File.Exists(fileAssetTarget))
         {
-            StartCoroutine(DownLoadARRes(Thumb));
+            StartCoroutine(DownLoadARRes(url));
         }
         else
         {
@@ -424,13 +424,13 @@ public class UICourseShowARBase : UIBaseWindow
         }
     }
 
-    private void LoadMovie(string Thumb)
+    private void LoadMovie(string url)
     {
         string fileMovieTarget = Application.persistentDataPath + "/AR/" + tempCourseInfo.ARName + ".mp4";
         if (!File.Exists(fileMovieTarget))
         {
             print("不存在，要下载");
-            StartCoroutine(LoadDownMovie(Thumb));
+            StartCoroutine(LoadDownMovie(url));
         }
         else
         {
@@ -439,11 +439,11 @@ public class UICourseShowARBase : UIBaseWindow
         }
     }
 
-    private IEnumerator LoadDownMovie(string Thumb)
+    private IEnumerator LoadDownMovie(string url)
     {
         string fileMovieTarget = Application.persistentDataPath + "/AR/" + tempCourseInfo.ARName + ".mp4";
 
-        moviewww = new WWW(Thumb);
+        moviewww = new WWW(url);
         yield return moviewww;
         if (moviewww.error == null)
         {
