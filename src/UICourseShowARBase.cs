@@ -139,16 +139,16 @@ public class UICourseShowARBase : UIBaseWindow
             uiLoading = (UILoading)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UILoading);
             uiLoading.ShowLoading(WindowID.WindowID_UIARShowList, 0.8f, ScreenOrientation.Portrait, false, (showWindow) =>
             {
-                var uiWebView = showWindow as UIARShowList;
-                if (uiWebView)
+                var uiARShowList = showWindow as UIARShowList;
+                if (uiARShowList)
                 {
                     UIManager.GetInstance().HideWindow(tempCurrentWindowID);
                     UIManager.GetInstance().HideWindow(tempReturnWindowID);
 
-                    uiWebView.queryCourseGroup = tempCourseInfo.CourseGroup; 
-                    uiWebView.SetNavigateText(arShowMode.Title);
-                    uiWebView.SetReturnWindowId(tempCurrentWindowID);
-                    uiWebView.LoadList();
+                    uiARShowList.queryCourseGroup = tempCourseInfo.CourseGroup; 
+                    uiARShowList.SetNavigateText(arShowMode.Title);
+                    uiARShowList.SetReturnWindowId(tempCurrentWindowID);
+                    uiARShowList.LoadList();
                 }
             });
         }
