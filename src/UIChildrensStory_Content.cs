@@ -40,7 +40,7 @@ public sealed class UIChildrensStory_Content : MonoBehaviour
     /// <summary>
     /// Initializes the item.
     /// </summary>
-    public void InitItem(GameObject parentGo, int index, int workid, string Name, string urlString, int isSaveH5Work)
+    public void InitItem(GameObject parentGo, int index, int courseId, string Name, string urlString, int isSaveH5Work)
     {
         if (isSaveH5Work == 1 || isSaveH5Work == 0)
         {
@@ -52,9 +52,9 @@ public sealed class UIChildrensStory_Content : MonoBehaviour
 
         this.courseIndex = index;
 
-        this.SetID(workid);
+        this.SetID(courseId);
         this.setStoryName(Name);
-        this.setCoverImage(workid);
+        this.setCoverImage(courseId);
         this.setCourseUnLock();
     }
 

@@ -63,12 +63,12 @@ public class UIChildrensStory_H5 : UIBaseWindow
             int nCount = N["Data"].Count;
             for (int i = 0; i < nCount; ++i)
             {
-                int courseId_String = N["Data"][i]["CourseId"].AsInt;
+                int courseId = N["Data"][i]["CourseId"].AsInt;
                 string title_String = N["Data"][i]["Title"];
                 string gameUrl_String = N["Data"][i]["GameUrl"];
                 string thumb_String = N["Data"][i]["Thumb"];
 
-                this.AddChildrensStoryItem(courseId_String, title_String, gameUrl_String, thumb_String);
+                this.AddChildrensStoryItem(courseId, title_String, gameUrl_String, thumb_String);
             }
 
             if (nCount < 3)
