@@ -190,23 +190,23 @@ public class UIChildrenDraw : UIBaseWindow
         GameObject oldyan = GameUtility.FindDeepChild(this.gameObject, "Yan").gameObject;
         GameObject clone = GameObject.Instantiate(oldyan);
 
-        Transform V = clone.transform;
-        V.SetParent(GameUtility.FindDeepChild(this.gameObject, "Locomotive"));
-        V.localScale = Vector3.one;
-        V.localPosition = oldyan.transform.localPosition;
+        Transform smoke = clone.transform;
+        smoke.SetParent(GameUtility.FindDeepChild(this.gameObject, "Locomotive"));
+        smoke.localScale = Vector3.one;
+        smoke.localPosition = oldyan.transform.localPosition;
         clone.SetActive(true);
 
         var seq = DOTween.Sequence();
 
 
 
-        seq.Append(V.DOLocalMove(new Vector3(V.localPosition.x, V.localPosition.y + 20f), 0.5f)).Join(V.DOScale(new Vector3(1.2f, 1.2f, 1.0f), 0.5f));
-        var oldtP = GameUtility.FindDeepChild(this.gameObject, "Yan1");
-        seq.Append(V.DOLocalMove(new Vector3(oldtP.localPosition.x + 20f, oldtP.localPosition.y), 0.5f)).Join(V.DOScale(new Vector3(1.5f, 1.5f, 1.0f), 0.5f));
-        var t = GameUtility.FindDeepChild(this.gameObject, "Yan2");
-        seq.Append(V.DOLocalMove(new Vector3(t.localPosition.x + 20f, t.localPosition.y + 8f), 0.5f)).Join(V.DOScale(new Vector3(2f, 2f, 1.0f), 0.5f));
-        var P = GameUtility.FindDeepChild(this.gameObject, "Yan3");
-        seq.Append(V.DOLocalMove(new Vector3(P.localPosition.x + 20f, P.localPosition.y + 30f), 0.5f)).Join(V.DOScale(new Vector3(1.3f, 1.3f, 1.0f), 0.5f)).Join(V.GetComponent<Graphic>().DOFade(0, 0.5f));
+        seq.Append(smoke.DOLocalMove(new Vector3(smoke.localPosition.x, smoke.localPosition.y + 20f), 0.5f)).Join(smoke.DOScale(new Vector3(1.2f, 1.2f, 1.0f), 0.5f));
+        var yan1 = GameUtility.FindDeepChild(this.gameObject, "Yan1");
+        seq.Append(smoke.DOLocalMove(new Vector3(yan1.localPosition.x + 20f, yan1.localPosition.y), 0.5f)).Join(smoke.DOScale(new Vector3(1.5f, 1.5f, 1.0f), 0.5f));
+        var yan2 = GameUtility.FindDeepChild(this.gameObject, "Yan2");
+        seq.Append(smoke.DOLocalMove(new Vector3(yan2.localPosition.x + 20f, yan2.localPosition.y + 8f), 0.5f)).Join(smoke.DOScale(new Vector3(2f, 2f, 1.0f), 0.5f));
+        var yan3 = GameUtility.FindDeepChild(this.gameObject, "Yan3");
+        seq.Append(smoke.DOLocalMove(new Vector3(yan3.localPosition.x + 20f, yan3.localPosition.y + 30f), 0.5f)).Join(smoke.DOScale(new Vector3(1.3f, 1.3f, 1.0f), 0.5f)).Join(smoke.GetComponent<Graphic>().DOFade(0, 0.5f));
         seq.SetLoops(1);
 
         seq.OnComplete(() =>
