@@ -153,12 +153,12 @@ public class UIARGameList : PriveRia.UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection direction = (FingerGestures.SwipeDirection)gesture.Direction;
-        if (direction == FingerGestures.SwipeDirection.DOWN)
+        FingerGestures.SwipeDirection direction = gesture.Direction;
+        if (direction == FingerGestures.SwipeDirection.Down)
         {
 
         }
-        else if (direction == FingerGestures.SwipeDirection.UP)
+        else if (direction == FingerGestures.SwipeDirection.Up)
         {
             OnUIHide();
         }

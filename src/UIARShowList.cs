@@ -223,16 +223,16 @@ public class UIARShowList : PriveRia.UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection direction = (FingerGestures.SwipeDirection)gesture.Direction;
+        FingerGestures.SwipeDirection direction = gesture.Direction;
         Debug.Log("OnSwipe,move=" + move.ToString() + ",velocity=" + velocity + ",direction=" + direction.ToString());
-        if (direction == FingerGestures.SwipeDirection.DOWN)
+        if (direction == FingerGestures.SwipeDirection.Down)
         {
             if (canRefresh)
             {
                 Start();
             }
         }
-        else if (direction == FingerGestures.SwipeDirection.UP)
+        else if (direction == FingerGestures.SwipeDirection.Up)
         {
             if (gesture.StartPosition.x <= 50)
             {
