@@ -581,7 +581,7 @@ public class UIARCreat : UIBaseWindow
         }
         string uiprefPath = UIResourceDefine.UIPrefabPath + "ChildVideoPalyer";
         GameObject prefab = Resources.Load<GameObject>(uiprefPath);
-        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         ChildVideoPalyer videoPlayer = go.GetComponent<ChildVideoPalyer>();
 
         if (videoPlayer)

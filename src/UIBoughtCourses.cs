@@ -158,7 +158,7 @@ public class UIBoughtCourses : UIBaseWindow
 
                 string LevelItem = UIResourceDefine.UIPrefabPath + "BoughtCourseItem";
                 GameObject tempObj = Resources.Load<GameObject>(LevelItem);
-                GameObject bufflistItem = GameObject.Instantiate(tempObj, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject bufflistItem = GameObject.Instantiate(tempObj, Vector3.zero, Quaternion.identity);
                 bufflistItem.name = "BoughtCourseItem_" + item.Key;
                 BoughtCourseItem holditemdata = bufflistItem.GetComponent<BoughtCourseItem>();
                 holditemdata.initLevelItem(CurrCourseType,item.Key, isBuy, unlockPanelObj);

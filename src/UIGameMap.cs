@@ -214,7 +214,7 @@ public class UIGameMap : UIBaseWindow
                     NoSaveCourse = true;
                 }
                 Vector3 OneVector = OneVectors[i];
-                GameObject go = (GameObject)Instantiate(loadObject, Vector3.zero, Quaternion.identity);
+                GameObject go = Instantiate(loadObject, Vector3.zero, Quaternion.identity);
                 go.name = "CourseGameItem_" + course.Id;
                 var component = go.GetComponent<CourseGameItem>();
                 component.InitGameItem(this, i, courseId, courseLevel, course.IsSaveH5Work, isUnLock, course.CourseComplete1, course.CourseComplete2, course.CourseComplete3, course.Title);

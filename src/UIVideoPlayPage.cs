@@ -73,7 +73,7 @@ public class UIVideoPlayPage : UIBaseWindow
         Transform videoWapper = PriveRia.GameUtility.FindDeepChild(gameObject, "Content");
         string path = PriveRia.UIResourceDefine.UIPrefabPath + "ChildVideoPalyer";
         GameObject tempGo = (GameObject)Resources.Load(path);
-        GameObject go = Instantiate(tempGo, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(tempGo, Vector3.zero, Quaternion.identity);
 
         ChildVideoPalyer videoPlayer = go.GetComponent<ChildVideoPalyer>();
         if (videoPlayer)
