@@ -16,7 +16,7 @@ public class UIARGameMenu : PriveRia.UIBaseWindow
     LoopListView loopListView;
     private GameObject ARGameMenu_Grid;
     RectTransform rectTransform;
-    Vector2 r; //数据行的大小
+    Vector2 rowSize; //数据行的大小
     private List<JSONNode> purchaseData = new List<JSONNode>();
 
     void Awake()
@@ -78,32 +78,32 @@ public class UIARGameMenu : PriveRia.UIBaseWindow
         }
 
         LoopListViewItem item = listView.NewListViewItem("UIARGameMenu_Item");
-        UIARGameMenu_Item bg = item.GetComponent<UIARGameMenu_Item>();
+        UIARGameMenu_Item menuItem = item.GetComponent<UIARGameMenu_Item>();
 
         if (index < purchaseData.Count)
         {
-            rectTransform = bg.GetComponent<RectTransform>();
+            rectTransform = menuItem.GetComponent<RectTransform>();
             if (rectTransform.sizeDelta.y == 200)
             {
-                rectTransform.sizeDelta = r;
+                rectTransform.sizeDelta = rowSize;
             }
             else
             {
-                r = rectTransform.sizeDelta;
+                rowSize = rectTransform.sizeDelta;
             }
 
 
-            bg.categoryLevel = purchaseData[index]["Level"].AsInt;
-            bg.setCourseImage(string.Format(HTTPClient.GetInstance().OssUrl + "CourseResourcesFile/CourseLevelFile/ARMenu/{0}_{1}.png",
+            menuItem.categoryLevel = purchaseData[index]["Level"].AsInt;
+            menuItem.setCourseImage(string.Format(HTTPClient.GetInstance().OssUrl + "CourseResourcesFile/CourseLevelFile/ARMenu/{0}_{1}.png",
                 purchaseData[index]["Theme"].AsInt, purchaseData[index]["Level"].AsInt));
-            bg.setCourseType(purchaseData[index]["CourseType"].AsInt);
-            bg.setLevel(purchaseData[index]["Level"].AsInt);
+            menuItem.setCourseType(purchaseData[index]["CourseType"].AsInt);
+            menuItem.setLevel(purchaseData[index]["Level"].AsInt);
         }
         else
         {
-            RectTransform obj = bg.gameObject.GetComponent<RectTransform>();
+            RectTransform obj = menuItem.gameObject.GetComponent<RectTransform>();
             obj.sizeDelta = new Vector2(Screen.width, 200);
-            bg.destory();
+            menuItem.destory();
         }
         return item;
     }
