@@ -30,7 +30,7 @@ public class UIGameMap : UIBaseWindow
     private RawImage BgRawImage5;
     private RawImage BgRawImage6;
 
-    private List<Vector3> OneVectors = new List<Vector3>() {
+    private List<Vector3> itemPositions = new List<Vector3>() {
         new Vector3(-50,-279),
         new Vector3(93,-719),
         new Vector3(0,-1201),
@@ -213,14 +213,14 @@ public class UIGameMap : UIBaseWindow
                 {
                     NoSaveCourse = true;
                 }
-                Vector3 OneVector = OneVectors[i];
+                Vector3 itemPosition = itemPositions[i];
                 GameObject go = Instantiate(loadObject, Vector3.zero, Quaternion.identity);
                 go.name = "CourseGameItem_" + course.Id;
                 var component = go.GetComponent<CourseGameItem>();
                 component.InitGameItem(this, i, courseId, courseLevel, course.IsSaveH5Work, isUnLock, course.CourseComplete1, course.CourseComplete2, course.CourseComplete3, course.Title);
                 go.transform.SetParent(GameMap_Grid.transform);
                 go.transform.localScale = Vector3.one;
-                go.transform.localPosition = OneVector;
+                go.transform.localPosition = itemPosition;
             }
             if (IsSetScrollbar)
             {

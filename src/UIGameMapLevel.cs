@@ -54,10 +54,10 @@ public class UIGameMapLevel :UIBaseWindow
         var btnGo = GameUtility.FindDeepChild(gameObject, "UIGameMap_BtnPanel").gameObject;
         List<Toggle> list = new List<Toggle>();
         btnGo.GetComponentsInChildren<Toggle>(list);
-        foreach (var level in list)
+        foreach (var toggle in list)
         {
-            Toggle temp = level;
-            level.onValueChanged.AddListener((isOn) =>
+            Toggle temp = toggle;
+            toggle.onValueChanged.AddListener((isOn) =>
             {
                 int index = int.Parse(temp.name.Split('_')[1]);
 
@@ -66,8 +66,8 @@ public class UIGameMapLevel :UIBaseWindow
 
                 if (isOn)
                 {
-                    UILoading cemp = (UILoading)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UILoading);
-                    cemp.ShowLoading(WindowID.WindowID_UIGameMap, 0.3f);
+                    UILoading loading = (UILoading)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UILoading);
+                    loading.ShowLoading(WindowID.WindowID_UIGameMap, 0.3f);
                 }
             });
         }
