@@ -193,10 +193,10 @@ public class UIARShowList : PriveRia.UIBaseWindow
 
     public void ClearAllItem()
     {
-        GameObject test = GameObject.Find("UIARShowList_Grid");
-        for (int i = 0; i < test.transform.childCount; i++)
+        GameObject grid = GameObject.Find("UIARShowList_Grid");
+        for (int i = 0; i < grid.transform.childCount; i++)
         {
-            GameObject obj = test.transform.GetChild(i).gameObject;
+            GameObject obj = grid.transform.GetChild(i).gameObject;
             UnityEngine.Object.Destroy(obj);
         }
     }

@@ -53,9 +53,9 @@ public class UIAward : UIBaseWindow
     /// </summary>
     public void GetAwardWork()
     {
-        GetAwardWork PostI = new GetAwardWork();
-        PostI.CourseId = ClassRoomManager.GetInstance().CurrCourseId + string.Empty;
-        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetAwardWork, PostI, new MsgHandler(RectPostMsg), 
+        GetAwardWork postMsg = new GetAwardWork();
+        postMsg.CourseId = ClassRoomManager.GetInstance().CurrCourseId + string.Empty;
+        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetAwardWork, postMsg, new MsgHandler(RectPostMsg), 
             true, string.Empty, null));
     }
 

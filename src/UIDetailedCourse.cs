@@ -337,9 +337,9 @@ public class UIDetailedCourse : UICourseShowARBase
     /// </summary>
     private void PlayBgAudioByClick()
     {
-        var clickVideo = string.Format("{0}CourseResourcesFile/Sound/Click.wav", HTTPClient.GetInstance().OssUrl);
+        var clickSound = string.Format("{0}CourseResourcesFile/Sound/Click.wav", HTTPClient.GetInstance().OssUrl);
         BgAudioManager.getInstance().StopPlayAudio();
-        BgAudioManager.getInstance().PlayNetWorkFile(clickVideo);
+        BgAudioManager.getInstance().PlayNetWorkFile(clickSound);
     }
 
     /// <summary>

@@ -188,10 +188,10 @@ namespace WXB
 		public void ClearAllItem()
         {
 			Transform ar_Grid = GameUtility.FindDeepChild (gameObject, "AR_Grid");
-            Homework[] horks = ar_Grid.GetComponentsInChildren<Homework>(true);
-            print(DateTime.Now+" 。。。。。。|||||。。。。"+horks.Length);
-            for (int i = 0, max = horks.Length; i < max; i++) {
-				GameObject go = horks [i].gameObject;
+            Homework[] homeworks = ar_Grid.GetComponentsInChildren<Homework>(true);
+            print(DateTime.Now+" 。。。。。。|||||。。。。"+homeworks.Length);
+            for (int i = 0, max = homeworks.Length; i < max; i++) {
+				GameObject go = homeworks [i].gameObject;
 				if (go != null) {
 					GameObject.Destroy (go);
 				}
