@@ -193,10 +193,10 @@ public class UIARShowList : PriveRia.UIBaseWindow
 
     public void ClearAllItem()
     {
-        GameObject test = GameObject.Find("UIARShowList_Grid");
-        for (int i = 0; i < test.transform.childCount; i++)
+        GameObject grid = GameObject.Find("UIARShowList_Grid");
+        for (int i = 0; i < grid.transform.childCount; i++)
         {
-            GameObject obj = test.transform.GetChild(i).gameObject;
+            GameObject obj = grid.transform.GetChild(i).gameObject;
             UnityEngine.Object.Destroy(obj);
         }
     }
@@ -223,16 +223,16 @@ public class UIARShowList : PriveRia.UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection direction = (FingerGestures.SwipeDirection)gesture.Direction;
+        FingerGestures.SwipeDirection direction = gesture.Direction;
         Debug.Log("OnSwipe,move=" + move.ToString() + ",velocity=" + velocity + ",direction=" + direction.ToString());
-        if (direction == FingerGestures.SwipeDirection.DOWN)
+        if (direction == FingerGestures.SwipeDirection.Down)
         {
             if (canRefresh)
             {
                 Start();
             }
         }
-        else if (direction == FingerGestures.SwipeDirection.UP)
+        else if (direction == FingerGestures.SwipeDirection.Up)
         {
             if (gesture.StartPosition.x <= 50)
             {
