@@ -125,8 +125,8 @@ public class JPushBehaviour : MonoBehaviour
 
     private void RectBindingDeviceMsg(SimpleJSON.JSONNode N)
     {
-        int num = N["ReturnCode"].AsInt;
-        if (num == 1)
+        int returnCode = N["ReturnCode"].AsInt;
+        if (returnCode == 1)
         {
             isBindingDevice = true;
         }
@@ -137,8 +137,8 @@ public class JPushBehaviour : MonoBehaviour
     }
     private void RectUnBindingDeviceMsg(SimpleJSON.JSONNode N)
     {
-        int num = N["ReturnCode"].AsInt;
-        if (num == 1)
+        int returnCode = N["ReturnCode"].AsInt;
+        if (returnCode == 1)
         {
             isBindingDevice = false;
         }
