@@ -126,7 +126,7 @@ public class JPushBehaviour : MonoBehaviour
     private void RectBindingDeviceMsg(SimpleJSON.JSONNode N)
     {
         int returnCode = N["ReturnCode"].AsInt;
-        if (returnCode == 1)
+        if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
         {
             isBindingDevice = true;
         }
@@ -138,7 +138,7 @@ public class JPushBehaviour : MonoBehaviour
     private void RectUnBindingDeviceMsg(SimpleJSON.JSONNode N)
     {
         int returnCode = N["ReturnCode"].AsInt;
-        if (returnCode == 1)
+        if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
         {
             isBindingDevice = false;
         }

@@ -135,7 +135,7 @@ namespace PriveRia
             req.AccountId = obj.AccountId;
             owner.StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetAccount, req, (JSONNode N) =>
             {
-                if (N["ReturnCode"].AsInt != 1)
+                if (N["ReturnCode"].AsInt != (int)EM_ReturnCode.HTTPApiCode_Success)
                 {
                     Debug.LogError("GetAccount: " + N["Message"].Value);
                     return;
@@ -157,7 +157,7 @@ namespace PriveRia
                 obj.UnReadCreativeLibraryCount = data["UnReadCreativeLibraryCount"].AsInt;
                 Save();
                 onDone();
-            }, withToken, string.Empty, null, "1.1"));
+            }, withToken, string.Empty, null, API_VER.VER_11));
         }
 
         // 刷新领取课程状态
@@ -169,7 +169,7 @@ namespace PriveRia
             req.OrganId = obj.OrganId.ToInt();
             owner.StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_CheckApplicationTips, req, (JSONNode N) =>
             {
-                if (N["ReturnCode"].AsInt == 1)
+                if (N["ReturnCode"].AsInt == (int)EM_ReturnCode.HTTPApiCode_Success)
                 {
                     obj.CourseReceiveStatus = N["Data"]["CourseReceiveStatus"].AsInt;
                     Save();
@@ -188,7 +188,7 @@ namespace PriveRia
             req.channel = "official";
             owner.StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetBuildVersion, req, (JSONNode N) =>
             {
-                if (N["ReturnCode"].AsInt != 1)
+                if (N["ReturnCode"].AsInt != (int)EM_ReturnCode.HTTPApiCode_Success)
                 {
                     return;
                 }
