@@ -60,7 +60,7 @@ public class UIScreen : UIBaseWindow {
 
     public GameObject PlayMoviePrefab;
 
-    private Transform EasyAR;
+    private Transform easyARStartup;
 
     private Transform cameraParent;
 
@@ -112,8 +112,8 @@ public class UIScreen : UIBaseWindow {
         recBtn = GameObject.Find("UIScreen_Cover");
 
         PlayMoviePrefab = Resources.Load("UIPrefab/PlayMovie") as GameObject;
-        EasyAR = GameObject.Find("EasyAR_Startup").transform;
-        cameraParent = EasyAR.transform.Find("ARCamera");
+        easyARStartup = GameObject.Find("EasyAR_Startup").transform;
+        cameraParent = easyARStartup.transform.Find("ARCamera");
         realityPlane = Camera.main.transform.Find("RealityPlane");
     }
 
@@ -153,9 +153,9 @@ public class UIScreen : UIBaseWindow {
         times = 0;
         GameUtility.OpenARCamera(false);
         if (AR_Obj != null) {
-            var tmpRep = AR_Obj.GetComponent(typeof(ARLogicBase));
-            if (tmpRep != null) {
-                ((ARLogicBase) tmpRep).OnGameHide();
+            var arLogicBase = AR_Obj.GetComponent(typeof(ARLogicBase));
+            if (arLogicBase != null) {
+                ((ARLogicBase) arLogicBase).OnGameHide();
             }
             if (ClassRoomManager.GetInstance().CurrCourseId == 9999) {
                 if (AR_Obj != null) {
@@ -168,7 +168,7 @@ public class UIScreen : UIBaseWindow {
         }
 
         if (myCamera == null && AR_MoveObj != null) {
-            myCamera = EasyAR.Find("Camera");
+            myCamera = easyARStartup.Find("Camera");
             if (myCamera != null) {
                 myCamera.gameObject.SetActive(false);
             }
@@ -459,17 +459,17 @@ public class UIScreen : UIBaseWindow {
                 earthAR.SetLockCamera(true);
             }
 
-            ARLogicBase tmpBehaviour = AR_Obj.GetComponent(typeof(ARLogicBase)) as ARLogicBase;
+            ARLogicBase arLogicBase = AR_Obj.GetComponent(typeof(ARLogicBase)) as ARLogicBase;
 
-            if (tmpBehaviour != null) {
-                tmpBehaviour.SetObjFix(false);
+            if (arLogicBase != null) {
+                arLogicBase.SetObjFix(false);
             }
             if (arName == "Tooth") {
                 isloses = false;
                 teethAR.GrowUp();
             }
             StartCoroutine(GameUtility.DelayToInvokeDo(() => {
-                tmpBehaviour.SetObjFix(true);
+                arLogicBase.SetObjFix(true);
                 ShowCreateTextureMsg();
             }, 1.0f));
             IsHasFixColor = true;
