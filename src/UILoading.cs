@@ -38,9 +38,9 @@ public class UILoading : UIBaseWindow
 
 	private void Awake()
 	{
-		Object_Loading_ProgressBar_Panel = GameUtility.FindDeepChild(base.gameObject, "Loading_ProgressBar_Panel").gameObject;
-		Text_Loading_ProgressBar_Text = GameUtility.FindDeepChild<Text>(base.gameObject, "Loading_ProgressBar_Text");
-		Slider_Loading_ProgressBar = GameUtility.FindDeepChild<Slider>(base.gameObject, "Loading_ProgressBar");
+		Object_Loading_ProgressBar_Panel = GameUtility.FindDeepChild(gameObject, "Loading_ProgressBar_Panel").gameObject;
+		Text_Loading_ProgressBar_Text = GameUtility.FindDeepChild<Text>(gameObject, "Loading_ProgressBar_Text");
+		Slider_Loading_ProgressBar = GameUtility.FindDeepChild<Slider>(gameObject, "Loading_ProgressBar");
 		Object_Loading_ProgressBar_Panel.SetActive(false);
 		Slider_Loading_ProgressBar.value = 0f;
 	}
@@ -78,7 +78,7 @@ public class UILoading : UIBaseWindow
 			float returnTime = ((!(ShowTime <= 2f)) ? ShowTime : 3f);
 			loops = GameUtility.ToInt(Math.Ceiling(GameUtility.ToDouble(returnTime / time)));
 		}
-		Transform loadingImage = GameUtility.FindDeepChild(base.gameObject, "Loading_Image");
+		Transform loadingImage = GameUtility.FindDeepChild(gameObject, "Loading_Image");
 		loadingImage.DORotate(new Vector3(0f, 0f, -359f), time, RotateMode.FastBeyond360).SetLoops(loops, LoopType.Restart);
 	}
 
