@@ -75,7 +75,7 @@ public class UILoading : UIBaseWindow
 		int loops = -1;
 		if (!isLoop)
 		{
-			float returnTime = ((!(ShowTime <= 2f)) ? ShowTime : 3f);
+			float returnTime = ShowTime <= 2f ? 3f : ShowTime;
 			loops = GameUtility.ToInt(Math.Ceiling(GameUtility.ToDouble(returnTime / time)));
 		}
 		Transform loadingImage = GameUtility.FindDeepChild(gameObject, "Loading_Image");
