@@ -347,7 +347,6 @@ public class Plugins : MonoBehaviour
         print("进入了setInfantSex---" + msg);
         UIKidmsg _UIKidmsg = (UIKidmsg)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Kidmsg);
         _UIKidmsg.textSex.text = msg;
-        EditInfant _Info = new EditInfant();
 
 
         if (!"".Equals(msg))
