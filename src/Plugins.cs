@@ -210,7 +210,7 @@ public class Plugins : MonoBehaviour
         if (Time.time - doubleClickStart > doubleClickTime)
         {
             doubleClickStart = Time.time;
-            Assets.Scripts.UIModule.Toast toast = Assets.Scripts.UIModule.Toast.GetInstance("再按一次返回键退出", () =>
+            Toast toast = Toast.GetInstance("再按一次返回键退出", () =>
             {
                 startFadingTimep = 0;
                 fading = false;
