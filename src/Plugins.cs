@@ -446,9 +446,9 @@ public class Plugins : MonoBehaviour
                 jo.Call("ShowStatus", string.Empty);
             }
         }
-        catch (Exception i)
+        catch (Exception e)
         {
-            Debug.LogError(i);
+            Debug.LogError(e);
         }
     }
     #endregion
