@@ -71,10 +71,10 @@ namespace Assets.Scripts.UIModule
         {
             if(Application.platform==RuntimePlatform.Android)//如果当前等于Android平台的型号的话
             {
-                string lenth = data.Length < 15 ? "LENGTH_SHORT" : "LENGTH_LONG";
-                AndroidJavaClass Toast = new AndroidJavaClass("android.widget.Toast");
+                string length = data.Length < 15 ? "LENGTH_SHORT" : "LENGTH_LONG";
+                AndroidJavaClass toastClass = new AndroidJavaClass("android.widget.Toast");
                 AndroidJavaObject javaString = new AndroidJavaObject("java.lang.String", data);
-                AndroidJavaObject toast = Toast.CallStatic<AndroidJavaObject>("makeText", context, javaString, Toast.GetStatic<int>(lenth));
+                AndroidJavaObject toast = toastClass.CallStatic<AndroidJavaObject>("makeText", context, javaString, toastClass.GetStatic<int>(length));
                 toast.Call("show");
             }
         }
