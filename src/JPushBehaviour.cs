@@ -63,9 +63,9 @@ public class JPushBehaviour : MonoBehaviour
             }
             else if (openType == 2 && !string.IsNullOrEmpty(openContent))
             {
-                UIShowWebView Info = (UIShowWebView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIShowWebView);
-                Info.SetReturnWindowId(WindowID.WindowID_Home);
-                Info.DoView(openContent, "创客新闻", ScreenOrientation.Portrait, true, true);
+                UIShowWebView webView = (UIShowWebView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIShowWebView);
+                webView.SetReturnWindowId(WindowID.WindowID_Home);
+                webView.DoView(openContent, "创客新闻", ScreenOrientation.Portrait, true, true);
                 GlbUIControl.CurrentMenuIndex = 0;
             }
             else
