@@ -63,9 +63,9 @@ public class JPushBehaviour : MonoBehaviour
             }
             else if (openType == 2 && !string.IsNullOrEmpty(openContent))
             {
-                UIShowWebView Info = (UIShowWebView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIShowWebView);
-                Info.SetReturnWindowId(WindowID.WindowID_Home);
-                Info.DoView(openContent, "创客新闻", ScreenOrientation.Portrait, true, true);
+                UIShowWebView webView = (UIShowWebView)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIShowWebView);
+                webView.SetReturnWindowId(WindowID.WindowID_Home);
+                webView.DoView(openContent, "创客新闻", ScreenOrientation.Portrait, true, true);
                 GlbUIControl.CurrentMenuIndex = 0;
             }
             else
@@ -125,8 +125,8 @@ public class JPushBehaviour : MonoBehaviour
 
     private void RectBindingDeviceMsg(SimpleJSON.JSONNode N)
     {
-        int num = N["ReturnCode"].AsInt;
-        if (num == 1)
+        int returnCode = N["ReturnCode"].AsInt;
+        if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
         {
             isBindingDevice = true;
         }
@@ -137,8 +137,8 @@ public class JPushBehaviour : MonoBehaviour
     }
     private void RectUnBindingDeviceMsg(SimpleJSON.JSONNode N)
     {
-        int num = N["ReturnCode"].AsInt;
-        if (num == 1)
+        int returnCode = N["ReturnCode"].AsInt;
+        if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
         {
             isBindingDevice = false;
         }

@@ -210,7 +210,7 @@ public class Plugins : MonoBehaviour
         if (Time.time - doubleClickStart > doubleClickTime)
         {
             doubleClickStart = Time.time;
-            Assets.Scripts.UIModule.Toast toast = Assets.Scripts.UIModule.Toast.GetInstance("再按一次返回键退出", () =>
+            Toast toast = Toast.GetInstance("再按一次返回键退出", () =>
             {
                 startFadingTimep = 0;
                 fading = false;
@@ -347,7 +347,6 @@ public class Plugins : MonoBehaviour
         print("进入了setInfantSex---" + msg);
         UIKidmsg _UIKidmsg = (UIKidmsg)UIManager.GetInstance().GetGameWindow(WindowID.WindowID_Kidmsg);
         _UIKidmsg.textSex.text = msg;
-        EditInfant _Info = new EditInfant();
 
 
         if (!"".Equals(msg))
@@ -447,9 +446,9 @@ public class Plugins : MonoBehaviour
                 jo.Call("ShowStatus", string.Empty);
             }
         }
-        catch (Exception i)
+        catch (Exception e)
         {
-            Debug.LogError(i);
+            Debug.LogError(e);
         }
     }
     #endregion
