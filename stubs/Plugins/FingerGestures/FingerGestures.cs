@@ -5,8 +5,7 @@ using UnityEngine;
 
 public class FingerGestures
 {
-    // A bit set in FingerGestures ([Flags] there); left without [Flags] here so that Up and Down print as
-    // "Up"/"Down" and not as their aliases. The app only compares directions for equality.
+    // A bit set in FingerGestures ([Flags] there); the app only compares directions for equality.
     public enum SwipeDirection
     {
         Right = 1,
@@ -16,10 +15,7 @@ public class FingerGestures
         UpperLeftDiagonal = 16,
         UpperRightDiagonal = 32,
         LowerRightDiagonal = 64,
-        LowerLeftDiagonal = 128,
-        // The app's copy spells these upper-case in a few windows (UIARGameList, UIARShowList, UIAboutUS).
-        UP = Up,
-        DOWN = Down
+        LowerLeftDiagonal = 128
     }
 
     // Length of the user's swipe in pixels, and how long the finger takes.
