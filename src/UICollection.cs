@@ -228,7 +228,7 @@ public class UICollection : UIBaseWindow
            {
                UnityEngine.Debug.Log("Fail parser");
                this.LoadMoreFailed();
-           }, "1.1"));
+           }, API_VER.VER_11));
     }
 
     #region list logic

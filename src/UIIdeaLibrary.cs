@@ -58,7 +58,7 @@ public class UIIdeaLibrary : UIBaseWindow
         _t.CourseId = id;
         _t.InfantId = InfantId;
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetH5WorkInfo, _t, RectH5Msg, true,
-            String.Empty, null, "1.1"));
+            String.Empty, null, API_VER.VER_11));
     }
 
     public void LoadList()
@@ -77,7 +77,7 @@ public class UIIdeaLibrary : UIBaseWindow
             {
                 Debug.Log("Fail parser");
                 canRefresh = true;
-            }, "1.1"));
+            }, API_VER.VER_11));
     }
 
     private void RectPostMsg(JSONNode N)

@@ -334,7 +334,7 @@ public class UIIndex : UIBaseWindow
                 {
                     LoadMoreFailed();
                 }
-            }, true, string.Empty, n => { Debug.Log("Fail parser"); LoadMoreFailed(); }, "1.1"));
+            }, true, string.Empty, n => { Debug.Log("Fail parser"); LoadMoreFailed(); }, API_VER.VER_11));
     }
 
     LoopListViewItem OnGetWorkItemByIndex(LoopListView listView, int index)
@@ -587,7 +587,7 @@ public class UIIndex : UIBaseWindow
                     action();
                 }
             }
-        }, false, string.Empty, n => { Debug.Log("Fail parser"); }, "1.1"));
+        }, false, string.Empty, n => { Debug.Log("Fail parser"); }, API_VER.VER_11));
     }
 
     private LoopListView bannerLoopListView;
@@ -894,7 +894,7 @@ public class UIIndex : UIBaseWindow
                             childNum * 110);
                     FilterItemBindClick(MainArtWorkList_Filter_Content_2);
                 }
-            }, false, string.Empty, n => { Debug.Log("Fail parser"); }, "1.1"));
+            }, false, string.Empty, n => { Debug.Log("Fail parser"); }, API_VER.VER_11));
     }
 
     //手势滑动

@@ -216,7 +216,7 @@ public class UIMyArtWorkList : UIBaseWindow
         {
             Debug.Log("Fail parser");
             LoadMoreFailed();
-        }, "1.1"));
+        }, API_VER.VER_11));
     }
 
     private LoopListViewItem OnGetViewItemByIndex(LoopListView listView, int index)
