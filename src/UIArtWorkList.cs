@@ -339,7 +339,7 @@ public class UIArtWorkList : UIBaseWindow
     {
         string path = UIResourceDefine.UIPrefabPath + "UIIndexWorkItem";
         GameObject prefab = Resources.Load<GameObject>(path);
-        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         UIIndexWorkItem _item = go.GetComponent<UIIndexWorkItem>();
         _item.SetInit(item);
         go.transform.SetParent(ArtWorkList_Grid.transform);

@@ -186,7 +186,7 @@ public class UIComment : UIBaseWindow
     {
         string nePatch = UIResourceDefine.UIPrefabPath + "MyComment";
         GameObject temp = (GameObject)Resources.Load(nePatch);
-        GameObject ne = (GameObject)GameObject.Instantiate(temp, Vector3.zero, Quaternion.identity);
+        GameObject ne = GameObject.Instantiate(temp, Vector3.zero, Quaternion.identity);
         MyComment item = ne.GetComponent<MyComment>();
         item.SetInit(id,icon, userName, courseName, content, date, contentType, contentID);
         ne.transform.SetParent(UIComment_Grid.transform);
@@ -197,7 +197,7 @@ public class UIComment : UIBaseWindow
     {
         string nePatch = UIResourceDefine.UIPrefabPath + "OtherComment";
         GameObject temp = (GameObject)Resources.Load(nePatch);
-        GameObject ne = (GameObject)GameObject.Instantiate(temp, Vector3.zero, Quaternion.identity);
+        GameObject ne = GameObject.Instantiate(temp, Vector3.zero, Quaternion.identity);
         OtherComment item = ne.GetComponent<OtherComment>();
         item.SetInit(id,icon, userName, courseName, content, date, toSomeOne, contentType, contentID);
         ne.transform.SetParent(UIComment_Grid.transform);

@@ -163,7 +163,7 @@ public class UIHome : UIBaseWindow
             string str_path = UIResourceDefine.UIPrefabPath + "CourseDes_Btn";
 
             GameObject goItem = Resources.Load<GameObject>(str_path);
-            GameObject go = GameObject.Instantiate(goItem, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(goItem, Vector3.zero, Quaternion.identity);
             CourseWork work = go.GetComponent<CourseWork>();
             work.SetID(Item.id);
             work.SetImg(Item.thunb_Info);
@@ -211,7 +211,7 @@ public class UIHome : UIBaseWindow
             string str_path = UIResourceDefine.UIPrefabPath + "AboutNews3_Btn";
 
             GameObject goItem = Resources.Load<GameObject>(str_path);
-            GameObject go = GameObject.Instantiate(goItem, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(goItem, Vector3.zero, Quaternion.identity);
 
             NewsWork work = go.GetComponent<NewsWork>();
             work.SetID(newitem.id);
