@@ -345,7 +345,7 @@ public class UIArtWorkList : UIBaseWindow
         go.transform.SetParent(ArtWorkList_Grid.transform);
         go.transform.localScale = Vector3.one;
 
-        UIEventListener.Get(go.gameObject).onClick = GridChildEvent;
+        UIEventListener.Get(go).onClick = GridChildEvent;
     }
 	public override void OnUIHide()
 	{

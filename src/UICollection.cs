@@ -94,8 +94,8 @@ public class UICollection : UIBaseWindow
 
         if (go.name == "UICollection_EditBtn")
         {
-            GameObject default_go = GameUtility.FindDeepChild(this.UICollection_EditBtn.gameObject, "default").gameObject;
-            GameObject active_go = GameUtility.FindDeepChild(this.UICollection_EditBtn.gameObject, "active").gameObject;
+            GameObject default_go = GameUtility.FindDeepChild(this.UICollection_EditBtn, "default").gameObject;
+            GameObject active_go = GameUtility.FindDeepChild(this.UICollection_EditBtn, "active").gameObject;
             if (isEdit)
             {
                 default_go.SetActive(true);

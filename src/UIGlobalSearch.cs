@@ -122,7 +122,7 @@ public class UIGlobalSearch : UIBaseWindow
                 scripts.setItem(item);                                  //  将数据传递
                 resourceGameObject.transform.SetParent(HistoryListGrid.transform);  // 设置父 transform
                 resourceGameObject.transform.localScale = Vector3.one;
-                UIEventListener.Get(resourceGameObject.gameObject).onClick = this.HistoryChildEvent;
+                UIEventListener.Get(resourceGameObject).onClick = this.HistoryChildEvent;
             }
 
             HistoryItemRemoveBtn.transform.SetAsLastSibling();
@@ -307,7 +307,7 @@ public class UIGlobalSearch : UIBaseWindow
         resourceGameObject.transform.SetParent(parentObj.transform);       // 设置GridContainer 为其父
         resourceGameObject.transform.localScale = Vector3.one;
 
-        UIEventListener.Get(resourceGameObject.gameObject).onClick = this.GridChildEvent;
+        UIEventListener.Get(resourceGameObject).onClick = this.GridChildEvent;
     }
 
     public override void OnUIHide()

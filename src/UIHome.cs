@@ -174,7 +174,7 @@ public class UIHome : UIBaseWindow
             go.transform.SetParent(goParent.transform);
             go.transform.localScale = Vector3.one;
 
-            UIEventListener.Get(go.gameObject).onClick = OnNews;
+            UIEventListener.Get(go).onClick = OnNews;
         }
     }
 
@@ -222,7 +222,7 @@ public class UIHome : UIBaseWindow
             go.transform.SetParent(goParent.transform);
             go.transform.localScale = Vector3.one;
 
-            UIEventListener.Get(go.gameObject).onClick = OnNews;
+            UIEventListener.Get(go).onClick = OnNews;
         }
 
         if (items.Count >= 4)

@@ -160,7 +160,7 @@ public class UIIdeaLibrary : UIBaseWindow
         GameObject grid = GameObject.Find("Idea_Grid");
         gameObj.transform.SetParent(grid.transform);
         gameObj.transform.localScale = Vector3.one;
-        UIEventListener.Get(gameObj.gameObject).onClick = LibraryGridChildEvent;
+        UIEventListener.Get(gameObj).onClick = LibraryGridChildEvent;
     }
 
     public override void OnUIHide()

@@ -95,8 +95,8 @@ public class UIMyArtWorkList : UIBaseWindow
         }
         else if(go.name == "UIMyArtWorkList_EditBtn")
         {
-            GameObject editBtn_def = GameUtility.FindDeepChild(UIMyArtWorkList_EditBtn.gameObject, "default").gameObject;
-            GameObject editBtn_act = GameUtility.FindDeepChild(UIMyArtWorkList_EditBtn.gameObject, "active").gameObject;
+            GameObject editBtn_def = GameUtility.FindDeepChild(UIMyArtWorkList_EditBtn, "default").gameObject;
+            GameObject editBtn_act = GameUtility.FindDeepChild(UIMyArtWorkList_EditBtn, "active").gameObject;
             if (isEdit == true)
             {
                 editBtn_def.SetActive(true);
