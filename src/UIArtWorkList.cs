@@ -100,7 +100,7 @@ public class UIArtWorkList : UIBaseWindow
         else if (go.name == "UIArtWorkList_SearchBtn")
         {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_UIArtWorkList);
-            UIGlobalSearch win = (UIGlobalSearch)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGlobalSearch);
+            UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGlobalSearch);
         }
         else if (go.name == "UIIdeaLibrary_Refresh")
         {

@@ -251,8 +251,7 @@ public class UICollection : UIBaseWindow
             return item;
         }
 
-        int idx = index;
-        JSONNode collectionItem = (idx < 0 || idx >= collectionItemTotalCount) ? null : this.collectionItemList[idx];
+        JSONNode collectionItem = (index < 0 || index >= collectionItemTotalCount) ? null : this.collectionItemList[index];
 
         if (collectionItem == null)
         {
@@ -268,7 +267,7 @@ public class UICollection : UIBaseWindow
         }
 
         // Force Padding value change to 0 for an item size change testing
-        if (idx == this.collectionItemTotalCount - 1)
+        if (index == this.collectionItemTotalCount - 1)
         {
             item.Padding = 0;
         }

@@ -212,8 +212,7 @@ public class UIIndex : UIBaseWindow
             case "UIHome_SearchBtn":
                 UIManager.GetInstance().HideWindow(WindowID.WindowID_Home);
                 UIManager.GetInstance().HideWindow(WindowID.WindowID_UIMainMenu);
-                UIGlobalSearch globalSearch =
-                    (UIGlobalSearch) UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGlobalSearch);
+                UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGlobalSearch);
                 break;
             case "UIHome_ScanBtn":
                 GameUtility.OpenARCamera(true);

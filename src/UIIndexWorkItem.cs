@@ -175,7 +175,7 @@ public class UIIndexWorkItem : UIBaseWindow
 	{
 	    if (!string.IsNullOrEmpty(thumb))
 	    {
-	        return thumb = thumb+"?x-oss-process=image/resize,m_fill,w_1010,h_568,limit_0/auto-orient,1/quality,q_90";
+	        return thumb+"?x-oss-process=image/resize,m_fill,w_1010,h_568,limit_0/auto-orient,1/quality,q_90";
 	    }
 	    return string.Empty;
 	}

@@ -235,9 +235,8 @@ public class UIMyArtWorkList : UIBaseWindow
             UpdateLoadingTip(item);
             return item;
         }
-        int itemIndex = index;
 
-        MyH5WorkListItem temp = itemIndex < 0 || itemIndex >= h5WorkTotalCount ? null : h5WorkList[itemIndex];
+        MyH5WorkListItem temp = index < 0 || index >= h5WorkTotalCount ? null : h5WorkList[index];
         if (temp == null)
         {
             return null;
@@ -251,7 +250,7 @@ public class UIMyArtWorkList : UIBaseWindow
             }
         }
 
-        if (itemIndex == (h5WorkTotalCount - 1))
+        if (index == (h5WorkTotalCount - 1))
         {
             //最后一项
             item.Padding = 0f;
