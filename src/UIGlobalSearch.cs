@@ -277,11 +277,11 @@ public class UIGlobalSearch : UIBaseWindow
         }
 
         // 重设 子GameObject Grid size (width<1080  height 是 item高度的累加
-        scripts.SubItemsGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, subItemsGridH);
+        scripts.SubItemsGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, subItemsGridH);
         
         // 设置本次单条item 的总高度
         t += subItemsGridH;
-        scripts.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, t);
+        scripts.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, t);
 
         // 计算整体高度
         groupH += (t + 30);
