@@ -557,7 +557,7 @@ public class UIIndex : UIBaseWindow
                 Course showItem = null;
                 for (int i = 0; i < count; i++)
                 {
-                    int n = N["Data"][i]["ID"].AsInt;
+                    int bannerId = N["Data"][i]["ID"].AsInt;
                     string imageUrl = (string) N["Data"][i]["ImageUrl"];
                     string url = (string) N["Data"][i]["Url"];
                     int bannerType = N["Data"][i]["Type"].AsInt;
@@ -567,10 +567,10 @@ public class UIIndex : UIBaseWindow
                     {
                         string Infant_ID = ConfigManager.GetInstance().obj.InfantId;
                         string Infant_Name = WWW.EscapeURL(ConfigManager.GetInstance().obj.KidName);
-                        url = string.Format(HTTPClient.GetInstance().ArtworkUrl, n, Infant_ID, Infant_Name);
+                        url = string.Format(HTTPClient.GetInstance().ArtworkUrl, bannerId, Infant_ID, Infant_Name);
                     }
                     showItem = new Course();
-                    showItem.id = n;
+                    showItem.id = bannerId;
                     showItem.title_Info = title;
                     showItem.contents_Info = dec;
                     showItem.thunb_Info = imageUrl;
@@ -605,16 +605,16 @@ public class UIIndex : UIBaseWindow
         GameObject dotObjTemp = dotsRootObj.Find("dotItem").gameObject;
         for (int i = 0; i < bannerPageCount; i++)
         {
-            GameObject old = GameObject.Instantiate(dotObjTemp, Vector3.zero, Quaternion.identity);
-            old.SetActive(true);
-            old.name = "dot_" + i;
-            Transform tfRoot = old.transform;
+            GameObject dot = GameObject.Instantiate(dotObjTemp, Vector3.zero, Quaternion.identity);
+            dot.SetActive(true);
+            dot.name = "dot_" + i;
+            Transform tfRoot = dot.transform;
             tfRoot.SetParent(dotsRootObj);
             tfRoot.localScale = Vector3.one;
             tfRoot.localEulerAngles = Vector3.zero;
             tfRoot.localPosition = new Vector3(i*50, 0, 0);
             DotElem elem = new DotElem();
-            elem.mDotElemRoot = old;
+            elem.mDotElemRoot = dot;
             elem.mDotDefault = tfRoot.Find("dot_default").gameObject;
             elem.mDotActive = tfRoot.Find("dot_active").gameObject;
             dotElemList.Add(elem);
@@ -660,17 +660,17 @@ public class UIIndex : UIBaseWindow
             return null;
         }
         LoopListViewItem item = listView.NewListViewItem("BannerItem");
-        CourseWork courseSkill = item.GetComponent<CourseWork>();
+        CourseWork banner = item.GetComponent<CourseWork>();
         Course itemData = CourseManager.GetInstance().GetAll()[pageIndex];
         if (item.IsInitHandlerCalled == false)
         {
             item.IsInitHandlerCalled = true;
         }
-        courseSkill.SetID(itemData.id);
-        courseSkill.SetText(itemData.title_Info, itemData.contents_Info, string.Empty, itemData.bannerType,
+        banner.SetID(itemData.id);
+        banner.SetText(itemData.title_Info, itemData.contents_Info, string.Empty, itemData.bannerType,
             itemData.intro_Info);
-        courseSkill.SetImg(itemData.thunb_Info);
-        ClickEventListener ceventListener = ClickEventListener.Get(courseSkill.gameObject);
+        banner.SetImg(itemData.thunb_Info);
+        ClickEventListener ceventListener = ClickEventListener.Get(banner.gameObject);
         ceventListener.SetClickEventHandler((GameObject obj) =>
         {
             if (itemData.bannerType == 1)
@@ -812,7 +812,7 @@ public class UIIndex : UIBaseWindow
         GameObject thisTextBlue = button.transform.Find("Item_Text_Checked").gameObject;
         thisText.SetActive(false);
         thisTextBlue.SetActive(true);
-        string text2 = thisTextBlue.GetComponent<Text>().text;
+        string itemText = thisTextBlue.GetComponent<Text>().text;
 
         MainArtWorkList_Filter_Content_2.SetActive(false);
         MainArtWorkList_Filter_Content_1.SetActive(false);
@@ -824,16 +824,16 @@ public class UIIndex : UIBaseWindow
             {
                 MainArtWorkList_Filter_Btn_2_Default.SetActive(false);
                 MainArtWorkList_Filter_Btn_2_Blue.SetActive(true);
-                Text text21 = GameUtility.FindDeepChild<Text>(MainArtWorkList_Filter_Btn_2_Blue, "Text");
-                text21.text = text2;
+                Text blueText = GameUtility.FindDeepChild<Text>(MainArtWorkList_Filter_Btn_2_Blue, "Text");
+                blueText.text = itemText;
                 creativeThemeId = thisId;
             }
             else if (ParentMname == "MainArtWorkList_Filter_Content_1")
             {
                 MainArtWorkList_Filter_Btn_1_Default.SetActive(false);
                 MainArtWorkList_Filter_Btn_1_Blue.SetActive(true);
-                Text text21 = GameUtility.FindDeepChild<Text>(MainArtWorkList_Filter_Btn_1_Blue, "Text");
-                text21.text = text2;
+                Text blueText = GameUtility.FindDeepChild<Text>(MainArtWorkList_Filter_Btn_1_Blue, "Text");
+                blueText.text = itemText;
                 sortType = thisId;
             }
         }
@@ -879,12 +879,12 @@ public class UIIndex : UIBaseWindow
                         string name = jsonNode["Name"].Value;
                         string resPrefabPath = UIResourceDefine.UIPrefabPath + "UIIndexFilterItem";
                         GameObject tempItem = Resources.Load<GameObject>(resPrefabPath);
-                        GameObject old = Object.Instantiate(tempItem, Vector3.zero, Quaternion.identity);
-                        old.name = "UIIndexFilterItem_" + id;
-                        UIIndexFilterItem uIIndexFilterItem = old.GetComponent<UIIndexFilterItem>();
+                        GameObject filterItem = Object.Instantiate(tempItem, Vector3.zero, Quaternion.identity);
+                        filterItem.name = "UIIndexFilterItem_" + id;
+                        UIIndexFilterItem uIIndexFilterItem = filterItem.GetComponent<UIIndexFilterItem>();
                         uIIndexFilterItem.setInit(id, name);
-                        old.transform.SetParent(MainArtWorkList_Filter_Content_2.transform);
-                        old.transform.localScale = Vector3.one;
+                        filterItem.transform.SetParent(MainArtWorkList_Filter_Content_2.transform);
+                        filterItem.transform.localScale = Vector3.one;
                     }
                     int childNum = MainArtWorkList_Filter_Content_2.transform.childCount;
                     MainArtWorkList_Filter_Content_2.GetComponent<RectTransform>().sizeDelta =
