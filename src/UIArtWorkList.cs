@@ -376,10 +376,10 @@ public class UIArtWorkList : UIBaseWindow
     /// </summary>
     public void ClearAllItem()
     {
-        GameObject StickersList = GameObject.Find("ArtWorkList_Grid");
-        for (int i = 0; i < StickersList.transform.childCount; i++)
+        GameObject grid = GameObject.Find("ArtWorkList_Grid");
+        for (int i = 0; i < grid.transform.childCount; i++)
         {
-            GameObject childGo = StickersList.transform.GetChild(i).gameObject;
+            GameObject childGo = grid.transform.GetChild(i).gameObject;
             GameObject.Destroy(childGo);
         }
     }
@@ -395,10 +395,10 @@ public class UIArtWorkList : UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection val = gesture.Direction;
-        Debug.Log("OnSwipe,move=" + move + ",velocity=" + velocity + ",direction=" + val);
+        FingerGestures.SwipeDirection direction = gesture.Direction;
+        Debug.Log("OnSwipe,move=" + move + ",velocity=" + velocity + ",direction=" + direction);
         //上划手势动作
-        if (val == FingerGestures.SwipeDirection.Up)
+        if (direction == FingerGestures.SwipeDirection.Up)
         {
            if(canRefresh == true)
             {
@@ -408,7 +408,7 @@ public class UIArtWorkList : UIBaseWindow
             }
         }
         //右划手势动作
-        if (val == FingerGestures.SwipeDirection.Right)
+        if (direction == FingerGestures.SwipeDirection.Right)
         {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_UIArtWorkList);
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UISideLine);

@@ -118,10 +118,10 @@ public class UIArtworkReport : UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection val = gesture.Direction;
-        Debug.Log("OnSwipe,move=" + move + ",velocity=" + velocity + ",direction=" + val);
+        FingerGestures.SwipeDirection direction = gesture.Direction;
+        Debug.Log("OnSwipe,move=" + move + ",velocity=" + velocity + ",direction=" + direction);
         //右划手势动作
-        if (val == FingerGestures.SwipeDirection.Right)
+        if (direction == FingerGestures.SwipeDirection.Right)
         {
             OnUIHide();
         }
