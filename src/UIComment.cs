@@ -170,9 +170,9 @@ public class UIComment : UIBaseWindow
 
                 }
 
-                int count1 = UIComment_Grid.transform.childCount;
+                int childCount = UIComment_Grid.transform.childCount;
 
-                UIComment_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIComment_Grid_ContentSize.x, count1 * 530);
+                UIComment_Grid.GetComponent<RectTransform>().sizeDelta = new Vector2(UIComment_Grid_ContentSize.x, childCount * 530);
             }
         }
         else
@@ -184,24 +184,24 @@ public class UIComment : UIBaseWindow
 
     void AddMyCommentItem(int id ,string icon , string userName , string courseName, string content, string date, int contentType, int contentID)
     {
-        string nePatch = UIResourceDefine.UIPrefabPath + "MyComment";
-        GameObject temp = (GameObject)Resources.Load(nePatch);
-        GameObject ne = GameObject.Instantiate(temp, Vector3.zero, Quaternion.identity);
-        MyComment item = ne.GetComponent<MyComment>();
+        string path = UIResourceDefine.UIPrefabPath + "MyComment";
+        GameObject prefab = (GameObject)Resources.Load(path);
+        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        MyComment item = go.GetComponent<MyComment>();
         item.SetInit(id,icon, userName, courseName, content, date, contentType, contentID);
-        ne.transform.SetParent(UIComment_Grid.transform);
-        ne.transform.localScale = Vector3.one;
+        go.transform.SetParent(UIComment_Grid.transform);
+        go.transform.localScale = Vector3.one;
     }
 
     void AddOtherCommentItem(int id, string icon, string userName, string courseName, string content, string date, string toSomeOne, int contentType, int contentID)
     {
-        string nePatch = UIResourceDefine.UIPrefabPath + "OtherComment";
-        GameObject temp = (GameObject)Resources.Load(nePatch);
-        GameObject ne = GameObject.Instantiate(temp, Vector3.zero, Quaternion.identity);
-        OtherComment item = ne.GetComponent<OtherComment>();
+        string path = UIResourceDefine.UIPrefabPath + "OtherComment";
+        GameObject prefab = (GameObject)Resources.Load(path);
+        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        OtherComment item = go.GetComponent<OtherComment>();
         item.SetInit(id,icon, userName, courseName, content, date, toSomeOne, contentType, contentID);
-        ne.transform.SetParent(UIComment_Grid.transform);
-        ne.transform.localScale = Vector3.one;
+        go.transform.SetParent(UIComment_Grid.transform);
+        go.transform.localScale = Vector3.one;
     }
 
     public void ClearAllItem()
