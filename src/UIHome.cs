@@ -82,8 +82,8 @@ public class UIHome : UIBaseWindow
 
     public override void OnUIHide()
     {
-        GameObject obj2 = GameObject.Find("UIMessageBox(Clone)");
-        if (obj2)
+        GameObject msgBox = GameObject.Find("UIMessageBox(Clone)");
+        if (msgBox)
         {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_MessageBox, null);
         }
@@ -101,8 +101,8 @@ public class UIHome : UIBaseWindow
         if (msg == "OK")
         {
             int count = N["Data"]["News"].Count;
-            int count1 = N["Data"]["Configs"].Count;
-            int count2 = N["Data"]["Carousels"].Count;
+            int configCount = N["Data"]["Configs"].Count;
+            int carouselCount = N["Data"]["Carousels"].Count;
             for (int i = 0; i < count; i++)
             {
                 int id = N["Data"]["News"][i]["Id"].AsInt;
@@ -114,7 +114,7 @@ public class UIHome : UIBaseWindow
 
                 AddNewsItem(id, title, thunb, editDate);
             }
-            for (int i = 0; i < count2; i++)
+            for (int i = 0; i < carouselCount; i++)
             {
                 int id = N["Data"]["Carousels"][i]["Id"].AsInt;
                 string image = (string)N["Data"]["Carousels"][i]["ImageUrl"];
@@ -122,7 +122,7 @@ public class UIHome : UIBaseWindow
                 AddCourseItem(id, string.Empty, string.Empty, image, string.Empty, url);
             }
 
-            scrollView.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth * count2, 720);
+            scrollView.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth * carouselCount, 720);
         }
         CreateItem();
         CreateNewsItem();
@@ -156,18 +156,18 @@ public class UIHome : UIBaseWindow
 
     public void CreateItem()
     {
-        Dictionary<int, Course> Items = CourseManager.GetInstance().GetAll();
-        foreach (var item in Items)
+        Dictionary<int, Course> courses = CourseManager.GetInstance().GetAll();
+        foreach (var item in courses)
         {
-            Course Item = item.Value;
+            Course course = item.Value;
             string str_path = UIResourceDefine.UIPrefabPath + "CourseDes_Btn";
 
             GameObject goItem = Resources.Load<GameObject>(str_path);
             GameObject go = GameObject.Instantiate(goItem, Vector3.zero, Quaternion.identity);
             CourseWork work = go.GetComponent<CourseWork>();
-            work.SetID(Item.id);
-            work.SetImg(Item.thunb_Info);
-            work.SetText(Item.title_Info, Item.contents_Info, Item.doc_TimeInfo, 0, Item.intro_Info);
+            work.SetID(course.id);
+            work.SetImg(course.thunb_Info);
+            work.SetText(course.title_Info, course.contents_Info, course.doc_TimeInfo, 0, course.intro_Info);
 
 
             GameObject goParent = GameObject.Find("MainGird");
@@ -180,7 +180,7 @@ public class UIHome : UIBaseWindow
 
 
     //创客新闻模块加载
-    public void AddNewsItem(int id, string name, string value, string date)
+    public void AddNewsItem(int id, string name, string image, string date)
     {
         NewTitle item = NewManager.GetInstance().GetItem(id);
         if (item == null)
@@ -189,7 +189,7 @@ public class UIHome : UIBaseWindow
 
             item.id = id;
             item.name = name;
-            item.image = value;
+            item.image = image;
             item.updateDate = date;
             
             NewManager.GetInstance().Additem(id, item);
@@ -281,20 +281,20 @@ public class UIHome : UIBaseWindow
         GameObject go = GameObject.Find("MainGird");
         for (int i = 0; i < go.transform.childCount; i++)
         {
-            CourseWork item1 = go.transform.GetChild(i).gameObject.GetComponent<CourseWork>();
-            if (item1)
+            CourseWork courseWork = go.transform.GetChild(i).gameObject.GetComponent<CourseWork>();
+            if (courseWork)
             {
-                item1.SetImg(String.Empty);
+                courseWork.SetImg(String.Empty);
             }
         }
 
-        GameObject go2 = GameObject.Find("MainNews");
-        for (int i = 0; i < go2.transform.childCount; i++)
+        GameObject newsGrid = GameObject.Find("MainNews");
+        for (int i = 0; i < newsGrid.transform.childCount; i++)
         {
-            NewsWork item2 = go2.transform.GetChild(i).gameObject.GetComponent<NewsWork>();
-            if (item2)
+            NewsWork newsWork = newsGrid.transform.GetChild(i).gameObject.GetComponent<NewsWork>();
+            if (newsWork)
             {
-                item2.SetImg(String.Empty);
+                newsWork.SetImg(String.Empty);
             }
         }
     }
