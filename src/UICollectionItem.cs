@@ -39,17 +39,17 @@ public class UICollectionItem : MonoBehaviour {
         this.courseTitel = GameUtility.FindDeepChild<Text>(gameObject, "Collection_CourseTitel");
         this.courseSubTitel = GameUtility.FindDeepChild<Text>(gameObject, "Collection_CourseSubTitel");
 
-		var item = this.gameObject.AddComponent<LongPressOrClickEventTrigger>();
+		var trigger = this.gameObject.AddComponent<LongPressOrClickEventTrigger>();
 
         collectionDeleteBtn.onClick.AddListener(()=>{
             this.DeleteItem();
         });
 
-        item.onLongPress.AddListener(()=>{
+        trigger.onLongPress.AddListener(()=>{
             this.DeleteItem();
         });
 
-        item.onClick.AddListener(()=>{
+        trigger.onClick.AddListener(()=>{
             if (this.collectionType == 0)
             {
                 this.ShowH5(this.contentID);

@@ -74,13 +74,13 @@ public class UIIndexNewsItem : UIBaseWindow
     }
     
     
-    public void SetNewsCollectCount(int collCount, int collLikeCount)
+    public void SetNewsCollectCount(int collCount, int collInfantCount)
     {
         if (collCount < 0){collCount = 0;}
-        if (collLikeCount < 1){collLikeCount = 0;}
+        if (collInfantCount < 1){collInfantCount = 0;}
         
         collectCount.text = collCount.ToString();
-        if (collLikeCount > 0)
+        if (collInfantCount > 0)
         {
             collect_default.SetActive(false);
             collect_active.SetActive(true);

@@ -34,8 +34,8 @@ public class UIIndexWorkItem : UIBaseWindow
 	    SetWorkLikeCount(model.LikeCount,model.LikeInfantCount);
 	    SetWorkShareCount(model.LookCount,time);
 	    SetWorkTitleText(WorkName+" | 作者:"+model.EditUser.Replace("null",string.Empty));
-	    string championship =  string.Format("{0}", model.Describ);
-	    SetWorkPublisherDesc(championship);
+	    string desc =  string.Format("{0}", model.Describ);
+	    SetWorkPublisherDesc(desc);
 	    SetWorkImage(model.Thunb);
 	    SetNWorkPublisherAvatatImage(model.Avatar);
 	}
@@ -52,11 +52,11 @@ public class UIIndexWorkItem : UIBaseWindow
 	    var name = item.Name.Length > 15 ? item.Name.Substring(0, 14)+"..." : item.Name;
 	    if(!string.IsNullOrEmpty(item.CreativeTheme))
 	    {
-	        string[] tempArr = item.CreativeTheme.Split('|');
+	        string[] themes = item.CreativeTheme.Split('|');
 	        string tag = string.Empty;
-	        foreach (var index in  tempArr)
+	        foreach (var theme in  themes)
 	        {
-	            tag += string.Format("#{0}#", index);
+	            tag += string.Format("#{0}#", theme);
 	        }
 	        title = string.Format("<color=#24b7c9>{0}</color>{1}", tag, name);
 	    }
