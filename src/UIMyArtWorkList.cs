@@ -172,21 +172,21 @@ public class UIMyArtWorkList : UIBaseWindow
                     }
                     for (int i = 0; i < ItemCounter; ++i)
                     {
-                        JSONNode Request = N["Data"]["Rows"][i];
-                        MyH5WorkListItem temp = new MyH5WorkListItem();
-                        temp.Id = Request["Id"].AsInt;
-                        temp.Thumb = Request["Thumb"].Value;
-                        temp.Name = Request["Name"].Value;
+                        JSONNode row = N["Data"]["Rows"][i];
+                        MyH5WorkListItem work = new MyH5WorkListItem();
+                        work.Id = row["Id"].AsInt;
+                        work.Thumb = row["Thumb"].Value;
+                        work.Name = row["Name"].Value;
                        
-                        temp.AddUser = Request["AddUser"].Value;
-                        temp.Describ = Request["Describ"].Value;
-                        temp.CourseTitle = Request["CourseTitle"].Value;
-                        temp.CourseLevels = Request["CourseLevels"].Value;
-                        temp.AddDateTime = Request["AddDateTime"].Value.ToDateOrNull();
-                        temp.Avatar = Request["Avatar"].Value;
-                        temp.OrganName = Request["OrganName"].Value;
-                        h5WorkList.Add(temp);
-                       temp.IsPrize = Request["IsCreativeLibrary"].AsInt;
+                        work.AddUser = row["AddUser"].Value;
+                        work.Describ = row["Describ"].Value;
+                        work.CourseTitle = row["CourseTitle"].Value;
+                        work.CourseLevels = row["CourseLevels"].Value;
+                        work.AddDateTime = row["AddDateTime"].Value.ToDateOrNull();
+                        work.Avatar = row["Avatar"].Value;
+                        work.OrganName = row["OrganName"].Value;
+                        h5WorkList.Add(work);
+                       work.IsPrize = row["IsCreativeLibrary"].AsInt;
 
                     }
                     if (h5WorkTotalCount == 0)
@@ -236,8 +236,8 @@ public class UIMyArtWorkList : UIBaseWindow
             return item;
         }
 
-        MyH5WorkListItem temp = index < 0 || index >= h5WorkTotalCount ? null : h5WorkList[index];
-        if (temp == null)
+        MyH5WorkListItem work = index < 0 || index >= h5WorkTotalCount ? null : h5WorkList[index];
+        if (work == null)
         {
             return null;
         }
@@ -256,9 +256,9 @@ public class UIMyArtWorkList : UIBaseWindow
             item.Padding = 0f;
         }
        
-        string AddTime = temp.AddDateTime.HasValue ? temp.AddDateTime.Value.ToString("yyyy-MM-dd HH:mm:ss") : string.Empty;
+        string AddTime = work.AddDateTime.HasValue ? work.AddDateTime.Value.ToString("yyyy-MM-dd HH:mm:ss") : string.Empty;
 
-        itemScript.SetInit(this, isEdit, temp.Id, temp.Thumb, temp.Name, temp.AddUser, temp.CourseLevels, temp.CourseTitle, temp.OrganName, AddTime, temp.Describ, temp.IsPrize);
+        itemScript.SetInit(this, isEdit, work.Id, work.Thumb, work.Name, work.AddUser, work.CourseLevels, work.CourseTitle, work.OrganName, AddTime, work.Describ, work.IsPrize);
         item.gameObject.name = "UIMyArtWorkItem" + index;
       
 
