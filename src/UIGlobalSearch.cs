@@ -170,13 +170,13 @@ public class UIGlobalSearch : UIBaseWindow
         model.PageSize = pageSize;
         model.PageIndex = pageIndex;
 
-        int userId = 0;
-        int.TryParse(ConfigManager.GetInstance().obj.InfantId, out userId);
+        int infantId = 0;
+        int.TryParse(ConfigManager.GetInstance().obj.InfantId, out infantId);
 
         int organId = 0;
         int.TryParse(ConfigManager.GetInstance().obj.OrganId, out organId);
 
-        model.InfantId = userId;
+        model.InfantId = infantId;
         model.OrganId = organId;
         model.KeyWord = keyword;
         
@@ -252,7 +252,7 @@ public class UIGlobalSearch : UIBaseWindow
         resourceGameObject.transform.localScale = Vector3.one;
         resourceGameObject.transform.localPosition = new Vector3(0, -groupH);
 
-        float t = 120; // base item 高度基准
+        float itemHeight = 120; // base item 高度基准
 
         // 逐个生成单条item
         float subItemsGridH = 0;    // 子物体的grid高度
@@ -280,11 +280,11 @@ public class UIGlobalSearch : UIBaseWindow
         scripts.SubItemsGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, subItemsGridH);
         
         // 设置本次单条item 的总高度
-        t += subItemsGridH;
-        scripts.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, t);
+        itemHeight += subItemsGridH;
+        scripts.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, itemHeight);
 
         // 计算整体高度
-        groupH += (t + 30);
+        groupH += (itemHeight + 30);
     }
 
     /// <summary>
@@ -411,10 +411,10 @@ public class UIGlobalSearch : UIBaseWindow
     /// </summary>
     public void ClearHistoryAllItem()
     {
-        Transform tranSfor = HistoryListGrid.transform;
-        for (int i = 0; i < tranSfor.childCount; i++)
+        Transform grid = HistoryListGrid.transform;
+        for (int i = 0; i < grid.childCount; i++)
         {
-            GameObject item = tranSfor.GetChild(i).gameObject;
+            GameObject item = grid.GetChild(i).gameObject;
 
             if (item.name != "HistoryItemRemoveBtn")
             {
