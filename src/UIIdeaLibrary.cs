@@ -54,10 +54,10 @@ public class UIIdeaLibrary : UIBaseWindow
 
     public void GetWork(string id, string InfantId)
     {
-        GetH5WorkInfo _t = new GetH5WorkInfo();
-        _t.CourseId = id;
-        _t.InfantId = InfantId;
-        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetH5WorkInfo, _t, RectH5Msg, true,
+        GetH5WorkInfo req = new GetH5WorkInfo();
+        req.CourseId = id;
+        req.InfantId = InfantId;
+        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetH5WorkInfo, req, RectH5Msg, true,
             String.Empty, null, API_VER.VER_11));
     }
 
@@ -70,9 +70,9 @@ public class UIIdeaLibrary : UIBaseWindow
             return;
         }
 
-        CreativeWork _c = new CreativeWork();
-        _c.OrganId = organ;
-        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_CreativeWork, _c, RectPostMsg, true,
+        CreativeWork req = new CreativeWork();
+        req.OrganId = organ;
+        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_CreativeWork, req, RectPostMsg, true,
             String.Empty, n =>
             {
                 Debug.Log("Fail parser");
@@ -115,11 +115,11 @@ public class UIIdeaLibrary : UIBaseWindow
         if (code == "OK")
         {
             int id = nowId;
-            String music2 = (String) N["Data"]["AudioURL"];
-            if (music2 == "null") music2 = String.Empty;
+            String audioUrl = (String) N["Data"]["AudioURL"];
+            if (audioUrl == "null") audioUrl = String.Empty;
             tab.SetString(id + String.Empty, "Title", N["Data"]["Name"]);
             tab.SetString(id + String.Empty, "VideoURL", N["Data"]["VideoURL"]);
-            tab.SetString(id + String.Empty, "AudioURL", music2);
+            tab.SetString(id + String.Empty, "AudioURL", audioUrl);
             tab.SetString(id + String.Empty, "MusicId", N["Data"]["MusicId"]);
             tab.SetString(id + String.Empty, "TemplateId", N["Data"]["TemplateId"]);
             tab.SetString(id + String.Empty, "Describ", N["Data"]["Describ"]);
@@ -143,7 +143,7 @@ public class UIIdeaLibrary : UIBaseWindow
         jo.Call("StartWebView", url); //调用Android方法       
     }
 
-    private void AddClassItem(int Id, String Title, String Introduce, String OrganName, String img)
+    private void AddClassItem(int Id, String Title, String kidName, String OrganName, String img)
     {
         String path = UIResourceDefine.UIPrefabPath +
                       "LibItem"; //预设路径，在Resources目录下的  
@@ -154,7 +154,7 @@ public class UIIdeaLibrary : UIBaseWindow
 
         LibraryHomeWork comp = gameObj.GetComponent<LibraryHomeWork>();
         comp.SetContent(Title);
-        comp.SetMsg(OrganName + "  " + Introduce);
+        comp.SetMsg(OrganName + "  " + kidName);
         comp.SetID(Id);
         comp.LoadThumb(img);
         GameObject grid = GameObject.Find("Idea_Grid");
@@ -184,9 +184,9 @@ public class UIIdeaLibrary : UIBaseWindow
         LibraryHomeWork lib = button.GetComponent<LibraryHomeWork>();
         if (lib)
         {
-            int obj = lib.GetID();
-            nowId = obj;
-            ShowH5(obj, lib.text_Name.text, lib.text_Content.text);
+            int id = lib.GetID();
+            nowId = id;
+            ShowH5(id, lib.text_Name.text, lib.text_Content.text);
         }
     }
 
