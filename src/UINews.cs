@@ -25,7 +25,7 @@ public class UINews : UIBaseWindow
 
     int WorkId = 0;
     bool saveFile = false;
-    Image countDownImage;
+    Image loadingImage;
 
 	[HideInInspector]
 	public GlobalControl glb_Control;
@@ -35,7 +35,7 @@ public class UINews : UIBaseWindow
         this.BtnOnClick("UINews_MsgBtn", OnClick);
         WorkId = 0;
 
-        countDownImage = GameUtility.FindDeepChild<Image>(this.gameObject, "UINews_Image");
+        loadingImage = GameUtility.FindDeepChild<Image>(this.gameObject, "UINews_Image");
     }
 
     void OnClick(GameObject go)
@@ -62,15 +62,15 @@ public class UINews : UIBaseWindow
 
     void Dynamic(string intro)
     {
-        int s1 = intro.Length / 23;
-        int s2 = intro.Length % 23;
-        if (s2 == 0)
+        int fullLines = intro.Length / 23;
+        int lastLineLength = intro.Length % 23;
+        if (lastLineLength == 0)
         {
-            content.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(contentSize.x, s1 * 43 + 0);
+            content.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(contentSize.x, fullLines * 43 + 0);
         }
         else
         {
-            content.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(contentSize.x, (s1 + 1) * 43 + 0);
+            content.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(contentSize.x, (fullLines + 1) * 43 + 0);
         }
         newScrollView = scrollView.GetComponent<ScrollRect>();
 
@@ -108,7 +108,7 @@ public class UINews : UIBaseWindow
     {
         CanInvokeUpdateCheck = false;
 
-        this.countDownImage.gameObject.SetActive(true);
+        this.loadingImage.gameObject.SetActive(true);
         Application.targetFrameRate = 10;
     }
 
@@ -255,7 +255,7 @@ public class UINews : UIBaseWindow
     /// <param name="errorMessage"></param>
     void OnLoadComplete(UniWebView webView, bool success, string errorMessage)
     {
-        this.countDownImage.gameObject.SetActive(false);
+        this.loadingImage.gameObject.SetActive(false);
         if (success)
         {
             webView.EvaluatingJavaScript("uniWebViewInit()");
