@@ -437,10 +437,10 @@ public class UIGlobalSearch : UIBaseWindow
         {
             string sid = ConfigManager.GetInstance().obj.InfantId;
             string sname = ConfigManager.GetInstance().obj.KidName;
-            string sMakecUrl = HTTPClient.GetInstance().NewUrl;
+            string newsUrlFormat = HTTPClient.GetInstance().NewUrl;
 
             sname = WWW.EscapeURL(sname);
-            string urlStr = string.Format(sMakecUrl, id, sid, sname);
+            string urlStr = string.Format(newsUrlFormat, id, sid, sname);
 
             newsPage.DoView(urlStr, "创客新闻");
             newsPage.SetReturnWindowId(WindowID.WindowID_UIGlobalSearch);

@@ -265,9 +265,9 @@ public class UISideLine : UIBaseWindow
 		{
             if (ConfigManager.GetInstance().obj.AccountId != "57")
             {
-                string str = HTTPClient.GetInstance().OssUrl;
+                string ossUrl = HTTPClient.GetInstance().OssUrl;
 
-                string strreceiveUrl = string.Format("{0}CourseResourcesFile/Images/AppReceiveCourse/sideline-banner.png", str);
+                string strreceiveUrl = string.Format("{0}CourseResourcesFile/Images/AppReceiveCourse/sideline-banner.png", ossUrl);
 
                 StartCoroutine(AssetLoader.DownloadAsset<Texture2D>(strreceiveUrl, (Texture2D texture) =>
                 {
