@@ -100,7 +100,7 @@ public class UIArtWorkList : UIBaseWindow
         else if (go.name == "UIArtWorkList_SearchBtn")
         {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_UIArtWorkList);
-            UIGlobalSearch win = (UIGlobalSearch)UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGlobalSearch);
+            UIManager.GetInstance().ShowWindow(WindowID.WindowID_UIGlobalSearch);
         }
         else if (go.name == "UIIdeaLibrary_Refresh")
         {
@@ -339,13 +339,13 @@ public class UIArtWorkList : UIBaseWindow
     {
         string path = UIResourceDefine.UIPrefabPath + "UIIndexWorkItem";
         GameObject prefab = Resources.Load<GameObject>(path);
-        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         UIIndexWorkItem _item = go.GetComponent<UIIndexWorkItem>();
         _item.SetInit(item);
         go.transform.SetParent(ArtWorkList_Grid.transform);
         go.transform.localScale = Vector3.one;
 
-        UIEventListener.Get(go.gameObject).onClick = GridChildEvent;
+        UIEventListener.Get(go).onClick = GridChildEvent;
     }
 	public override void OnUIHide()
 	{
@@ -376,10 +376,10 @@ public class UIArtWorkList : UIBaseWindow
     /// </summary>
     public void ClearAllItem()
     {
-        GameObject StickersList = GameObject.Find("ArtWorkList_Grid");
-        for (int i = 0; i < StickersList.transform.childCount; i++)
+        GameObject grid = GameObject.Find("ArtWorkList_Grid");
+        for (int i = 0; i < grid.transform.childCount; i++)
         {
-            GameObject childGo = StickersList.transform.GetChild(i).gameObject;
+            GameObject childGo = grid.transform.GetChild(i).gameObject;
             GameObject.Destroy(childGo);
         }
     }
@@ -395,10 +395,10 @@ public class UIArtWorkList : UIBaseWindow
     {
         Vector2 move = gesture.Move;
         float velocity = gesture.Velocity;
-        FingerGestures.SwipeDirection val = gesture.Direction;
-        Debug.Log("OnSwipe,move=" + move + ",velocity=" + velocity + ",direction=" + val);
+        FingerGestures.SwipeDirection direction = gesture.Direction;
+        Debug.Log("OnSwipe,move=" + move + ",velocity=" + velocity + ",direction=" + direction);
         //上划手势动作
-        if (val == FingerGestures.SwipeDirection.Up)
+        if (direction == FingerGestures.SwipeDirection.Up)
         {
            if(canRefresh == true)
             {
@@ -408,7 +408,7 @@ public class UIArtWorkList : UIBaseWindow
             }
         }
         //右划手势动作
-        if (val == FingerGestures.SwipeDirection.Right)
+        if (direction == FingerGestures.SwipeDirection.Right)
         {
             UIManager.GetInstance().HideWindow(WindowID.WindowID_UIArtWorkList);
             UIManager.GetInstance().ShowWindow(WindowID.WindowID_UISideLine);

@@ -94,8 +94,8 @@ public class UICollection : UIBaseWindow
 
         if (go.name == "UICollection_EditBtn")
         {
-            GameObject default_go = GameUtility.FindDeepChild(this.UICollection_EditBtn.gameObject, "default").gameObject;
-            GameObject active_go = GameUtility.FindDeepChild(this.UICollection_EditBtn.gameObject, "active").gameObject;
+            GameObject default_go = GameUtility.FindDeepChild(this.UICollection_EditBtn, "default").gameObject;
+            GameObject active_go = GameUtility.FindDeepChild(this.UICollection_EditBtn, "active").gameObject;
             if (isEdit)
             {
                 default_go.SetActive(true);
@@ -228,7 +228,7 @@ public class UICollection : UIBaseWindow
            {
                UnityEngine.Debug.Log("Fail parser");
                this.LoadMoreFailed();
-           }, "1.1"));
+           }, API_VER.VER_11));
     }
 
     #region list logic
@@ -251,8 +251,7 @@ public class UICollection : UIBaseWindow
             return item;
         }
 
-        int idx = index;
-        JSONNode collectionItem = (idx < 0 || idx >= collectionItemTotalCount) ? null : this.collectionItemList[idx];
+        JSONNode collectionItem = (index < 0 || index >= collectionItemTotalCount) ? null : this.collectionItemList[index];
 
         if (collectionItem == null)
         {
@@ -268,7 +267,7 @@ public class UICollection : UIBaseWindow
         }
 
         // Force Padding value change to 0 for an item size change testing
-        if (idx == this.collectionItemTotalCount - 1)
+        if (index == this.collectionItemTotalCount - 1)
         {
             item.Padding = 0;
         }

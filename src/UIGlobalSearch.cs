@@ -122,7 +122,7 @@ public class UIGlobalSearch : UIBaseWindow
                 scripts.setItem(item);                                  //  将数据传递
                 resourceGameObject.transform.SetParent(HistoryListGrid.transform);  // 设置父 transform
                 resourceGameObject.transform.localScale = Vector3.one;
-                UIEventListener.Get(resourceGameObject.gameObject).onClick = this.HistoryChildEvent;
+                UIEventListener.Get(resourceGameObject).onClick = this.HistoryChildEvent;
             }
 
             HistoryItemRemoveBtn.transform.SetAsLastSibling();
@@ -170,13 +170,13 @@ public class UIGlobalSearch : UIBaseWindow
         model.PageSize = pageSize;
         model.PageIndex = pageIndex;
 
-        int userId = 0;
-        int.TryParse(ConfigManager.GetInstance().obj.InfantId, out userId);
+        int infantId = 0;
+        int.TryParse(ConfigManager.GetInstance().obj.InfantId, out infantId);
 
         int organId = 0;
         int.TryParse(ConfigManager.GetInstance().obj.OrganId, out organId);
 
-        model.InfantId = userId;
+        model.InfantId = infantId;
         model.OrganId = organId;
         model.KeyWord = keyword;
         
@@ -252,7 +252,7 @@ public class UIGlobalSearch : UIBaseWindow
         resourceGameObject.transform.localScale = Vector3.one;
         resourceGameObject.transform.localPosition = new Vector3(0, -groupH);
 
-        float t = 120; // base item 高度基准
+        float itemHeight = 120; // base item 高度基准
 
         // 逐个生成单条item
         float subItemsGridH = 0;    // 子物体的grid高度
@@ -277,14 +277,14 @@ public class UIGlobalSearch : UIBaseWindow
         }
 
         // 重设 子GameObject Grid size (width<1080  height 是 item高度的累加
-        scripts.SubItemsGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, subItemsGridH);
+        scripts.SubItemsGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, subItemsGridH);
         
         // 设置本次单条item 的总高度
-        t += subItemsGridH;
-        scripts.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, t);
+        itemHeight += subItemsGridH;
+        scripts.GetComponent<RectTransform>().sizeDelta = new Vector2(GameUtility.LogicWidth, itemHeight);
 
         // 计算整体高度
-        groupH += (t + 30);
+        groupH += (itemHeight + 30);
     }
 
     /// <summary>
@@ -307,7 +307,7 @@ public class UIGlobalSearch : UIBaseWindow
         resourceGameObject.transform.SetParent(parentObj.transform);       // 设置GridContainer 为其父
         resourceGameObject.transform.localScale = Vector3.one;
 
-        UIEventListener.Get(resourceGameObject.gameObject).onClick = this.GridChildEvent;
+        UIEventListener.Get(resourceGameObject).onClick = this.GridChildEvent;
     }
 
     public override void OnUIHide()
@@ -411,10 +411,10 @@ public class UIGlobalSearch : UIBaseWindow
     /// </summary>
     public void ClearHistoryAllItem()
     {
-        Transform tranSfor = HistoryListGrid.transform;
-        for (int i = 0; i < tranSfor.childCount; i++)
+        Transform grid = HistoryListGrid.transform;
+        for (int i = 0; i < grid.childCount; i++)
         {
-            GameObject item = tranSfor.GetChild(i).gameObject;
+            GameObject item = grid.GetChild(i).gameObject;
 
             if (item.name != "HistoryItemRemoveBtn")
             {
@@ -437,10 +437,10 @@ public class UIGlobalSearch : UIBaseWindow
         {
             string sid = ConfigManager.GetInstance().obj.InfantId;
             string sname = ConfigManager.GetInstance().obj.KidName;
-            string sMakecUrl = HTTPClient.GetInstance().NewUrl;
+            string newsUrlFormat = HTTPClient.GetInstance().NewUrl;
 
             sname = WWW.EscapeURL(sname);
-            string urlStr = string.Format(sMakecUrl, id, sid, sname);
+            string urlStr = string.Format(newsUrlFormat, id, sid, sname);
 
             newsPage.DoView(urlStr, "创客新闻");
             newsPage.SetReturnWindowId(WindowID.WindowID_UIGlobalSearch);
