@@ -338,7 +338,7 @@ public class UIARCreat : UIBaseWindow
         obj.InfantId = ConfigManager.GetInstance().obj.InfantId;
         obj.CourseId = Id + string.Empty;
         StartCoroutine(HTTPClient.GetInstance().SendMessage
-            (HTTPApiID.HTTPApiID_GetCourseContent, obj, new MsgHandler(RectPostMsg), true, string.Empty, null, "1.1"));
+            (HTTPApiID.HTTPApiID_GetCourseContent, obj, new MsgHandler(RectPostMsg), true, string.Empty, null, API_VER.VER_11));
         courseId = Id;
     }
 

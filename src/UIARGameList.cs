@@ -48,7 +48,7 @@ public class UIARGameList : PriveRia.UIBaseWindow
             StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetCourseDrawArList, msg, RectStoryListMsg, false, string.Empty, (n) =>
              {
                  Debug.Log("Fail parser");
-             }, "1.1"));
+             }, API_VER.VER_11));
         }
     }
 

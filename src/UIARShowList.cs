@@ -79,7 +79,7 @@ public class UIARShowList : PriveRia.UIBaseWindow
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetOrganH5WorkList, msg, RectListMsg, true, string.Empty, (n) =>
         {
             Debug.Log("Fail parser");
-        }, "1.1"));
+        }, API_VER.VER_11));
     }
 
     void RectListMsg(JSONNode N)

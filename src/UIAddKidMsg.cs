@@ -149,7 +149,7 @@ public class UIAddKidMsg : UIBaseWindow
         ai.AccountId = ConfigManager.GetInstance().obj.AccountId;
         ai.Avatar = avatarUrl;
         ai.OrganCode = organCode.text.Trim();
-        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_AddInfant, ai, RecvAddInfant, true, string.Empty, null, "1.1"));
+        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_AddInfant, ai, RecvAddInfant, true, string.Empty, null, API_VER.VER_11));
     }
 
     private void RecvAddInfant(JSONNode N)

@@ -52,7 +52,7 @@ public class UIChildrensStory_H5 : UIBaseWindow
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetCourseDrawH5List, null, RectStoryListMsg, false, string.Empty, (n) =>
             {
                 Debug.Log("Fail parser");
-            }, "1.1"));
+            }, API_VER.VER_11));
     }
 
     void RectStoryListMsg(JSONNode N)

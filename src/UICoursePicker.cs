@@ -160,7 +160,7 @@ public class UICoursePicker : UIBaseWindow
                 CreateItem(data);
 
                 adjustScrollViewHeight();
-            },false,"1.1"));
+            },false,API_VER.VER_11));
 
         
     }

@@ -236,7 +236,7 @@ public class UICourseShowARBase : UIBaseWindow
                     action();
                 }
             }
-        }, true, string.Empty, null, "1.1"));
+        }, true, string.Empty, null, API_VER.VER_11));
 
         tempCourseId = Id;
     }

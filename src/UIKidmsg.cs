@@ -191,7 +191,7 @@ public class UIKidmsg : UIBaseWindow
 						}
 					}
 				}
-			}, true, string.Empty, null, "1.1"));
+			}, true, string.Empty, null, API_VER.VER_11));
 		});
 		popCancelBtn.onClick.AddListener(delegate
 		{
@@ -257,7 +257,7 @@ public class UIKidmsg : UIBaseWindow
 			ei.District = "1";
 			ei.InfantId = ConfigManager.GetInstance().obj.InfantId;
 			ei.Avatar = ConfigManager.GetInstance().obj.KidAvatar;
-			StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_EditInfant, ei, RectEditMsg, true, string.Empty, null, "1.1"));
+			StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_EditInfant, ei, RectEditMsg, true, string.Empty, null, API_VER.VER_11));
 		}
 		else if (go.name == "UIKidmsg_BackBtn")
 		{

@@ -65,7 +65,7 @@ public class UILogin : UIBaseWindow
 				Login login = new Login();
 				login.Phone = phone.text;
 				login.Password = HTTPClient.GetSHA1(password.text);
-				StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_Login, login, RectPostMsg, false, string.Empty, null, "1.1"));
+				StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_Login, login, RectPostMsg, false, string.Empty, null, API_VER.VER_11));
 			}
 		}
 		else if (go.name == "UILogin_FindSec")

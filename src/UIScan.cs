@@ -90,7 +90,7 @@ public class UIScan : UIBaseWindow {
         data.InfantId = ConfigManager.GetInstance().obj.InfantId;
         data.CourseCode = code;
 
-        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_ScanCourseCard, data, new MsgHandler(RectPostMsg), true, string.Empty, null,"1.1"));
+        StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_ScanCourseCard, data, new MsgHandler(RectPostMsg), true, string.Empty, null,API_VER.VER_11));
     }
 
     private void RectPostMsg(SimpleJSON.JSONNode N)

@@ -221,7 +221,7 @@ namespace WXB
             StartCoroutine(ClassRoomManager.GetInstance().LoadList(this, level, 0, (Dictionary<int, CourseInfo> data) => {
                 CreateItem(data, level);
 				adjustScrollViewHeight();
-			},false, "1.1"));
+			},false, API_VER.VER_11));
         }
 
 
