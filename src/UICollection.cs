@@ -187,7 +187,7 @@ public class UICollection : UIBaseWindow
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_InfantCollectionList, _args, (JSONNode N) =>
            {
                int returnCode = N["ReturnCode"].AsInt;
-               if (returnCode == 1)
+               if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
                {
                    this.pageIndex = N["Data"]["PageIndex"].AsInt;
                    this.pageSize = N["Data"]["PageSize"].AsInt;

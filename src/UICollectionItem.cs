@@ -219,7 +219,7 @@ public class UICollectionItem : MonoBehaviour {
             StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_InfantCollectionAdd, message,(JSONNode n)=>
                 {
                     int returnCode = n["ReturnCode"].AsInt;
-                    if (returnCode == 1)
+                    if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
                     {
                         int collectionId = n["Data"]["Id"].AsInt ;
                         bool IsSuccess = ParentList.DeleteViewItem(collectionId);

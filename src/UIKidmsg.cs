@@ -160,7 +160,7 @@ public class UIKidmsg : UIBaseWindow
 			StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_BindingOrgan, bo, delegate(JSONNode N)
 			{
 				int returnCode = N["ReturnCode"].AsInt;
-				if (returnCode == 1)
+				if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
 				{
 					string organId = (string)N["Data"]["OrganId"];
 					string newOrganName = (string)N["Data"]["OrganName"];

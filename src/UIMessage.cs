@@ -60,7 +60,7 @@ public class UIMessage : UIBaseWindow
         {
             Destroy(grid.GetChild(i).gameObject);
         }
-        if (N["ReturnCode"].AsInt != 1)
+        if (N["ReturnCode"].AsInt != (int)EM_ReturnCode.HTTPApiCode_Success)
         {
             Assets.Scripts.UIModule.Toast.GetInstance("获取消息失败").DisplayUnityToast("Canvas", 1.5f, string.Empty, -280f);
             return;
@@ -103,7 +103,7 @@ public class UIMessage : UIBaseWindow
         req.NotifyId = notifyId;
         StartCoroutine(HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_GetNotify, req, (JSONNode N) =>
         {
-            if (N["ReturnCode"].AsInt != 1)
+            if (N["ReturnCode"].AsInt != (int)EM_ReturnCode.HTTPApiCode_Success)
             {
                 Assets.Scripts.UIModule.Toast.GetInstance("获取消息失败").DisplayUnityToast("Canvas", 1.5f, string.Empty, -280f);
                 return;

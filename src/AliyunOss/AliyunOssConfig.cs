@@ -34,7 +34,7 @@ namespace AliyunOss
             MsgHandler recvConfig = delegate(JSONNode N)
             {
                 int returnCode = N["ReturnCode"].AsInt;
-                if (returnCode == 1)
+                if (returnCode == (int)EM_ReturnCode.HTTPApiCode_Success)
                 {
                     string base64Str = (string)N["Data"];
                     AesEncryptHelper aesEncryptHelper = new AesEncryptHelper("<AES_KEY_PLACEHOLDER>", true);

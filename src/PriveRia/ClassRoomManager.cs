@@ -71,7 +71,7 @@ namespace PriveRia
             Dictionary<int, CourseInfo> loaded = null;
             yield return HTTPClient.GetInstance().SendMessage(HTTPApiID.HTTPApiID_SearchCourseCardList, request, N =>
             {
-                if (N["ReturnCode"].AsInt != 1)
+                if (N["ReturnCode"].AsInt != (int)EM_ReturnCode.HTTPApiCode_Success)
                 {
                     Debug.Log("课程列表获取失败: " + (string)N["Message"]);
                     return;
